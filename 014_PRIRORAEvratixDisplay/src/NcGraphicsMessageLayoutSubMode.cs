@@ -1,0 +1,33 @@
+namespace PRIRORA.EvratixDisplay
+{
+    /// <summary>
+    /// Message layout sub-modes
+    /// </summary>
+    public enum NcGraphicsMessageLayoutSubMode : int
+    {
+        /// <summary>
+        /// Blank message
+        /// </summary>
+        Blank = 0,
+
+        /// <summary>
+        /// Waiting for DAW to connect message
+        /// </summary>
+        WaitingForDaw = 1,
+
+        /// <summary>
+        /// Layer set to none message
+        /// </summary>
+        LayerSetToNone = 2,
+
+        /// <summary>
+        /// Waiting for config message
+        /// </summary>
+        WaitingForConfig = 3,
+
+        /// <summary>
+        /// Blank the whole screen
+        /// </summary>
+        AllBlank = 255
+    }
+}

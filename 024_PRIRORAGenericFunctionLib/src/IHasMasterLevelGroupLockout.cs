@@ -1,0 +1,10 @@
+namespace PRIRORA.GenericFunctionLib
+{
+    /// <summary>
+    /// Exposes the lockout for master level grouping.
+    /// </summary>
+    public interface IHasMasterLevelGroupLockout
+    {
+        MasterLevelGroupLockout MasterLevelGroupLockout { get; }
+    }
+}

@@ -1,0 +1,27 @@
+using PRIRORA.AssignerLib;
+using PRIRORA.NetworkTypes;
+using PRIRORA.RalneRen;
+
+namespace PRIRORA.DeviceManagement
+{
+	/// <summary>
+	/// A plain assigner function shown as tile information, with no initial value, read-write
+	/// access and debouncing on.
+	/// </summary>
+	class TileInformationAssignerFunction : AssignerFunction
+	{
+		public TileInformationAssignerFunction(string name, AssignerRegularity regularity, int regular, int index)
+			: base(
+				name: name,
+				regularity: regularity,
+				regular: regular,
+				index: index,
+				displayAs: DisplayAs.TileInformation,
+				initialValue: null,
+				inputValidity: InputValidity.ReadWrite,
+				outputValidity: OutputValidity.ReadWrite,
+				soakBarUnits: DisplayUnits.Default,
+				greenLedColour: LedColourType.Default,
+				debounce: true) { }
+	}
+}
