@@ -1,0 +1,110 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace PRIRORA.Severity
+{
+	/// <summary>
+	/// A named trace source whose events all go to one shared output, set with SetOutput (the log
+	/// file once the application has initialised; nowhere before). Each source keeps its own level.
+	/// </summary>
+	public class SeverityTraceSource : TraceSource
+	{
+		private static readonly object s_outputLock = new object();
+		private static TextWriter s_output;
+
+		public SeverityTraceSource(string name)
+			: this(name, SourceLevels.Warning)
+		{
+		}
+
+		public SeverityTraceSource(string name, SourceLevels defaultLevel)
+			: base(name, defaultLevel)
+		{
+			Listeners.Clear();
+			Listeners.Add(new SharedOutputListener());
+		}
+
+		/// <summary>
+		/// Where every source writes; null discards.
+		/// </summary>
+		public static void SetOutput(TextWriter output)
+		{
+			lock (s_outputLock)
+			{
+				s_output?.Flush();
+				s_output = output;
+			}
+		}
+
+		public void TraceEvent(TraceEventType eventType, string message)
+		{
+			TraceEvent(eventType, 0, message);
+		}
+
+		public void TraceEvent(TraceEventType eventType, string format, params object[] args)
+		{
+			TraceEvent(eventType, 0, format, args);
+		}
+
+		public void TraceVerbose(string message)
+		{
+			TraceEvent(TraceEventType.Verbose, 0, message);
+		}
+
+		public void TraceWarning(string message)
+		{
+			TraceEvent(TraceEventType.Warning, 0, message);
+		}
+
+		public void TraceError(string message)
+		{
+			TraceEvent(TraceEventType.Error, 0, message);
+		}
+
+		/// <summary>
+		/// Marks the start of a run in the output, whatever this source's level.
+		/// </summary>
+		public void Begin(string message)
+		{
+			WriteLine($"==== {DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {Name}: {message} ====");
+		}
+
+		private static void WriteLine(string line)
+		{
+			lock (s_outputLock)
+			{
+				s_output?.WriteLine(line);
+				s_output?.Flush();
+			}
+		}
+
+		private class SharedOutputListener : TraceListener
+		{
+			public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string message)
+			{
+				if (Filter != null && !Filter.ShouldTrace(eventCache, source, eventType, id, message, null, null, null))
+				{
+					return;
+				}
+
+				SeverityTraceSource.WriteLine($"{DateTime.Now:HH:mm:ss.fff} [{eventType}] {source}: {message}");
+			}
+
+			public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string format, params object[] args)
+			{
+				TraceEvent(eventCache, source, eventType, id, args == null || args.Length == 0 ? format : string.Format(format, args));
+			}
+
+			public override void Write(string message)
+			{
+				SeverityTraceSource.WriteLine(message);
+			}
+
+			public override void WriteLine(string message)
+			{
+				SeverityTraceSource.WriteLine(message);
+			}
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace PRIRORA.ControlRoomCore
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            return 0;
+        }
+    }
+}
