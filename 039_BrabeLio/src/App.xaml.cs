@@ -33,8 +33,6 @@ namespace BrabeLio
         /// </summary>
         private void Application_Startup(object sender, StartupEventArgs e)
         {
-            Application.Current.DispatcherUnhandledException += Current_DispatcherUnhandledException;
-
             DispatcherUnhandledException += App_DispatcherUnhandledException;
 
             var show = new SplashScreen();

@@ -60,6 +60,7 @@ namespace BrabeLio
                     IMessageBoxShow.ShowError("اجرای برنامه نیاز به سطح دسترسی مدیر سیستم دارد");
                 }
                 Application.Current.Shutdown();
+                return;
             }
             // The busy flag stops the font work from starting twice if Loaded fires again.
             if (BusyState.IsBusy) return;
