@@ -305,6 +305,11 @@ namespace ClientUpdator
                     BusyTitle = "";
                     return;
                 }
+                if (result.Item == null)
+                {
+                    ShowErrorPage("نسخه جدیدی برای بروزرسانی یافت نشد");
+                    return;
+                }
                 BusyTitle = "";
                 gridShowBusy.Visibility = Visibility.Collapsed;
             }
@@ -449,7 +454,7 @@ namespace ClientUpdator
                 }
             }, Dispatcher);
         }
-        public List<string> ErrorMessages { get; set; }
+        public List<string> ErrorMessages { get { return errorMessages; } set { errorMessages = value; } }
         private void ExtractClientVersion()
         {
             this.ErrorMessages = new List<string>();
@@ -467,8 +472,7 @@ namespace ClientUpdator
             {
                 try
                 {
-                    var splitedPath = item.Split('\\');
-                    var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, splitedPath[splitedPath.Length - 1]);
+                    var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetRelativePath(tempPath, item));
                     if (!Directory.Exists(path))
                     {
                         Directory.CreateDirectory(path);
