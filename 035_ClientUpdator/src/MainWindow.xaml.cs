@@ -523,7 +523,7 @@ namespace ClientUpdator
         long progressDataMax;
         List<string> errorMessages;
         List<string> connectionStrings;
-        List<string> scriptError;
+        List<string> scriptError = new List<string>();
         private void WorkerUpdate_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             ActionHeader = progressDataTitle;
@@ -908,6 +908,7 @@ namespace ClientUpdator
                 if (softwareScript.RaiseErrorState && !string.IsNullOrEmpty(error)) {
                     error = executeCmd(getCommand(softwareScript.Command), item);
                     if (!string.IsNullOrEmpty(error)) {
+                        rt = false;
                         scriptError.Add(error);
                     }
                 }
