@@ -1,4 +1,3 @@
-using AccSer.MasterPage;
 using System.Windows;
 using System.Windows.Controls;
 

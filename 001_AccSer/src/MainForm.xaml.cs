@@ -69,6 +69,7 @@ namespace AccSer
             // ActionValue 1 to 3 means the run stopped at the device ID, database or update step,
             // so it starts again from the beginning. Higher values start again from the serial
             // check.
+            this.CurState = CurrentWindowState.Loading;
             if (this.loadingPage.ActionValue <= 3)
             {
                 await this.CheckData();
@@ -77,7 +78,6 @@ namespace AccSer
             {
                 await this.CheckDataContinue();
             }
-            this.CurState = CurrentWindowState.Loading;
         }
 
         /// <summary>
@@ -201,9 +201,9 @@ namespace AccSer
         {
             if (this.serialPage.SerialInformation != null)
             {
-                // acc.exe runs only for Always or AccOnly, while accounting.exe below runs for
+                // acc.exe runs only for AccAndOnline or AccOnly, while accounting.exe below runs for
                 // every status.
-                if (this.serialPage.Serial.OnlineStatus == Models.OnlineStatus.Always || this.serialPage.Serial.OnlineStatus == Models.OnlineStatus.AccOnly)
+                if (this.serialPage.Serial.OnlineStatus == Models.OnlineStatus.AccAndOnline || this.serialPage.Serial.OnlineStatus == Models.OnlineStatus.AccOnly)
                 {
                     try
                     {
@@ -225,9 +225,9 @@ namespace AccSer
                 catch
                 {
                 }
-                // The online module runs only for Always or OnlineOnly. The copy beside this
+                // The online module runs only for AccAndOnline or OnlineOnly. The copy beside this
                 // launcher is used first, and the Online subfolder is the fallback.
-                if (this.serialPage.Serial.OnlineStatus == Models.OnlineStatus.Always || this.serialPage.Serial.OnlineStatus == Models.OnlineStatus.OnlineOnly)
+                if (this.serialPage.Serial.OnlineStatus == Models.OnlineStatus.AccAndOnline || this.serialPage.Serial.OnlineStatus == Models.OnlineStatus.OnlineOnly)
                 {
                     try
                     {

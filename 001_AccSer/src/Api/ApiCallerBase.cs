@@ -203,8 +203,8 @@ namespace AccSer.Api
             // Defaults to the "Page" action when none is given. pageNumber and filter are placed
             // into the query string as they are, so a filter holding URL-reserved characters
             // reaches the server as is; e.g. page 2 and filter "abc" give
-            // ".../Page?page=2,filter=abc".
-            string api = $"{BaseUrl}/{ModuleControlerUrl}/{actionName}?page={pageNumber},filter={filter}";
+            // ".../Page?page=2&filter=abc".
+            string api = $"{BaseUrl}/{ModuleControlerUrl}/{actionName}?page={pageNumber}&filter={filter}";
             string strRequest = string.Empty;
             api += strRequest;
             try

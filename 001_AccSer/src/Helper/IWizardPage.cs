@@ -1,5 +1,3 @@
-using AccSer.Helper.Components;
-using AccSer.MasterPage;
 using AccSer.Models;
 using System.Threading.Tasks;
 

@@ -52,7 +52,7 @@ namespace AccSer.InnerPages
 
         public async Task<Helper.ErrorExceptionResult> CheckData()
         {            
-            return new Helper.ErrorExceptionResult() ;
+            return new Helper.ErrorExceptionResult() { IsSuccess = true };
         }
     }
 }

@@ -191,7 +191,7 @@ namespace AccSer.InnerPages
                 };
 
                 App.Serial = Serial;
-                return new Helper.ErrorExceptionResult();
+                return new Helper.ErrorExceptionResult { IsSuccess = true };
             }
 
 
