@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace AccSer.Components
+{
+    public class MjButton : Button
+    {
+    }
+}

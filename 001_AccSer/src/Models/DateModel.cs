@@ -1,0 +1,12 @@
+using System;
+
+namespace AccSer.Models
+{
+    /// <summary>
+    /// Holds a single date value with no change notification.
+    /// </summary>
+    public class DateModel
+    {
+        public DateTime Date { get; set; }
+    }
+}
