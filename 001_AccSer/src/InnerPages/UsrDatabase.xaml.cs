@@ -77,5 +77,16 @@ namespace AccSer.InnerPages
                 }
             }
         }
+
+        private async void btnRetry_Click(object sender, RoutedEventArgs e)
+        {
+            App.MainForm.ChangeChildToShow(CurrentWindowState.Loading);
+            await App.MainForm.CheckData();
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            Application.Current.Shutdown();
+        }
     }
 }
