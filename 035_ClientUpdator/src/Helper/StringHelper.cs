@@ -47,12 +47,12 @@ namespace ClientUpdator.Helper
         }
 
         /// <summary>
-        /// The device token sent as the DeviceToken header: the server's ResponseDeviceId encrypted
-        /// under this machine's DeviceId, which the server has from the login.
+        /// The device token sent as the DeviceToken header: lowercase hex MD5 of the server's
+        /// ResponseDeviceId, as AccSer sends it.
         /// </summary>
         public static string ClientEncrypt(string text)
         {
-            return EncryptString(text, Api.DeviceService.DeviceId);
+            return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
         }
 
         private static Aes createAes(string key)
