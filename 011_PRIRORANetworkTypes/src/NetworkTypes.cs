@@ -50,6 +50,7 @@ namespace PRIRORA.NetworkTypes
 		MeterBridgeScreen11 = 30,
 		MeterBridgeScreen12 = 31,
 		ConnectionManager = 32,
+		Control1 = 33,
 	}
 
 	/// <summary>
@@ -102,7 +103,13 @@ namespace PRIRORA.NetworkTypes
 		MeterBridgeScreen10 = 36,
 		MeterBridgeScreen11 = 37,
 		MeterBridgeScreen12 = 38,
-		ConnectionManager = 39
+		ConnectionManager = 39,
+		Local = Here,
+		Client = 40,
+		Device = 41,
+		LocationMaster = 42,
+		AudioRoutingSCC = 43,
+		AudioRoutingBackup = 44,
 	}
 
 	/// <summary>
@@ -233,6 +240,43 @@ namespace PRIRORA.NetworkTypes
 		PerProcessingTrackBus = 115,
 		PerReturn = 116,
 		PerProcessingReturn = 117,
+		All = 118,
+		Back = 119,
+		Continuous = 120,
+		Control = 121,
+		DAW_PidsLightons = 122,
+		DAW_SwitchEventsLeds = 123,
+		Daw = 124,
+		DawPortChan = 125,
+		DawPortNumber = 126,
+		DawPort_Outs = 127,
+		DawPort_Strips = 128,
+		DurationMeter = 129,
+		EveryFrameSometimes = 130,
+		Global = 131,
+		HuiEncoderLedExtraColour = 132,
+		Interpreted = 133,
+		KnobBoard = 134,
+		Layer = 135,
+		LowLatency = 136,
+		Nucleus = 137,
+		NucleusX = 138,
+		OnChange = 139,
+		Permanent = 140,
+		Private = 141,
+		RealEvent = 142,
+		Regular3 = 143,
+		Singular = 144,
+		Sometimes = 145,
+		Special = 146,
+		StripNucleus = 147,
+		StripWidgetBase = 148,
+		SystemLevel = 149,
+		SystemWide = 150,
+		Tile = 151,
+		UdpMidi = 152,
+		UltraPro = 153,
+		VirtualMidiPort = 154,
 	}
 
 	/// <summary>
@@ -417,6 +461,11 @@ namespace PRIRORA.NetworkTypes
 		Pink = 11,
 		LightBlue = 12,
 		Black = 13,
+		DirtyWhite = 14,
+		DodgerBlue = 15,
+		AppleGreen = 16,
+		DarkSeaGreen = 17,
+		GreenishYellow = 18,
 	}
 
 	public enum BarValueDisplayMode

@@ -1,7 +1,5 @@
 using System.Runtime.Serialization;
 using ProtoBuf;
-using Utils;
-using Utils.Plugin;
 namespace PRIRORA.NetworkTypes.TestHarnessArgs {
     [DataContract]
     [ProtoContract]

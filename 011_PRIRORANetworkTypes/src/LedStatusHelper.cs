@@ -1,0 +1,7 @@
+namespace PRIRORA.NetworkTypes
+{
+	public static class LedStatusHelper
+	{
+		public static LedValueEventArgs ToLedValueEventArgs(this LedStatus ledStatus) => LedValueEventArgs.Create(ledStatus);
+	}
+}
