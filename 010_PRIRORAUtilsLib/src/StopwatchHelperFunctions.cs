@@ -4,12 +4,12 @@ namespace PRIRORA.UtilsLib
 {
 	public static class StopwatchHelperFunctions
 	{
-		public static double TimestampTicksToMilliseconds(this long timestampTicks)
+		public static float TimestampTicksToMilliseconds(this long timestampTicks)
 		{
-			return timestampTicks * 1000.0 / Stopwatch.Frequency;
+			return (float)(timestampTicks * 1000.0 / Stopwatch.Frequency);
 		}
 
-		public static double MillisecondsSinceTimestamp(this long timestamp)
+		public static float MillisecondsSinceTimestamp(this long timestamp)
 		{
 			return TimestampTicksToMilliseconds(Stopwatch.GetTimestamp() - timestamp);
 		}

@@ -50,7 +50,7 @@ namespace PRIRORA.CyrefenViewModel
 				keyCode = HidKeyboardKeyCode.NoKeyPressed;
 				foundHidKeyCode = true;
 			}
-			else if ((keyCommand.MacScanCode == -1) || (((keyCommand.PcScanCode != -1) && (ProcessUtil.SoftwarePlatform != SoftwarePlatform.Macintosh))))
+			else if ((keyCommand.MacScanCode == -1) || (((keyCommand.PcScanCode != -1) && (ProcessUtil.SoftwarePlatform != SoftwarePlatform.MacOs))))
 			{
 				//Look for the PC key
 				foundHidKeyCode = ScanCodeToHidKeyCode.GetHidKeyCodeFromPcScanCode(keyCommand.PcScanCode, ref keyCode);

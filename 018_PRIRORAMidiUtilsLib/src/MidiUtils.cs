@@ -36,7 +36,7 @@ namespace PRIRORA.MidiUtilsLib
     static MidiUtils()
     {
       s_rnd = new Random();
-      if (TalbeVik.ProcessUtil.SoftwarePlatform == TalbeVik.SoftwarePlatform.Mac)
+      if (TalbeVik.ProcessUtil.SoftwarePlatform == TalbeVik.SoftwarePlatform.MacOs)
       {
         //MacOS bytes order setting is runtime dependent
         IsUmpLittleEndian = BitConverter.IsLittleEndian;

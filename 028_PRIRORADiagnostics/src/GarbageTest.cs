@@ -298,7 +298,7 @@ namespace PRIRORA.Diagnostics
 
         private void Memsize()
         {
-            ThreadManager.Add(null);
+            ThreadManager.Add((string)null);
             try
             {
                 long prevSize = GC.GetTotalMemory(false);

@@ -37,8 +37,13 @@ namespace PRIRORA.Diagnostics
 
         private static void PrintQueueList(List<QueueInfo> queueList, int? nameLimit = null, bool inDepthOrder=false)
         {
-            // Picks the queue whose thread name is longest; an empty list makes Aggregate throw
-            // InvalidOperationException.
+            if (queueList.Count == 0)
+            {
+                Console.WriteLine("No queues.");
+                return;
+            }
+
+            // Picks the queue whose thread name is longest.
             int maxNameLength = queueList.Aggregate((max, cur) => max.Queue?.ThreadName.Length > cur.Queue.ThreadName.Length ? max : cur).Queue.ThreadName.Length;
             // The limit only shortens names: a limit larger than the longest name is ignored, and
             // no limit keeps the full width.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -6,11 +7,16 @@ namespace PRIRORA.Severity
 {
 	/// <summary>
 	/// A named trace source whose events all go to one shared output, set with SetOutput (the log
-	/// file once the application has initialised; nowhere before). Each source keeps its own level.
+	/// file once the application has initialised; nowhere before). Each source keeps its own level,
+	/// which SetLevel can change by name.
 	/// </summary>
 	public class SeverityTraceSource : TraceSource
 	{
+		public const string AllSources = "*";
+
 		private static readonly object s_outputLock = new object();
+		private static readonly List<WeakReference<SeverityTraceSource>> s_sources = new List<WeakReference<SeverityTraceSource>>();
+		private static readonly Dictionary<string, SourceLevels> s_levels = new Dictionary<string, SourceLevels>(StringComparer.OrdinalIgnoreCase);
 		private static TextWriter s_output;
 
 		public SeverityTraceSource(string name)
@@ -23,6 +29,34 @@ namespace PRIRORA.Severity
 		{
 			Listeners.Clear();
 			Listeners.Add(new SharedOutputListener());
+
+			lock (s_sources)
+			{
+				s_sources.Add(new WeakReference<SeverityTraceSource>(this));
+				if (s_levels.TryGetValue(name, out var level) || s_levels.TryGetValue(AllSources, out level))
+				{
+					Switch.Level = level;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Sets the level of the sources with this name, now and when made later; "*" sets all.
+		/// </summary>
+		public static void SetLevel(string name, SourceLevels level)
+		{
+			lock (s_sources)
+			{
+				s_levels[name] = level;
+				s_sources.RemoveAll(reference => !reference.TryGetTarget(out _));
+				foreach (var reference in s_sources)
+				{
+					if (reference.TryGetTarget(out var source) && (name == AllSources || string.Equals(source.Name, name, StringComparison.OrdinalIgnoreCase)))
+					{
+						source.Switch.Level = level;
+					}
+				}
+			}
 		}
 
 		/// <summary>
