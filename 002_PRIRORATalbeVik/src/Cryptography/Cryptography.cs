@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -11,10 +10,10 @@ namespace PRIRORA.TalbeVik.Cryptography
     public static class Cryptography
     {
         /// <summary>
-        /// Symmetric encryption of text under a password and a scope: AES with a key derived
+        /// Symmetric encryption of text under a password and a scope: AES-GCM with a key derived
         /// (PBKDF2) from the password and the user's or the machine's name, so only the same user
         /// (CurrentUser) or the same machine (LocalMachine) with the same password can decrypt.
-        /// The result is Base64 of salt, IV and cipher text.
+        /// The result is Base64 of salt, nonce, tag and cipher text.
         /// </summary>
         public static class CryptographyProvider
         {
@@ -26,19 +25,15 @@ namespace PRIRORA.TalbeVik.Cryptography
                     return null;
                 }
 
-                var salt = RandomNumberGenerator.GetBytes(SaltLength);
-                using (var aes = Aes.Create())
+                var plainBytes = Encoding.UTF8.GetBytes(plainText);
+                var data = new byte[HeaderLength + plainBytes.Length];
+                RandomNumberGenerator.Fill(data.AsSpan(0, SaltLength + NonceLength));
+                using (var aes = new AesGcm(DeriveKey(password, protectionScope, data.AsSpan(0, SaltLength).ToArray()), TagLength))
                 {
-                    aes.Key = DeriveKey(password, protectionScope, salt);
-                    aes.GenerateIV();
-                    var cipherText = aes.EncryptCbc(Encoding.UTF8.GetBytes(plainText), aes.IV);
-
-                    var stream = new MemoryStream();
-                    stream.Write(salt);
-                    stream.Write(aes.IV);
-                    stream.Write(cipherText);
-                    return Convert.ToBase64String(stream.ToArray());
+                    aes.Encrypt(data.AsSpan(SaltLength, NonceLength), plainBytes, data.AsSpan(HeaderLength), data.AsSpan(SaltLength + NonceLength, TagLength));
                 }
+
+                return Convert.ToBase64String(data);
             }
 
             /// <summary>
@@ -47,17 +42,18 @@ namespace PRIRORA.TalbeVik.Cryptography
             public static string Decrypt(string encryptedText, string password, ProtectionScope protectionScope)
             {
                 var data = Convert.FromBase64String(encryptedText);
-                if (data.Length < SaltLength + IvLength)
+                if (data.Length < HeaderLength)
                 {
                     throw new CryptographicException("The encrypted text is too short.");
                 }
 
-                using (var aes = Aes.Create())
+                var plainBytes = new byte[data.Length - HeaderLength];
+                using (var aes = new AesGcm(DeriveKey(password, protectionScope, data.AsSpan(0, SaltLength).ToArray()), TagLength))
                 {
-                    aes.Key = DeriveKey(password, protectionScope, data.AsSpan(0, SaltLength).ToArray());
-                    var plainText = aes.DecryptCbc(data.AsSpan(SaltLength + IvLength), data.AsSpan(SaltLength, IvLength));
-                    return Encoding.UTF8.GetString(plainText);
+                    aes.Decrypt(data.AsSpan(SaltLength, NonceLength), data.AsSpan(HeaderLength), data.AsSpan(SaltLength + NonceLength, TagLength), plainBytes);
                 }
+
+                return Encoding.UTF8.GetString(plainBytes);
             }
 
             private static byte[] DeriveKey(string password, ProtectionScope protectionScope, byte[] salt)
@@ -70,7 +66,9 @@ namespace PRIRORA.TalbeVik.Cryptography
             }
 
             private const int SaltLength = 16;
-            private const int IvLength = 16;
+            private const int NonceLength = 12;
+            private const int TagLength = 16;
+            private const int HeaderLength = SaltLength + NonceLength + TagLength;
             private const int KeyLength = 32;
             private const int Iterations = 10000;
         }
