@@ -84,11 +84,12 @@ public class EvratixApp : PriroraApp
             {
                 var darwinMajorVersion = darwinSplit[0];
 
-                if (darwinMajorVersion == "17") return MacOsVersion.Mojave;
-                if (darwinMajorVersion == "18") return MacOsVersion.Catalina;
-                if (darwinMajorVersion == "19") return MacOsVersion.BigSur;
-                if (darwinMajorVersion == "20") return MacOsVersion.Monterey;
-                if (darwinMajorVersion == "21") return MacOsVersion.Ventura;
+                if (darwinMajorVersion == "17") return MacOsVersion.HighSierra;
+                if (darwinMajorVersion == "18") return MacOsVersion.Mojave;
+                if (darwinMajorVersion == "19") return MacOsVersion.Catalina;
+                if (darwinMajorVersion == "20") return MacOsVersion.BigSur;
+                if (darwinMajorVersion == "21") return MacOsVersion.Monterey;
+                if (darwinMajorVersion == "22") return MacOsVersion.Ventura;
 
                 s_trace.TraceEvent(TraceEventType.Error, 0, "We do not support Darwin major version number " + darwinMajorVersion);
             }
@@ -508,7 +509,7 @@ public class EvratixApp : PriroraApp
     protected void StartThreadTest(InitParameters parameters)
     {
         // The extra flag is true only when BuildType is exactly "Debug".
-        new ThreadTest(0, ProcessUtil.BuildType == "Debug").ThreadTestMessageCallback += (sender, message) =>
+        new ThreadTest(0, ProcessUtil.BuildType == "Debug").ThreadTestMessageEvent += (sender, message) =>
         {
             StatusBar.SendMessage(new NetworkTypes.DebugErrorMsgEventArgs(message.Message, NetworkTypes.MsgAssignerArgs.StatusMessageDuration.Long));
         };

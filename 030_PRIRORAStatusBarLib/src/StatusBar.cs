@@ -171,11 +171,11 @@ namespace PRIRORA.StatusBarLib {
 
             public StatusBarAssignerFunction(StatusBar statusBar, string name, AssignerRegularity regularity,
                 int regular, int index) :
-                base(name, regularity, regular, index) =>
+                base(name, regularity, regular, index, DisplayAs.StatusBar) =>
                 m_statusBar = statusBar;
 
             //! Receive a value (the standing query)
-            protected override void Input(ValueEventArgs e) {
+            protected internal override void Input(ValueEventArgs e) {
                 if (e is BoolValueEventArgs
                         boolValue &&
                     boolValue.BoolValue) {

@@ -58,7 +58,7 @@ namespace PRIRORA.StatusBarLib {
             }
 
             //! Receive a value (the standing query)
-            protected override void Input(ValueEventArgs e) {
+            protected internal override void Input(ValueEventArgs e) {
                 // Only a true boolean counts as a standing query. Anything else is ignored.
                 if (e is not BoolValueEventArgs boolValue ||
                     !boolValue.BoolValue)

@@ -1,16 +1,22 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
 namespace PRIRORA.Severity
 {
 	/// <summary>
-	/// A named trace source whose events all go to one shared output, set with SetOutput (the log
-	/// file once the application has initialised; nowhere before). Each source keeps its own level.
+	/// A named trace source whose events all go to one shared output, set with SetOutputFile (the log
+	/// file once the application has initialised; nowhere before). Each source keeps its own level,
+	/// which SetLevel can change by name.
 	/// </summary>
 	public class SeverityTraceSource : TraceSource
 	{
+		public const string AllSources = "*";
+
 		private static readonly object s_outputLock = new object();
+		private static readonly List<WeakReference<SeverityTraceSource>> s_sources = new List<WeakReference<SeverityTraceSource>>();
+		private static readonly Dictionary<string, SourceLevels> s_levels = new Dictionary<string, SourceLevels>(StringComparer.OrdinalIgnoreCase);
 		private static TextWriter s_output;
 
 		public SeverityTraceSource(string name)
@@ -23,17 +29,48 @@ namespace PRIRORA.Severity
 		{
 			Listeners.Clear();
 			Listeners.Add(new SharedOutputListener());
+
+			lock (s_sources)
+			{
+				s_sources.Add(new WeakReference<SeverityTraceSource>(this));
+				if (s_levels.TryGetValue(name, out var level) || s_levels.TryGetValue(AllSources, out level))
+				{
+					Switch.Level = level;
+				}
+			}
 		}
 
 		/// <summary>
-		/// Where every source writes; null discards.
+		/// Sets the level of the sources with this name, now and when made later; "*" sets all.
 		/// </summary>
-		public static void SetOutput(TextWriter output)
+		public static void SetLevel(string name, SourceLevels level)
+		{
+			lock (s_sources)
+			{
+				s_levels[name] = level;
+				s_sources.RemoveAll(reference => !reference.TryGetTarget(out _));
+				foreach (var reference in s_sources)
+				{
+					if (reference.TryGetTarget(out var source) && (name == AllSources || string.Equals(source.Name, name, StringComparison.OrdinalIgnoreCase)))
+					{
+						source.Switch.Level = level;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The file every source writes to, appended to; null until set.
+		/// </summary>
+		public static string OutputFilePath { get; private set; }
+
+		public static void SetOutputFile(string path)
 		{
 			lock (s_outputLock)
 			{
-				s_output?.Flush();
-				s_output = output;
+				s_output?.Dispose();
+				s_output = new StreamWriter(new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete));
+				OutputFilePath = path;
 			}
 		}
 
