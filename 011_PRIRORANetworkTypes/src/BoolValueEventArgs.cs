@@ -39,6 +39,10 @@ namespace PRIRORA.NetworkTypes
 
 		public static BoolValueEventArgs GetBoolValueEventArgs(bool value) => value ? True : False;
 
+		public override bool Equals(object obj) => obj is BoolValueEventArgs other && other.GetType() == GetType() && other.BoolValue == BoolValue;
+
+		public override int GetHashCode() => BoolValue.GetHashCode();
+
 		public override string ToString() => base.ToString() + " BoolValue:" + BoolValue;
 	}
 }

@@ -21,6 +21,13 @@ namespace PRIRORA.NetworkTypes
 		{
 		}
 
+		protected LedValueEventArgs(LedStatus ledStatus, LedColourType mainColour, LedColourType altColour)
+		{
+			LedStatus = ledStatus;
+			MainColour = mainColour;
+			AltColour = altColour;
+		}
+
 		private LedValueEventArgs(LedStatus ledStatus, LedColourType mainColour, LedColourType altColour, bool shared)
 		{
 			LedStatus = ledStatus;

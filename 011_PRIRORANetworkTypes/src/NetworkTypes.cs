@@ -433,6 +433,8 @@ namespace PRIRORA.NetworkTypes
 		UserKeyAssignments = 58,
 		Monitor = 59,
 		AudioConfiguration = 60,
+		Ignore = 61,
+		Unknown = NotSet,
 	}
 
 	public enum AutoBpmSignalType

@@ -5,7 +5,7 @@ namespace PRIRORA.NetworkTypes
 	/// ButtonPressed, Down, SwDown, PushTouched, MomentaryPress and ValuePushed are Press; Released, Up,
 	/// SwUp, PushReleased, MomentaryRelease and ValueReleased are Release; On, GetOn, SwitchForcedOn and
 	/// SetToNormallyClosed are SwitchedOn; Off, GetOff, SwitchForcedOff and SetToNormallyOpen are
-	/// SwitchedOff; Flip is Switch (toggle).
+	/// SwitchedOff; Flip is Switch (toggle). NotSet is no event yet.
 	/// </summary>
 	public enum SwitchEventType
 	{
@@ -16,6 +16,7 @@ namespace PRIRORA.NetworkTypes
 		Switch = 4,
 		IncrementStarted = 5,
 		IncrementContinued = 6,
+		NotSet = 7,
 		Pressed = Press,
 		ButtonPressed = Press,
 		Down = Press,
