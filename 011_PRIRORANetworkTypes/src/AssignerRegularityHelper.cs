@@ -1,23 +1,31 @@
-using System.Collections.Concurrent;
+using System.Collections.Generic;
 
 namespace PRIRORA.NetworkTypes
 {
 	/// <summary>
-	/// The range of regulars a regularity has (for example PerChan 1 to the number of channels).
-	/// The part that owns a regularity sets its range; a regularity with no range set takes any
-	/// regular from 0 up.
+	/// The range of regulars each counted regularity has: the first regular and how many follow.
+	/// A regularity not listed has no valid regulars.
 	/// </summary>
 	public static class AssignerRegularityHelper
 	{
-		private static readonly ConcurrentDictionary<AssignerRegularity, (int Min, int Max)> s_ranges = new ConcurrentDictionary<AssignerRegularity, (int Min, int Max)>();
+		private const int NumTiles = 16;
+		private const int NumLayers = 2;
 
-		public static void SetRange(AssignerRegularity regularity, int min, int max)
+		private static readonly Dictionary<AssignerRegularity, (int Min, int Count)> s_ranges = new Dictionary<AssignerRegularity, (int, int)>
 		{
-			s_ranges[regularity] = (min, max);
-		}
+			{ AssignerRegularity.Tile, (1, NumTiles) },
+			{ AssignerRegularity.Layer, (1, NumLayers) },
+			// One virtual MIDI port per tile on each layer; Regular3 numbers the same ports.
+			{ AssignerRegularity.VirtualMidiPort, (1, NumLayers * NumTiles) },
+			{ AssignerRegularity.Regular3, (1, NumLayers * NumTiles) },
+		};
 
 		public static int Min(this AssignerRegularity regularity) => s_ranges.TryGetValue(regularity, out var range) ? range.Min : 0;
 
-		public static int Max(this AssignerRegularity regularity) => s_ranges.TryGetValue(regularity, out var range) ? range.Max : int.MaxValue;
+		public static int NumRegulars(this AssignerRegularity regularity) => s_ranges.TryGetValue(regularity, out var range) ? range.Count : 0;
+
+		public static int Max(this AssignerRegularity regularity) => Min(regularity) + NumRegulars(regularity) - 1;
+
+		public static bool IsRegularValid(this AssignerRegularity regularity, int regular) => regular >= Min(regularity) && regular <= Max(regularity);
 	}
 }

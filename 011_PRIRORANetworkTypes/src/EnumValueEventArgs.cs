@@ -37,6 +37,8 @@ namespace PRIRORA.NetworkTypes
 		[ProtoMember(1)]
 		public TEnum EnumValue { get; private set; }
 
+		public string EnumValueName => EnumValue.ToString();
+
 		public override bool CanBeConsideredImmutable => m_shared;
 
 		public static EnumValueEventArgs<TEnum> GetEnumValueEventArgs(TEnum enumValue) => s_cache.GetOrAdd(enumValue, value => new EnumValueEventArgs<TEnum>(value, true));

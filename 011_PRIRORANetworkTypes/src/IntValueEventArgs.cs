@@ -24,6 +24,8 @@ namespace PRIRORA.NetworkTypes
 		[ProtoMember(1)]
 		public int IntValue { get; private set; }
 
+		public string ToDisplayString() => IntValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
 		public override bool Equals(object obj) => obj is IntValueEventArgs other && other.GetType() == GetType() && other.IntValue == IntValue;
 
 		public override int GetHashCode() => IntValue;

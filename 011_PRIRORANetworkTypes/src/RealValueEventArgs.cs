@@ -42,6 +42,11 @@ namespace PRIRORA.NetworkTypes
 		[ProtoMember(1)]
 		public double RealValue { get; private set; }
 
+		/// <summary>
+		/// The value rounded to the nearest whole number (halves to even).
+		/// </summary>
+		public int RealValueAsInt => System.Convert.ToInt32(RealValue);
+
 		public override bool CanBeConsideredImmutable => m_shared;
 
 		public static RealValueEventArgs GetRealValueEventArgs(double realValue)
