@@ -22,6 +22,11 @@ namespace PRIRORA.NetworkTypes
 			Location = location;
 		}
 
+		public NetworkFunctionId(FunctionId functionId, AssignerFunctionLocation functionLocation)
+			: this(functionId.Name, functionId.Regularity, functionId.Regular, functionId.Index, functionLocation)
+		{
+		}
+
 		[DataMember]
 		[ProtoMember(1)]
 		public AssignerFunctionLocation Location { get; private set; }

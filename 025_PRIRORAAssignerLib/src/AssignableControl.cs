@@ -56,6 +56,18 @@ namespace PRIRORA.AssignerLib
             m_function?.InputIfValid(this, e);
         }
 
+        /// <summary>
+        /// Shows the assigned function's last displayed value again.
+        /// </summary>
+        public void RefreshDisplay()
+        {
+            var value = m_function?.LastDisplayedValue;
+            if (value != null)
+            {
+                TimedDisplay(value);
+            }
+        }
+
         internal void AssignFunction(AssignableFunction function)
         {
             AssignableFunction previous;

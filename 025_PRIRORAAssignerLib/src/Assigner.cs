@@ -287,6 +287,14 @@ namespace PRIRORA.AssignerLib
             AssignByIdOrByReference(control.Id, functionId, control);
         }
 
+        /// <summary>
+        /// Assigns the control to the function found at functionLocation.
+        /// </summary>
+        public void AssignById(AssignableControl control, FunctionId functionId, AssignerFunctionLocation functionLocation)
+        {
+            AssignById(control, new NetworkFunctionId(functionId, functionLocation));
+        }
+
         public void AssignById(ControlId controlId, AssignableFunction function)
         {
             AssignByIdOrByReference(controlId, function.Id, null, function);

@@ -26,8 +26,12 @@ namespace PRIRORA.AssignerLib
         {
         }
 
+        /// <summary>
+        /// Several controls may be made with the same name, regularity, regular and index (such as
+        /// "Automatic" Special 0 0): a number is added to the name to keep each id unique.
+        /// </summary>
         public AutoEventAssignerControl(string name, AssignerRegularity regularity, int regular, int index)
-            : base(name, regularity, regular, index)
+            : base(name + "#" + Interlocked.Increment(ref s_autoIndex), regularity, regular, index)
         {
         }
     }

@@ -261,7 +261,11 @@ namespace PRIRORA.AssignerLib
                     return null;
                 }
                 // Example: 5 entries with max 4 put position 2 at 2/4*4 = 2.0, so each position
-                // lands exactly on its own index.
+                // lands exactly on its own index. A single entry sits at the minimum.
+                if (validList.Count == 1)
+                {
+                    return MinRealValue;
+                }
                 return MinRealValue + (double)(position / (double)(validList.Count - 1) * (m_maxRealValue - MinRealValue));
             }
         }

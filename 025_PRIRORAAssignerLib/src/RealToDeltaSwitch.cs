@@ -246,7 +246,7 @@ namespace PRIRORA.AssignerLib
             {
                 // Prepare data goes to the switch function first, then is stored, and only then
                 // handled by the adaptor, which reads LatestPrepareEventArgs.
-                HelperFunctions.PassOnPrepareData(e, m_adaptor.m_deltaSwitchFunction, m_adaptor.PassLegendsThrough, true, inputToConverterFunction: false);
+                HelperFunctions.PassOnPrepareData(e, m_adaptor.m_deltaSwitchFunction, m_adaptor.PassLegendsThrough, true, passOnInputValidity: false);
                 LatestPrepareEventArgs = e;
                 m_adaptor.ControlPrepared();
             }

@@ -104,7 +104,7 @@ namespace PRIRORA.AssignerLib
             {
                 // When the switch is display-only, it is not treated as an input to a converter
                 // function.
-                HelperFunctions.PassOnPrepareData(e, m_adaptor.m_switchFunction, false, m_adaptor.PassBaseColourThrough, inputToConverterFunction: !m_adaptor.DisplayOnly);
+                HelperFunctions.PassOnPrepareData(e, m_adaptor.m_switchFunction, false, m_adaptor.PassBaseColourThrough, passOnInputValidity: !m_adaptor.DisplayOnly);
             }
         }
 

@@ -29,6 +29,7 @@ namespace PRIRORA.AssignerLib
 			string[] legends = null) :
 				base(name, regularity, regular, index, displayAs, initialValue, minValue, maxValue)
 		{
+			m_currentValue = initialValue;
 			if (null != legends)
 				AddLegends(legends);
 		}
