@@ -54,7 +54,7 @@ namespace PRIRORA.NetworkTypes
 		/// <summary>
 		/// The four parts as one string, which two ids share exactly when they are equal.
 		/// </summary>
-		public string SignatureString => $"{Name}|{Regularity}|{Regular}|{Index}";
+		public string SignatureString() => $"{Name}|{Regularity}|{Regular}|{Index}";
 
 		protected abstract HashCacheStats CacheStats { get; }
 

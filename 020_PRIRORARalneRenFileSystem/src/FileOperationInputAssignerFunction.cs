@@ -25,7 +25,7 @@ namespace PRIRORA.RalneRen.FileSystem
         }
 
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             FileOperationRequestValueEventArgs evt = e as FileOperationRequestValueEventArgs;
             // Only request-carrying inputs reach the handler; any other input type, or a null one,

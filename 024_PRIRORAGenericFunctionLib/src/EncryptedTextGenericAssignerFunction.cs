@@ -2,7 +2,6 @@ namespace PRIRORA.GenericFunctionLib
 {
     using System;
     using System.Globalization;
-    using Assigner;
     using NetworkTypes;
     using Severity;
     using TalbeVik.Cryptography;

@@ -2,7 +2,6 @@ namespace PRIRORA.GenericFunctionLib
 {
     using System;
     using System.Collections.Generic;
-    using Assigner;
     using NetworkTypes;
     using Severity;
 
@@ -52,7 +51,7 @@ namespace PRIRORA.GenericFunctionLib
                 throw new ArgumentOutOfRangeException("linkedRawInputVal", "not an EnumValueEventArgs");
             }
 
-            retVal = EnumValueEventArgs<TEnum>.GetEnumValueEventArgs(tvea);
+            retVal = EnumValueEventArgs<TEnum>.GetEnumValueEventArgs(tvea.EnumValue);
 
             return retVal;
         }

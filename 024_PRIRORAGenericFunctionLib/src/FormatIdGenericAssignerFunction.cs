@@ -2,7 +2,6 @@ namespace PRIRORA.GenericFunctionLib
 {
     using System;
     using System.Collections.Generic;
-    using Assigner;
     using NetworkTypes;
     using Severity;
 

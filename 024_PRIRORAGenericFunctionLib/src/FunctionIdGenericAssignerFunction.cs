@@ -2,7 +2,6 @@ namespace PRIRORA.GenericFunctionLib
 {
     using System;
     using Severity;
-    using Assigner;
     using NetworkTypes;
 
     /// <summary>

@@ -204,7 +204,7 @@ namespace PRIRORA.GenericFunctionLib
 		/// Handles receiving an input from the surface
 		/// </summary>
 		/// <param name="rawVal">The AssignerArgs value that is has been received from the surface</param>
-		protected override void Input(ValueEventArgs rawVal)
+		protected internal override void Input(ValueEventArgs rawVal)
 		{
 			// Nullable so that it matches the LinkGroup methods that take an optional surface id.
 			var surfaceId = (int?)rawVal.SurfaceId;

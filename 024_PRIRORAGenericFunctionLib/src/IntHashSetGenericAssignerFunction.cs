@@ -1,7 +1,6 @@
 namespace PRIRORA.GenericFunctionLib
 {
     using System;
-    using Assigner;
     using NetworkTypes;
     using Severity;
 

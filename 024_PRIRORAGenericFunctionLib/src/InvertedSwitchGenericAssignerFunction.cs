@@ -1,6 +1,5 @@
 namespace PRIRORA.GenericFunctionLib
 {
-    using Assigner;
     using NetworkTypes;
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using PRIRORA.Severity;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
