@@ -2,7 +2,8 @@ namespace PRIRORA.NetworkTypes
 {
 	/// <summary>
 	/// Whether a function takes input. Names that mean the same state have the same value:
-	/// Validated, IsValid, ReadWrite and InputAndOutput are Valid; NotValid, OutputOnly, Unavailable
+	/// Validated, IsValid, ReadWrite, InputAndOutput, Control (input from controls) and
+	/// FromInputSocket are Valid; NotValid, OutputOnly, Unavailable
 	/// and Ignore are Invalid. NotSpecified (0) is what an uncollated prepare holds.
 	/// </summary>
 	public enum InputValidity
@@ -14,12 +15,12 @@ namespace PRIRORA.NetworkTypes
 		Internal = 4,
 		Empty = 5,
 		NoFn = 6,
-		Control = 7,
-		FromInputSocket = 8,
 		Validated = Valid,
 		IsValid = Valid,
 		ReadWrite = Valid,
 		InputAndOutput = Valid,
+		Control = Valid,
+		FromInputSocket = Valid,
 		NotValid = Invalid,
 		OutputOnly = Invalid,
 		Unavailable = Invalid,

@@ -2,7 +2,8 @@ namespace PRIRORA.NetworkTypes
 {
 	/// <summary>
 	/// Whether a function's output is to be shown. Names that mean the same state have the same
-	/// value: Validated, IsValid, AreAValid, ReadWrite, InputAndOutput, Output and Led are Valid;
+	/// value: Validated, IsValid, AreAValid, ReadWrite, InputAndOutput, Output, Led,
+	/// Receiving, Animation and FromInterpreter are Valid;
 	/// NotValid, InputOnly, Unavailable, Ignore and Invalid_Output_Disabled are Invalid.
 	/// </summary>
 	public enum OutputValidity
@@ -11,12 +12,9 @@ namespace PRIRORA.NetworkTypes
 		Valid = 1,
 		Invalid = 2,
 		OutputNotRequired = 3,
-		Receiving = 4,
 		Internal = 5,
 		Empty = 6,
 		NoFn = 7,
-		Animation = 8,
-		FromInterpreter = 9,
 		Validated = Valid,
 		IsValid = Valid,
 		AreAValid = Valid,
@@ -24,6 +22,9 @@ namespace PRIRORA.NetworkTypes
 		InputAndOutput = Valid,
 		Output = Valid,
 		Led = Valid,
+		Receiving = Valid,
+		Animation = Valid,
+		FromInterpreter = Valid,
 		NotValid = Invalid,
 		InputOnly = Invalid,
 		Unavailable = Invalid,

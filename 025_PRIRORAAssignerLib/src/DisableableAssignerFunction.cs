@@ -29,7 +29,7 @@ namespace PRIRORA.AssignerLib
         protected virtual FunctionEnableState FunctionOutputEnable => m_functionEnable;
 
         protected DisableableAssignerFunction(string name, AssignerRegularity regularity, int regular, int index,
-            DisplayAs displayAs, ValueEventArgs initialValue = null, InputValidity inputValid = InputValidity.Valid,
+            DisplayAs displayAs = DisplayAs.None, ValueEventArgs initialValue = null, InputValidity inputValid = InputValidity.Valid,
             OutputValidity outputValid = OutputValidity.Valid, DisplayUnits displayUnits = DisplayUnits.None,
             LedColourType baseColour = LedColourType.Green)
             : this(new FunctionId(name, regularity, regular, index), displayAs, initialValue, inputValid, 
