@@ -51,6 +51,9 @@ namespace PRIRORA.ControlRoomCore.Tests
             var preset = new Probe(new RealToSwitch(real.GenericAssignerFunction.Id, "AdTest.RealSwitch", new[] { "Pre" }, 7).SwitchFunction.Id);
             var enumFunction = new TestEnumFunction("AdTest.EnumForReal", new[] { ScaleType.Linear, ScaleType.Cliffs });
             var enumAsReal = new Probe(new EnumToReal<ScaleType>(enumFunction.GenericAssignerFunction.Id, "AdTest.EnumReal").RealAssignerFunction.Id);
+            var singleEntry = new TestEnumFunction("AdTest.SingleEntry", new[] { ScaleType.Cliffs });
+            var singleEntryAsReal = new Probe(new EnumToReal<ScaleType>(singleEntry.GenericAssignerFunction.Id, "AdTest.SingleEntryReal").RealAssignerFunction.Id);
+            singleEntry.SetValue(EnumValueEventArgs<ScaleType>.GetEnumValueEventArgs(ScaleType.Cliffs));
             var forwarding = new Probe(new FunctionForwardingAssignerFunction<EnumValueEventArgs<ScaleType>>(new FunctionId("AdTest.Forward", AssignerRegularity.Special, 0, 0),
                 enumFunction.GenericAssignerFunction.Id, e => e.EnumValue == ScaleType.Linear ? 0 : 1,
                 new[] { real.GenericAssignerFunction.Id, otherReal.GenericAssignerFunction.Id }).Id);
@@ -63,6 +66,7 @@ namespace PRIRORA.ControlRoomCore.Tests
             Assert.Equal((7.0, LedStatus.On, LedStatus.On), (real.Value, ledAtPreset.Item1, ledAtPreset.Item2));
             Assert.Equal(ScaleType.Cliffs, enumFunction.CurrentEnumValue.EnumValue);
             Assert.Equal("Cliffs", ((CustomStringRealValueEventArgs)enumAsReal.Shown).CustomString);
+            Assert.Equal(0, singleEntryAsReal.Real);
             Assert.Equal((7.0, 4.0, 4.0), (real.Value, otherReal.Value, forwarding.Real));
         }
     }
