@@ -1,8 +1,11 @@
 using PRIRORA.AssignerLib;
+using PRIRORA.MacVirtualMidi;
 using PRIRORA.NetworkTypes;
 using PRIRORA.RalneRen.AppInit;
 using PRIRORA.RalneRen.AppInit.Evratix;
 using PRIRORA.StatusBarLib;
+using PRIRORA.TalbeVik;
+using PRIRORA.VirtualMidi;
 
 namespace PRIRORA.ControlRoomCore
 {
@@ -20,6 +23,7 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("AddCommonCommands", AddCommonCommands));
             coreSection.AddLast(CreateInitElement("InitialiseAssigner", InitialiseAssigner));
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
+            coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
             coreSection.AddLast(CreateInitElement("StartGarbageTest", StartGarbageTest));
             coreSection.AddLast(CreateInitElement("StartThreadTest", StartThreadTest));
             TopLevelInitSection.AddLast(coreSection);
@@ -41,6 +45,23 @@ namespace PRIRORA.ControlRoomCore
             StatusBar.Instance.Initialise("Combined Status", AssignerRegularity.OnChange, 0);
             _ = new StatusBarListenerFunction();
             StatusBarMessageReporter.Instance.Init();
+        }
+
+        /// <summary>
+        /// CoreMIDI ports on macOS, the mock ports elsewhere; one per virtual MIDI port number.
+        /// </summary>
+        private void CreateVirtualMidiPorts(InitParameters parameters)
+        {
+            if (TalbeVik.ProcessUtil.SoftwarePlatform.IsMacOS())
+            {
+                VirtualMidiPortManager.Instance.SetVirtualMidiPortCreator((name, port, inhibitor) => new MacVirtualMidiPort(name, port, inhibitor));
+            }
+            else
+            {
+                VirtualMidiPortManager.Instance.SetVirtualMidiPortCreator((name, port, inhibitor) => new MockVirtualMidiPort(name, port, inhibitor));
+            }
+
+            VirtualMidiPortManager.Instance.CreateVirtualMidiPorts(new VirtualMidiPortModeInhibitor());
         }
     }
 }

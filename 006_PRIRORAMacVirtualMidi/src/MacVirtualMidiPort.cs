@@ -48,9 +48,9 @@ namespace PRIRORA.MacVirtualMidi
             MidiHandler = new SingleThreadingMidiHandler(this);
             // Sane throttling defaults.
             m_throttler = new HotThrottler(
-                maxMessagesPerThrottleWindow: 0.1,
-                throttleWindowDurationInMs: 1000,
-                routeDoveTimeout: 0.5);
+                heatUpAmount: 0.1,
+                coolDownDelayMs: 1000,
+                coolDownRate: 0.5);
 
             // The driver is created before the ID controls. If driver creation throws, no controls
             // exist whose handlers would dereference a null m_driver.

@@ -65,9 +65,9 @@ namespace PRIRORA.VirtualMidi
             MidiPortModeInhibitor = portModeInhibitor;
             int minPort = AssignerRegularityHelper.Min(AssignerRegularity.Regular3);
             int numRegulars = AssignerRegularityHelper.NumRegulars(AssignerRegularity.Regular3);
-            // Ports are numbered from minPort up to numRegulars inclusive; numbers already present
-            // are returned as they are, not rebuilt.
-            for (int port = minPort; port <= numRegulars; ++port)
+            // Ports are numbered from minPort, numRegulars of them; numbers already present are
+            // returned as they are, not rebuilt.
+            for (int port = minPort; port < minPort + numRegulars; ++port)
             {
                 // There will be a VirtualMidiPort for each of the Regular ports
                 CreateVirtualMidiPort(port, portModeInhibitor);

@@ -7,6 +7,13 @@ namespace PRIRORA.MidiUtilsLib
         None = 0,   // No MIDI is processed
         Daw = 1,    // The MIDI protocol for controling the DAW(PRIRORA devices like to call this CLI - Control Link Interface)
         Timecode = 2,// MIDI Timecode - The protocol using to sync timecode between the console and DAW
+        Open = 3,   // Open, with no protocol chosen
+        In = 4,     // Received MIDI is only shown (diagnostics)
+        // Synonyms, one value per meaning: a port that processes no MIDI, and a DAW control port.
+        Unassigned = None,
+        Closed = None,
+        Assigner = Daw,
+        DawControlProtocolConnection = Daw,
     }
 
     /// <summary>

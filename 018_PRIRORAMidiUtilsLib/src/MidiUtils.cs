@@ -13,6 +13,7 @@ namespace PRIRORA.MidiUtilsLib
       Unknown = 0,
       VersionOne = 1,
       VersionTwo = 2,
+      MidiProtocol2 = VersionTwo,
     }
 
     public const int MinimumMidiCcNumber = 0;

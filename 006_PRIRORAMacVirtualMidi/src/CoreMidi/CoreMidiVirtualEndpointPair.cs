@@ -11,6 +11,9 @@ using PRIRORA.UtilsLib;
 
 namespace PRIRORA.MacVirtualMidi.CoreMidi
 {
+    // Inside PRIRORA, a bare Utils would bind to the namespace PRIRORA.Utils.
+    using Utils = PRIRORA.CoreFoundation.Utils;
+
     /// <summary>
     /// Native int results are cast to this enum, so unlisted codes print as plain numbers.
     /// </summary>

@@ -20,7 +20,7 @@ namespace PRIRORA.MidiUtilsLib.MidiTimecode
         private static readonly SeverityTraceSource s_trace
             = new SeverityTraceSource("MtcHandler");
 
-        private static readonly HotThrottler s_traceThrottler = new HotThrottler(updateRateInSeconds: 0.05, holdOffTimeInMilliseconds: 1000, holdOffRateInSeconds: 0.5);
+        private static readonly HotThrottler s_traceThrottler = new HotThrottler(heatUpAmount: 0.05, coolDownDelayMs: 1000, coolDownRate: 0.5);
 
         private readonly TimecodeFrameBuilder m_frameBuilder;
         private int? m_lastLocateReceivedTickCount;
@@ -35,7 +35,7 @@ namespace PRIRORA.MidiUtilsLib.MidiTimecode
             m_frameBuilder = new TimecodeFrameBuilder();
             m_frameBuilder.TimecodeMessageReceived += FrameBuilderTimecodeMessageReceivedHandler;
 
-            m_ignoreQuarterFrameTraceThrottler = new HotThrottler(updateRateInSeconds: 0.1, holdOffTimeInMilliseconds: 1100, holdOffRateInSeconds: 0.2);
+            m_ignoreQuarterFrameTraceThrottler = new HotThrottler(heatUpAmount: 0.1, coolDownDelayMs: 1100, coolDownRate: 0.2);
         }
 
         #region MIDI events

@@ -322,7 +322,7 @@ namespace PRIRORA.MidiUtilsLib.MidiTimecode
 
             if (latestMessage == QuarterFrameMessages.FrameNumberLsb)
             {
-                m_currentDirection = m_lastReceivedMessage == QuarterFrameMessages.FrameNumberLsb ?
+                m_currentDirection = m_lastReceivedMessage == QuarterFrameMessages.RateAndHourMsb ?
                     TimecodeDirection.Forward : TimecodeDirection.Backward;
                 return;
             }
