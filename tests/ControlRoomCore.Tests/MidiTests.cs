@@ -5,6 +5,7 @@ using System.Linq;
 using PRIRORA.MidiUtilsLib;
 using PRIRORA.MidiUtilsLib.MidiTimecode;
 using PRIRORA.MidiUtilsLib.MidiV2;
+using PRIRORA.NetworkTypes.TimecodeLib;
 using PRIRORA.VirtualMidi;
 using Xunit;
 
@@ -91,6 +92,20 @@ namespace PRIRORA.ControlRoomCore.Tests
             Assert.Equal(new[] { "01:02:03:04 25", "01:02:03:05 25", "10:20:30;15 30 DF", "01:02:03:04 25", "01:02:03:03 25", "01:00:00:00 30" },
                 frames.Select(f => $"{f.Timecode} {f.FrameRate}"));
             Assert.Equal(new[] { false, false, false, false, false, true }, frames.Select(f => f.IsPositionalLocate));
+        }
+
+        [Fact]
+        public void NudgedTimecodeWrapsAndSkipsDroppedFrames()
+        {
+            var timecode = new Timecode(new CFrameRate(30, true), 23, 59, 59, 29);
+            timecode.ForwardOneFrame();
+            var wrapped = timecode.ToString();
+            timecode = new Timecode(new CFrameRate(30, true), 0, 0, 59, 29);
+            timecode.ForwardOneFrame();
+            var dropped = timecode.ToString();
+            timecode.BackOneFrame();
+
+            Assert.Equal(new[] { "00:00:00;00", "00:01:00;02", "00:00:59;29" }, new[] { wrapped, dropped, timecode.ToString() });
         }
 
         [Fact]
