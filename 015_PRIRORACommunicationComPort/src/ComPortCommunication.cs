@@ -1,4 +1,5 @@
 using PRIRORA.Communication.ComPort;
+using PRIRORA.Communication.Ftdi;
 using RJCP.IO.Ports;
 using PRIRORA.Severity; 
 using PRIRORA.ValdaRio; 
@@ -31,6 +32,7 @@ namespace PRIRORA.Communication.ComPort
             {
                 Handshake = Handshake.Rts
             };
+            m_comPortStream.DataReceived += (sender, args) => m_dataAvailable.Set();
 
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Information, 0, $" {comPort} created serial port stream. rx buffer is {m_comPortStream.ReadBufferSize}, tx buffer is {m_comPortStream.WriteBufferSize}");
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Information, 0, $" read Timeout {m_comPortStream.ReadTimeout}, write timeout {m_comPortStream.WriteTimeout}");
@@ -105,15 +107,16 @@ namespace PRIRORA.Communication.ComPort
             return true;
         }
 
-        public override bool SendBuffer(byte[] buffer, uint numBytes, ref uint numBytesSent)
+        public override bool SendBuffer(byte[] buffer, uint numBytes, out uint numBytesSent)
         {
+            numBytesSent = 0;
             PriroraAssert.Assert(m_comPortStream != null, "SerialPortStream device was invalid.");
 
             try
             {
                 PriroraAssert.Assert(m_comPortStream.CanWrite, "Serial port stream is unable to write.");
                 // numBytes is cast to int. If it exceeds the buffer length, Write throws, the
-                // catch returns false and numBytesSent is left unchanged.
+                // catch returns false and numBytesSent stays 0.
                 m_comPortStream.Write(buffer, 0, (int)numBytes);
                 m_comPortStream.Flush();
 
@@ -134,11 +137,12 @@ namespace PRIRORA.Communication.ComPort
             return $"{preamble} Com Device {m_comPortStream.PortName} has rx: {m_comPortStream.BytesToRead}, tx:{m_comPortStream.BytesToWrite}";
         }
 
-        public override void ClearIOQueue()
+        public override bool ClearIOQueue()
         {
             PriroraAssert.Assert(m_comPortStream != null, "SerialPortStream device was invalid.");
             // Discards only the outgoing queue. Purge discards both directions.
             m_comPortStream.DiscardOutBuffer();
+            return true;
         }
 
         private void SerialPort_ErrorReceived(object sender, SerialErrorReceivedEventArgs e)
@@ -148,8 +152,10 @@ namespace PRIRORA.Communication.ComPort
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Information, 0, $"Com Device {m_comPortStream.PortName}:Serial Port error : {e}");
         }
 
-        public override bool ReadByteArray(byte[] readBuffer, uint numBytesToRead, ref uint numBytesRead)
+        public override bool ReadByteArray(out byte[] readBuffer, uint numBytesToRead, out uint numBytesRead)
         {
+            readBuffer = new byte[numBytesToRead];
+            numBytesRead = 0;
             // Polls for data before reading. The wait runs on tries 1 to 9 and returns at 10, so
             // the longest wait is 9 x 100 ms = 900 ms.
             var tries = 0;
@@ -159,7 +165,7 @@ namespace PRIRORA.Communication.ComPort
                 if (tries == 10)
                 {
                     s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "Device " + Identifier + ": Timed out waiting for data");
-                    // On timeout nothing is read and numBytesRead keeps the caller's value.
+                    // On timeout nothing is read and numBytesRead stays 0.
                     return false;
                 }
                 m_dataAvailable.WaitOne(100);
@@ -178,8 +184,7 @@ namespace PRIRORA.Communication.ComPort
                     s_trace.TraceEvent(System.Diagnostics.TraceEventType.Warning, 0, $"Device {Identifier}: Didn't read required number of bytes. Read {numBytesRead}, requested {numBytesToRead}");
                 }
                 // Always copies numBytesToRead bytes. After a short read the tail comes from the
-                // zeroed temporary array. If readBuffer is smaller than numBytesToRead, the copy
-                // throws and the catch below returns false.
+                // zeroed temporary array.
                 Array.Copy(mangled, 0, readBuffer, 0, numBytesToRead);
                 return true;
             }
@@ -227,13 +232,13 @@ namespace PRIRORA.Communication.ComPort
             // An unknown value returns false and leaves the current stop bits in effect.
             switch (stopBits)
             {
-                case PriroraDeviceCommunication.StopBits.None:
+                case PriroraDeviceCommunication.StopBits.One:
                     m_comPortStream.StopBits = RJCP.IO.Ports.StopBits.One;
                     break;
-                case PriroraDeviceCommunication.StopBits.StopBit1:
+                case PriroraDeviceCommunication.StopBits.OneHalf:
                     m_comPortStream.StopBits = RJCP.IO.Ports.StopBits.One5;
                     break;
-                case PriroraDeviceCommunication.StopBits.StopBit2:
+                case PriroraDeviceCommunication.StopBits.Two:
                     m_comPortStream.StopBits = RJCP.IO.Ports.StopBits.Two;
                     break;
                 default:
@@ -252,16 +257,16 @@ namespace PRIRORA.Communication.ComPort
             // unchanged.
             switch (wordLength)
             {
-                case PriroraDeviceCommunication.WordLength.Bits5:
+                case PriroraDeviceCommunication.WordLength.Five:
                     m_comPortStream.DataBits = 5;
                     break;
-                case PriroraDeviceCommunication.WordLength.Bits6:
+                case PriroraDeviceCommunication.WordLength.Six:
                     m_comPortStream.DataBits = 6;
                     break;
-                case PriroraDeviceCommunication.WordLength.Bits7:
+                case PriroraDeviceCommunication.WordLength.Seven:
                     m_comPortStream.DataBits = 7;
                     break;
-                case PriroraDeviceCommunication.WordLength.Bits8:
+                case PriroraDeviceCommunication.WordLength.Eight:
                     m_comPortStream.DataBits = 8;
                     break;
                 default:
@@ -295,16 +300,16 @@ namespace PRIRORA.Communication.ComPort
             // from the constructor.
             switch (flowControl)
             {
-                case PriroraDeviceCommunication.FlowControlType.DISABLED:
+                case PriroraDeviceCommunication.FlowControlType.None:
                     m_comPortStream.Handshake = Handshake.None;
                     break;
-                case PriroraDeviceCommunication.FlowControlType.RTS_CTS:
+                case PriroraDeviceCommunication.FlowControlType.RtsCts:
                     m_comPortStream.Handshake = Handshake.Rts;
                     break;
-                case PriroraDeviceCommunication.FlowControlType.XON_XOFF:
+                case PriroraDeviceCommunication.FlowControlType.XonXoff:
                     m_comPortStream.Handshake = Handshake.XOn;
                     break;
-                case PriroraDeviceCommunication.FlowControlType.DTR_DSR:
+                case PriroraDeviceCommunication.FlowControlType.DtrDsr:
                     m_comPortStream.Handshake = Handshake.Dtr;
                     break;
                 default:
@@ -357,12 +362,17 @@ namespace PRIRORA.Communication.ComPort
             return true;
         }
 
-        public override bool RegisterReceivedEvent(AutoResetEvent receivedDataEvent)
+        public override IReceivedDataEvent CreateDataReceivedEvent(bool initialState)
+        {
+            return ReceivedDataEventFactory.BuildReceivedDataEvent(initialState);
+        }
+
+        public override bool RegisterReceivedEvent(IReceivedDataEvent receivedDataEvent)
         {
             PriroraAssert.Assert(m_comPortStream != null, "SerialPortStream device was invalid.");
             // Each call adds one more handler. Neither CloseDevice nor Dispose removes it, so the
             // event stays signaled on data for the stream's lifetime.
-            m_comPortStream.DataReceived += (sender, args) => { receivedDataEvent.Set(); };
+            m_comPortStream.DataReceived += (sender, args) => { receivedDataEvent.SetEvent(); };
             return true;
         }
 

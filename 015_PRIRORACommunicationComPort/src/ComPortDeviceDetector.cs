@@ -86,5 +86,17 @@ namespace PRIRORA.Communication.ComPort
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Information, 0, $"Found {devices.Count} {DetectionType} devices");
             return true;
         }
+
+        public void WriteDiagnosticsDataToCommandLine()
+        {
+            Console.WriteLine($"Known com ports: {string.Join(", ", m_detectedDevices.Keys)}");
+        }
+
+        /// <summary>
+        /// The detector keeps no diagnostics counts, so there is nothing to reset.
+        /// </summary>
+        public void ResetDiagnosticsData()
+        {
+        }
     }
 }

@@ -53,7 +53,10 @@ namespace PRIRORA.SerialFramework
 
         public byte[] HeaderBuffer => m_headerBuffer;
         public byte[] PayloadBuffer => m_payloadBuffer;
-        public byte StartCode => m_headerBuffer[0];
+        /// <summary>
+        /// The first header byte, for protocols whose header holds the start code.
+        /// </summary>
+        public virtual byte StartCode => m_headerBuffer[0];
         /// <summary>
         /// Reads the live header buffer, so the value changes when a new header is read in.
         /// </summary>

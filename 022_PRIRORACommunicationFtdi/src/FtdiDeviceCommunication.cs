@@ -16,6 +16,8 @@ namespace PRIRORA.Communication.Ftdi
 
 	using UtilsLib;
 
+	using ProcessUtil = PRIRORA.TalbeVik.ProcessUtil;
+
 	#region type: fdti device communication
 
 	/// <summary>
@@ -574,19 +576,19 @@ namespace PRIRORA.Communication.Ftdi
 
 			switch (deviceLineControl.Parity)
 			{
-				case Parity.Parity_None:
+				case Parity.None:
 					ftdiLineControl.Parity = FtdiDriver.FT_PARITY.FT_PARITY_NONE;
 					break;
-				case Parity.Parity_Odd:
+				case Parity.Odd:
 					ftdiLineControl.Parity = FtdiDriver.FT_PARITY.FT_PARITY_ODD;
 					break;
-				case Parity.Parity_Even:
+				case Parity.Even:
 					ftdiLineControl.Parity = FtdiDriver.FT_PARITY.FT_PARITY_EVEN;
 					break;
-				case Parity.Parity_Mark:
+				case Parity.Mark:
 					ftdiLineControl.Parity = FtdiDriver.FT_PARITY.FT_PARITY_MARK;
 					break;
-				case Parity.Parity_Space:
+				case Parity.Space:
 					ftdiLineControl.Parity = FtdiDriver.FT_PARITY.FT_PARITY_SPACE;
 					break;
 				default:
@@ -595,12 +597,12 @@ namespace PRIRORA.Communication.Ftdi
 
 			switch (deviceLineControl.StopBits)
 			{
-				case StopBits.StopBits_1:
+				case StopBits.One:
 					ftdiLineControl.StopBits = FtdiDriver.FT_STOP_BITS.FT_STOP_BITS_1;
 					break;
-				case StopBits.StopBits_1_5:
+				case StopBits.OneHalf:
 					throw new NotSupportedException("Ftdi Device doesn't support one half stop bits");
-				case StopBits.StopBits_2:
+				case StopBits.Two:
 					ftdiLineControl.StopBits = FtdiDriver.FT_STOP_BITS.FT_STOP_BITS_2;
 					break;
 				default:
@@ -609,14 +611,14 @@ namespace PRIRORA.Communication.Ftdi
 
 			switch (deviceLineControl.WordLength)
 			{
-				case WordLength.WordLength5:
+				case WordLength.Five:
 					throw new NotSupportedException($"Ftdi Device doesn't support word length of five");
-				case WordLength.WordLength6:
+				case WordLength.Six:
 					throw new NotSupportedException("Ftdi Device doesn't support word length of six");
-				case WordLength.WordLength7:
+				case WordLength.Seven:
 					ftdiLineControl.WordLength = FtdiDriver.FT_DATA_BITS.FT_BITS_7;
 					break;
-				case WordLength.WordLength8:
+				case WordLength.Eight:
 					ftdiLineControl.WordLength = FtdiDriver.FT_DATA_BITS.FT_BITS_8;
 					break;
 				default:
@@ -652,7 +654,7 @@ namespace PRIRORA.Communication.Ftdi
 					case FlowControlType.DtrDsr:
 						ftdiFlowControl.FlowControl = FtdiDriver.FT_FLOW_CONTROL.FT_FLOW_DTR_DSR;
 						break;
-					case FlowControlType.XOnXOff:
+					case FlowControlType.XonXoff:
 						ftdiFlowControl.FlowControl = FtdiDriver.FT_FLOW_CONTROL.FT_FLOW_XON_XOFF;
 						break;
 					default:
@@ -1132,9 +1134,9 @@ namespace PRIRORA.Communication.Ftdi
 				{
 					if (deviceComm.Identifier.Equals(devSerial, StringComparison.OrdinalIgnoreCase))
 					{
-						// The handle is not cleared here, unlike in CloseDevice, so IsOpen still
-						// reports true after this command.
+						// The handle is cleared even when Close fails, as in CloseDevice.
 						FtdiDriver.FT_STATUS ftdiStatus = FtdiDriver.Close(deviceComm.m_deviceNode.DeviceHandle);
+						deviceComm.m_deviceNode.DeviceHandle = IntPtr.Zero;
 						if (ftdiStatus != FtdiDriver.FT_STATUS.FT_OK)
 						{
 							Console.WriteLine($"Unable to close device. Error code {ftdiStatus}");

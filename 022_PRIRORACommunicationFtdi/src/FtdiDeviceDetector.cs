@@ -9,6 +9,7 @@ using PRIRORA.Severity;
 using PRIRORA.ValdaRio;
 using PRIRORA.TalbeVik;
 using PRIRORA.UtilsLib;
+using ProcessUtil = PRIRORA.TalbeVik.ProcessUtil;
 
 namespace PRIRORA.Communication.Ftdi
 {

@@ -10,6 +10,8 @@ using PRIRORA.Severity;
 using PRIRORA.ValdaRio;
 using PRIRORA.TalbeVik;
 using PRIRORA.UtilsLib;
+using NativeInterop = PRIRORA.UtilsLib.NativeInterop;
+using ProcessUtil = PRIRORA.TalbeVik.ProcessUtil;
 
 namespace PRIRORA.Communication.Ftdi
 {

@@ -50,7 +50,7 @@ namespace PRIRORA.Communication.Ftdi
             internal static extern bool NativeEventSignal(SafeHandle eventHandle);
             
             [DllImport(LibraryFileName, CallingConvention = CallingConvention.Cdecl)]
-            internal static extern bool NativeDestroyFtdiEventHandle(SafeHandle eventHandle);
+            internal static extern bool NativeDestroyFtdiEventHandle(nint eventHandle);
 
             [DllImport(LibraryFileName, CallingConvention = CallingConvention.Cdecl)]
             internal static extern float NativeGetCurrentVersion();
@@ -117,9 +117,10 @@ namespace PRIRORA.Communication.Ftdi
 
         /// <summary>
         /// Called from FtdiUnixSafeEventHandle.ReleaseHandle, so it must not throw; any exception
-        /// becomes a traced false.
+        /// becomes a traced false. It takes the raw handle, since a SafeHandle being released can
+        /// no longer be passed to native code.
         /// </summary>
-        public static bool DestroyFtdiEventHandle(SafeHandle eventHandle)
+        public static bool DestroyFtdiEventHandle(IntPtr eventHandle)
         {
             try
             {

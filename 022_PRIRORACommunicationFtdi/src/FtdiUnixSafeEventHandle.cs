@@ -16,7 +16,7 @@ namespace PRIRORA.Communication.Ftdi
 
         protected override bool ReleaseHandle()
         {
-            return FtdiDriverUnixHelper.DestroyFtdiEventHandle(this);
+            return FtdiDriverUnixHelper.DestroyFtdiEventHandle(handle);
         }
     }
 }

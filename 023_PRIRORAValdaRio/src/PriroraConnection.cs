@@ -30,7 +30,7 @@ namespace PRIRORA.ValdaRio
         /// again for the same device reuses the same received-data event instead of making another.
         /// </summary>
         private static readonly Dictionary<string, IReceivedDataEvent> s_dataEventsBySerial = new Dictionary<string, IReceivedDataEvent>();
-        private readonly ILogsCommunications m_communicationLogger;
+        private ILogsCommunications m_communicationLogger;
 
         private PriroraDeviceCommunication.FlowControl m_defaultDeviceFlowControl;
         private uint? m_defaultBaudRate;
@@ -102,8 +102,8 @@ namespace PRIRORA.ValdaRio
             m_receivedDataEvent.Reset();
             // Created stopped; SetLogBytesPerInterval starts it.
             m_bytePerIntervalLogFunction = new System.Threading.Timer(LogBytesPerIntervalCallback, null, System.Threading.Timeout.InfiniteTimeSpan, System.Threading.Timeout.InfiniteTimeSpan);
-            // The logger field is never assigned here, so this call only runs if it is given a
-            // value.
+            // The logger is only assigned in Open, so this call only runs if it is given a value
+            // earlier.
             m_communicationLogger?.InitialiseCommsLogger();
         }
 
@@ -188,6 +188,13 @@ namespace PRIRORA.ValdaRio
             {
                 lock (m_writeLock)
                 {
+                    // Verbose tracing of connections also logs the raw traffic of each opening to
+                    // a file of its own.
+                    if (s_trace.Switch.ShouldTrace(TraceEventType.Verbose))
+                    {
+                        m_communicationLogger = new PriroraConnectionFileLogger();
+                        m_communicationLogger.InitialiseCommsLogger();
+                    }
                     if (!DeviceCommunication.OpenDevice())
                     {
                         s_trace.TraceEvent(TraceEventType.Error, 0, $"Failed to open device {DeviceCommunication.Identifier}.");
@@ -356,9 +363,7 @@ namespace PRIRORA.ValdaRio
                         s_trace.TraceEvent(TraceEventType.Information, 0, $"Device {DeviceCommunication.Identifier} attempt {attemptCount} took {timeElapsed}ms to send {numBytesSentActual} of {numBytesToSend} bytes.");
                     }
 
-                    // Logs from the start of the caller's array rather than the current chunk, so
-                    // after a partial send the logged bytes are not the ones just sent.
-                    m_communicationLogger?.LogTransmittedBytes(byteArrayToSend, numBytesSentActual);
+                    m_communicationLogger?.LogTransmittedBytes(chunk, numBytesSentActual);
                     // NOTE: WE ONLY RETRY UP TO 10 TIMES
                 } while (numBytesSent < numBytesToSend && attemptCount <= 10);
 

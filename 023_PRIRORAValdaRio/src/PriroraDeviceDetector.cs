@@ -24,7 +24,7 @@ namespace PRIRORA.ValdaRio
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource(nameof(PriroraDeviceDetector), SourceLevels.Information);
         #endregion
         #region bool s_resetSearchCount
-        private static bool s_resetSearchCount;
+        private static bool s_resetSearchCount = true;
         #endregion
 
         #region AutoResetEvent s_searchWait
@@ -360,9 +360,9 @@ namespace PRIRORA.ValdaRio
                 // next wait.
                 int searchPeriod2Ms = s_detectionIntervalMs;        // Then back off to s_detectionIntervalMs
 
-                // searchCount is incremented before the first wait. With the 30000 ms default,
+                // The first pass starts at once with searchCount 0. With the 30000 ms default,
                 // passes 1 to 4 wait 5000 ms each and later passes wait the full interval, so
-                // detections run at about 5, 10, 15, 20 and then 50 seconds after start.
+                // detections run at about 0, 5, 10, 15, 20 and then 50 seconds after start.
                 int sleepDurationMs;
                 if (searchCount == 0)
                 {

@@ -68,7 +68,7 @@ namespace PRIRORA.ValdaRio
                 }
 
                 // For example, a header giving a payload of 4 bytes means 5 bytes are read here.
-                uint payloadLength = rxMessage.PayloadLength + 1; // +1 for the checksum byte.
+                uint payloadLength = rxMessage.PayloadLength + 1u; // +1 for the checksum byte.
                 if (!ReadWhenReady(rxMessage.PayloadBuffer, payloadLength, out readTimedOut, timeOutMilliseconds))
                 {
                     RxMessage.Return(rxMessage);

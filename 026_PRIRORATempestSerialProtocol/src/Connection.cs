@@ -54,7 +54,7 @@ namespace PRIRORA.TempestSerialProtocol
 
                 // Now read the data, which needs to be one more than the length
                 // as there's also a crc and that does not add to the payload length
-                if (!ReadWhenReady(message.PayloadBuffer, message.PayloadLength + 1, 0))
+                if (!ReadWhenReady(message.PayloadBuffer, message.PayloadLength + 1u, 0))
                 {
                     RxMessage.Return(message);
                     message = null;

@@ -21,6 +21,12 @@ namespace PRIRORA.TempestSerialProtocol
 
         public RxMessage() : base(MsgHeaderLength, PayloadLen, CommandCodeIndex, PayloadLengthIndex) { }
 
+        /// <summary>
+        /// The start byte is swallowed before the header is read, so the header holds only code
+        /// and length.
+        /// </summary>
+        public override byte StartCode => TxMessage.StartCode;
+
         public static new RxMessage Allocate()
         {
             Interlocked.Increment(ref s_allocationCount);

@@ -13,14 +13,15 @@
  *   SSLD2XX_CODES    message codes, if not the defaults below: "name=hex" joined by ','.
  *
  * The device reads frames FF code len payload crc (crc: the byte sum of code, len and payload)
- * and answers the requests below with a frame carrying the same code; it ignores the rest.
+ * and answers the requests below with a frame carrying the same code; it ignores the rest. The
+ * default codes are TempestMessageCodes' (026_PRIRORATempestSerialProtocol).
  *   istile=01   one byte: 1 when the device has a tile type id, else 0
  *   tileid=02   ushort (little-endian): the tile type id
  *   init=03     int: the init flags
- *   fw=04       uint: the main firmware version (100)
- *   hw=05       ushort: the hardware version (1); only to an empty request
+ *   fw=4b       uint: the main firmware version (100)
+ *   hw=4e       ushort: the hardware version (1); only to an empty request
  *   serial=06   the serial, zero-terminated
- *   ack=07      the request's own payload (the id of the command it acknowledges)
+ *   ack=63      the request's own payload (the id of the command it acknowledges)
  * Calling convention: plain C (the Windows library's stdcall is cdecl on x64/arm64 Linux).
  */
 #include <pthread.h>
@@ -78,10 +79,11 @@ static DWORD s_infoCount;
 
 enum { C_ISTILE, C_TILEID, C_INIT, C_FW, C_HW, C_SERIAL, C_ACK, C_COUNT };
 static const char *s_codeNames[C_COUNT] = { "istile", "tileid", "init", "fw", "hw", "serial", "ack" };
+static const int s_defaultCodes[C_COUNT] = { 0x01, 0x02, 0x03, 0x4B, 0x4E, 0x06, 0x63 };
 
 static int code_of(int which)
 {
-    int code = which + 1;
+    int code = s_defaultCodes[which];
     size_t n = strlen(s_codeNames[which]);
     for (const char *p = getenv("SSLD2XX_CODES"); p != NULL; p = strchr(p, ','), p = p ? p + 1 : NULL)
         if (strncmp(p, s_codeNames[which], n) == 0 && p[n] == '=')
