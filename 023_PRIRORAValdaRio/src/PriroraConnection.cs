@@ -102,8 +102,7 @@ namespace PRIRORA.ValdaRio
             m_receivedDataEvent.Reset();
             // Created stopped; SetLogBytesPerInterval starts it.
             m_bytePerIntervalLogFunction = new System.Threading.Timer(LogBytesPerIntervalCallback, null, System.Threading.Timeout.InfiniteTimeSpan, System.Threading.Timeout.InfiniteTimeSpan);
-            // The logger is only assigned in Open, so this call only runs if it is given a value
-            // earlier.
+            // The logger is made in Open, so none exists yet here.
             m_communicationLogger?.InitialiseCommsLogger();
         }
 
@@ -189,12 +188,9 @@ namespace PRIRORA.ValdaRio
                 lock (m_writeLock)
                 {
                     // Verbose tracing of connections also logs the raw traffic of each opening to
-                    // a file of its own.
-                    if (s_trace.Switch.ShouldTrace(TraceEventType.Verbose))
-                    {
-                        m_communicationLogger = new PriroraConnectionFileLogger();
-                        m_communicationLogger.InitialiseCommsLogger();
-                    }
+                    // a file of its own (a logger's thread starts only once).
+                    m_communicationLogger = s_trace.Switch.ShouldTrace(TraceEventType.Verbose) ? new PriroraConnectionFileLogger() : null;
+                    m_communicationLogger?.InitialiseCommsLogger();
                     if (!DeviceCommunication.OpenDevice())
                     {
                         s_trace.TraceEvent(TraceEventType.Error, 0, $"Failed to open device {DeviceCommunication.Identifier}.");
