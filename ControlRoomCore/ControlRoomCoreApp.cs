@@ -1,10 +1,15 @@
+using System.Runtime.CompilerServices;
 using PRIRORA.AssignerLib;
+using PRIRORA.Communication.ComPort;
+using PRIRORA.Communication.Ftdi;
 using PRIRORA.MacVirtualMidi;
 using PRIRORA.NetworkTypes;
-using PRIRORA.RalneRen.AppInit;
 using PRIRORA.RalneRen.AppInit.Evratix;
+using PRIRORA.RalneRen.AppInit;
 using PRIRORA.StatusBarLib;
 using PRIRORA.TalbeVik;
+using PRIRORA.TempestSerialProtocol;
+using PRIRORA.ValdaRio;
 using PRIRORA.VirtualMidi;
 
 namespace PRIRORA.ControlRoomCore
@@ -24,6 +29,7 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("InitialiseAssigner", InitialiseAssigner));
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
             coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
+            coreSection.AddLast(CreateInitElement("StartDeviceDetection", StartDeviceDetection));
             coreSection.AddLast(CreateInitElement("StartGarbageTest", StartGarbageTest));
             coreSection.AddLast(CreateInitElement("StartThreadTest", StartThreadTest));
             TopLevelInitSection.AddLast(coreSection);
@@ -62,6 +68,20 @@ namespace PRIRORA.ControlRoomCore
             }
 
             VirtualMidiPortManager.Instance.CreateVirtualMidiPorts(new VirtualMidiPortModeInhibitor());
+        }
+
+        /// <summary>
+        /// Detected devices reach the PriroraDeviceDetector.RegisterForDeviceInfo callbacks. The
+        /// FTDI device and TxMessage levels are added by their classes' static constructors, run
+        /// here so the commands exist before the first device or message.
+        /// </summary>
+        private void StartDeviceDetection(InitParameters parameters)
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(FtdiDeviceCommunication).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(TxMessage).TypeHandle);
+            PriroraDeviceDetector.RegisterDeviceDetector(new FtdiDeviceDetector());
+            PriroraDeviceDetector.RegisterDeviceDetector(new ComPortDeviceDetector());
+            PriroraDeviceDetector.StartDetection();
         }
     }
 }
