@@ -88,7 +88,7 @@ namespace PRIRORA.ValdaRio
         private void LogToFileThread()
         {
             ThreadManager.Add((string)null);
-            var path = Path.Combine(Environment.CurrentDirectory, m_logFilename);
+            var path = Path.Combine(TalbeVik.SystemFilePaths.CurrentLogFileDir, m_logFilename);
             s_trace.TraceEvent(TraceEventType.Information, 0, $"Logging to {path}");
             using (var sw = new StreamWriter(path))
             {
