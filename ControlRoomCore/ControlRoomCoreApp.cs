@@ -1,5 +1,6 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
+using PRIRORA.PropertyNotification;
 using PRIRORA.RalneRen.AppInit;
 using PRIRORA.RalneRen.AppInit.Evratix;
 using PRIRORA.StatusBarLib;
@@ -20,6 +21,7 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("AddCommonCommands", AddCommonCommands));
             coreSection.AddLast(CreateInitElement("InitialiseAssigner", InitialiseAssigner));
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
+            coreSection.AddLast(CreateInitElement("CreateProtoBufManager", CreateProtoBufManager));
             coreSection.AddLast(CreateInitElement("StartGarbageTest", StartGarbageTest));
             coreSection.AddLast(CreateInitElement("StartThreadTest", StartThreadTest));
             TopLevelInitSection.AddLast(coreSection);
@@ -41,6 +43,11 @@ namespace PRIRORA.ControlRoomCore
             StatusBar.Instance.Initialise("Combined Status", AssignerRegularity.OnChange, 0);
             _ = new StatusBarListenerFunction();
             StatusBarMessageReporter.Instance.Init();
+        }
+
+        private void CreateProtoBufManager(InitParameters parameters)
+        {
+            _ = new ProtoBufManager();
         }
     }
 }

@@ -101,7 +101,7 @@ namespace PRIRORA.PropertyNotification
         /// The schema is written beside the log files, so the log directory must exist and be
         /// writable when the export runs.
         /// </summary>
-        private static string s_filename = TalbeVik.SystemFilePaths.BaseLogFileDir + "\\AssignerArgsTypes.proto";
+        private static string s_filename = System.IO.Path.Combine(TalbeVik.SystemFilePaths.BaseLogFileDir, "AssignerArgsTypes.proto");
 
         /// <summary>
         /// Passed to the base exporter, which applies these replacers to the generated schema text.
@@ -290,7 +290,7 @@ namespace PRIRORA.PropertyNotification
         /// </summary>
         protected override string GetProto()
         {
-            return Serializer.GetProto<PluginProtoBufExporter>();
+            return Serializer.GetProto<PluginProtoBufExporter>(ProtoBuf.Meta.ProtoSyntax.Proto2);
         }
     }
 }

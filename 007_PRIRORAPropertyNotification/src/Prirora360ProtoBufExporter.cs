@@ -21,7 +21,7 @@ namespace PRIRORA.PropertyNotification
         /// <summary>
         /// The output is fixed to PropertyTypes.proto inside the base log directory.
         /// </summary>
-        private static string s_filename = SystemFilePaths.BaseLogFileDir + "\\PropertyTypes.proto";
+        private static string s_filename = System.IO.Path.Combine(SystemFilePaths.BaseLogFileDir, "PropertyTypes.proto");
         private const string CyrefenPackageDeclaration = "package PRIRORA.CyrefenProperties;";
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace PRIRORA.PropertyNotification
         /// </summary>
         protected override string GetProto()
         {
-            return Serializer.GetProto<Prirora360ProtoBufExporter>();
+            return Serializer.GetProto<Prirora360ProtoBufExporter>(ProtoBuf.Meta.ProtoSyntax.Proto2);
         }
 
         /// <summary>

@@ -68,9 +68,8 @@ namespace PRIRORA.PropertyNotification
         public string GenerateProtoString()
         {
             string propertyTypeProto = GetProto();
-            // This only matches when the declaration is followed by exactly one blank line in CRLF
-            // form; any other layout leaves the header in place.
-            propertyTypeProto = propertyTypeProto.Replace(SyntaxDeclaration + "\r\n\r\n", "");
+            // The declaration is followed by one blank line, with the platform's line ends.
+            propertyTypeProto = propertyTypeProto.Replace(SyntaxDeclaration + "\r\n\r\n", "").Replace(SyntaxDeclaration + "\n\n", "");
             // Perform any additional replacements:
             if (m_customStringReplacers != null)
             {

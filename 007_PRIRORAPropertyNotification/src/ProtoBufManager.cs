@@ -15,7 +15,7 @@ namespace PRIRORA.PropertyNotification
         {
             // Reuses the "ProtoBufManager" command level if it already exists, so building a
             // second manager does not create a duplicate level.
-            Interp proto = Singleton<Interp>.Instance.FindOrAddLevel( "ProtoBufManager", "Access to ProtoBuf Manager commands." );
+            CmdLevel proto = Singleton<Interp>.Instance.FindOrAddLevel( "ProtoBufManager", "Access to ProtoBuf Manager commands." );
 
             proto.AddCmd(
                 new Cmd(

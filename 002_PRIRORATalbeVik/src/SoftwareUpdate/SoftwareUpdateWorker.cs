@@ -59,7 +59,7 @@ namespace PRIRORA.TalbeVik.SoftwareUpdate
 				if (!m_disposed)
 				{
 					m_downloadWatchdogTimer.Change(MaxDataWaitTimeMs, Timeout.Infinite);
-					m_webClient.DownloadStringAsync(uri);
+					m_webClient.DownloadStringAsync(SoftwareUpdateDownloader.ToUpdateHost(uri));
 				}
 			}
 		}
@@ -72,7 +72,7 @@ namespace PRIRORA.TalbeVik.SoftwareUpdate
 				if (!m_disposed)
 				{
 					m_downloadWatchdogTimer.Change(MaxDataWaitTimeMs, Timeout.Infinite);
-					m_webClient.DownloadDataAsync(uri);
+					m_webClient.DownloadDataAsync(SoftwareUpdateDownloader.ToUpdateHost(uri));
 				}
 			}
 		}
