@@ -4,6 +4,7 @@ using PRIRORA.Communication.ComPort;
 using PRIRORA.Communication.Ftdi;
 using PRIRORA.MacVirtualMidi;
 using PRIRORA.NetworkTypes;
+using PRIRORA.PropertyNotification;
 using PRIRORA.RalneRen.AppInit.Evratix;
 using PRIRORA.RalneRen.AppInit;
 using PRIRORA.StatusBarLib;
@@ -30,6 +31,7 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
             coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
             coreSection.AddLast(CreateInitElement("StartDeviceDetection", StartDeviceDetection));
+            coreSection.AddLast(CreateInitElement("CreateProtoBufManager", CreateProtoBufManager));
             coreSection.AddLast(CreateInitElement("StartGarbageTest", StartGarbageTest));
             coreSection.AddLast(CreateInitElement("StartThreadTest", StartThreadTest));
             TopLevelInitSection.AddLast(coreSection);
@@ -82,6 +84,11 @@ namespace PRIRORA.ControlRoomCore
             PriroraDeviceDetector.RegisterDeviceDetector(new FtdiDeviceDetector());
             PriroraDeviceDetector.RegisterDeviceDetector(new ComPortDeviceDetector());
             PriroraDeviceDetector.StartDetection();
+        }
+
+        private void CreateProtoBufManager(InitParameters parameters)
+        {
+            _ = new ProtoBufManager();
         }
     }
 }
