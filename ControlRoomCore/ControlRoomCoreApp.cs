@@ -1,14 +1,21 @@
 using System.IO;
 using System.Runtime.CompilerServices;
 using PRIRORA.AssignerLib;
+using PRIRORA.Communication.ComPort;
+using PRIRORA.Communication.Ftdi;
 using PRIRORA.GenericFunctionLib;
+using PRIRORA.MacVirtualMidi;
 using PRIRORA.NetworkTypes;
-using PRIRORA.RalneRen.AppInit;
+using PRIRORA.PropertyNotification;
 using PRIRORA.RalneRen.AppInit.Evratix;
+using PRIRORA.RalneRen.AppInit;
 using PRIRORA.RalneRen.FileSystem;
 using PRIRORA.StatusBarLib;
 using PRIRORA.TalbeVik;
+using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
+using PRIRORA.ValdaRio;
+using PRIRORA.VirtualMidi;
 
 namespace PRIRORA.ControlRoomCore
 {
@@ -27,6 +34,9 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("InitialiseAssigner", InitialiseAssigner));
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
             coreSection.AddLast(CreateInitElement("InitialiseGenericStorage", InitialiseGenericStorage));
+            coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
+            coreSection.AddLast(CreateInitElement("StartDeviceDetection", StartDeviceDetection));
+            coreSection.AddLast(CreateInitElement("CreateProtoBufManager", CreateProtoBufManager));
             coreSection.AddLast(CreateInitElement("StartGarbageTest", StartGarbageTest));
             coreSection.AddLast(CreateInitElement("StartThreadTest", StartThreadTest));
             TopLevelInitSection.AddLast(coreSection);
@@ -49,7 +59,43 @@ namespace PRIRORA.ControlRoomCore
             _ = new StatusBarListenerFunction();
             StatusBarMessageReporter.Instance.Init();
         }
-    
+
+        /// <summary>
+        /// CoreMIDI ports on macOS, the mock ports elsewhere; one per virtual MIDI port number.
+        /// </summary>
+        private void CreateVirtualMidiPorts(InitParameters parameters)
+        {
+            if (TalbeVik.ProcessUtil.SoftwarePlatform.IsMacOS())
+            {
+                VirtualMidiPortManager.Instance.SetVirtualMidiPortCreator((name, port, inhibitor) => new MacVirtualMidiPort(name, port, inhibitor));
+            }
+            else
+            {
+                VirtualMidiPortManager.Instance.SetVirtualMidiPortCreator((name, port, inhibitor) => new MockVirtualMidiPort(name, port, inhibitor));
+            }
+
+            VirtualMidiPortManager.Instance.CreateVirtualMidiPorts(new VirtualMidiPortModeInhibitor());
+        }
+
+        /// <summary>
+        /// Detected devices reach the PriroraDeviceDetector.RegisterForDeviceInfo callbacks. The
+        /// FTDI device and TxMessage levels are added by their classes' static constructors, run
+        /// here so the commands exist before the first device or message.
+        /// </summary>
+        private void StartDeviceDetection(InitParameters parameters)
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(FtdiDeviceCommunication).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(TxMessage).TypeHandle);
+            PriroraDeviceDetector.RegisterDeviceDetector(new FtdiDeviceDetector());
+            PriroraDeviceDetector.RegisterDeviceDetector(new ComPortDeviceDetector());
+            PriroraDeviceDetector.StartDetection();
+        }
+
+        private void CreateProtoBufManager(InitParameters parameters)
+        {
+            _ = new ProtoBufManager();
+        }
+
         /// <summary>
         /// Memento files (in the Data folder) answer file-operation requests sent to the
         /// FileOperations function. The console (CSGS) and user (USGS) settings files load once
