@@ -1,10 +1,14 @@
 using System.IO;
 using System.Runtime.CompilerServices;
+using PRIRORA.AssignerGroups;
 using PRIRORA.AssignerLib;
 using PRIRORA.Communication.ComPort;
 using PRIRORA.Communication.Ftdi;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.MacVirtualMidi;
+using PRIRORA.MeterSlotsLib;
+using PRIRORA.MeterSlotsLib.ConsoleSettings;
+using PRIRORA.MeterSlotsLib.LatchedOverloads;
 using PRIRORA.NetworkTypes;
 using PRIRORA.PropertyNotification;
 using PRIRORA.RalneRen.AppInit.Evratix;
@@ -33,6 +37,8 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("AddCommonCommands", AddCommonCommands));
             coreSection.AddLast(CreateInitElement("InitialiseAssigner", InitialiseAssigner));
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
+            coreSection.AddLast(CreateInitElement("InitialiseMetering", InitialiseMetering));
+            coreSection.AddLast(CreateInitElement("InitialiseGroups", InitialiseGroups));
             coreSection.AddLast(CreateInitElement("InitialiseGenericStorage", InitialiseGenericStorage));
             coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
             coreSection.AddLast(CreateInitElement("StartDeviceDetection", StartDeviceDetection));
@@ -58,6 +64,30 @@ namespace PRIRORA.ControlRoomCore
             StatusBar.Instance.Initialise("Combined Status", AssignerRegularity.OnChange, 0);
             _ = new StatusBarListenerFunction();
             StatusBarMessageReporter.Instance.Init();
+        }
+
+        /// <summary>
+        /// The meter settings, with their peak and overload hold functions and controls where the
+        /// product has them, and the latched overloads of every meter values cache that
+        /// MeterSlots.RegisterMetering makes (the "Overloads" level), lighting MeterGlobalOverload.
+        /// </summary>
+        private void InitialiseMetering(InitParameters parameters)
+        {
+            _ = MeterSettings.Instance;
+            if (Options.Options.IsOracleFamily)
+            {
+                OracleMeterSettingsFunctions.CreateAssignerFunctions();
+                OracleMeterSettingsControls.CreateAssignerControls();
+            }
+            _ = new LatchedMeterOverloadsManager(MeterSlotsLatchedOverloadsCache.Instance, new GlobalOverloadLedFunction());
+        }
+
+        /// <summary>
+        /// The group manager, with its "Groups" level and the worker that assigns groups' controls.
+        /// </summary>
+        private void InitialiseGroups(InitParameters parameters)
+        {
+            _ = GroupManager.Instance;
         }
 
         /// <summary>

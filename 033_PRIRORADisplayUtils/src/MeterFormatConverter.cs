@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
 using PRIRORA.UtilsLib;
 
 namespace PRIRORA.DisplayUtils

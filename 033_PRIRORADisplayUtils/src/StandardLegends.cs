@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PRIRORA.Options;
 
 namespace PRIRORA.DisplayUtils
 {

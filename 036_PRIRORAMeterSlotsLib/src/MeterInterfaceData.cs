@@ -1,6 +1,5 @@
 using System.Linq;
 using PRIRORA.DisplayUtils;
-using PRIRORA.MeterSlotsLib.NullMeters;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
 
@@ -183,7 +182,13 @@ namespace PRIRORA.MeterSlotsLib {
     /// <summary>
     /// Last member; a new type added after it keeps all existing numeric values unchanged.
     /// </summary>
-    PrimarySourceExpanderGainReduction
+    PrimarySourceExpanderGainReduction,
+
+    /// <summary>
+    /// A level meter showing its level and its peak as markers at the top and bottom of the lit
+    /// bar (the tiles' signal meters); it keeps the attack and release deltas as they are set.
+    /// </summary>
+    TopAndBottomMarkers
   }
 
   /// <summary>

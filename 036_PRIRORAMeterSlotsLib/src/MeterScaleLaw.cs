@@ -21,10 +21,10 @@ namespace PRIRORA.MeterSlotsLib
 
         public double ControlToFunction(double controlPosition)
         {
-            // The position is divided by the span without subtracting the minimum first, so this
-            // matches FunctionToControl only when the minimum position is 0.
+            // The inverse of FunctionToControl: the position's fraction of the span from the
+            // minimum.
             return MeterTableScale.GetDb(
-                (controlPosition / (m_maxControlPos - m_minControlPos)), m_meterDisplayType);
+                ((controlPosition - m_minControlPos) / (m_maxControlPos - m_minControlPos)), m_meterDisplayType);
         }
 
         public double FunctionToControl(double functionValue)

@@ -3,7 +3,6 @@ using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
 using PRIRORA.CmdInterp;
-using PRIRORA.CmdInterp.Extensions;
 namespace PRIRORA.MeterSlotsLib {
     /// <summary>
     /// A quick means to create a generic real function for use with metering controls.

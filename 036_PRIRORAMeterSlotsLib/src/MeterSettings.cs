@@ -1,7 +1,6 @@
 using System;
 using PRIRORA.AssignerLib.FunctionViewer;
 using PRIRORA.CmdInterp;
-using PRIRORA.CmdInterp.Extensions;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Constants;
 using PRIRORA.Severity;

@@ -19,6 +19,7 @@ namespace PRIRORA.MeterSlotsLib
             }
             var meterValueCache = new MeterValuesCache(meteringProfile);
             s_meterValueCacheByDomain[meteringProfile.DomainId] = meterValueCache;
+            LatchedOverloads.MeterSlotsLatchedOverloadsCache.Instance.Watch(meterValueCache);
             return meterValueCache;
         }
 

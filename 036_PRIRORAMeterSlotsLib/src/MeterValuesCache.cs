@@ -46,7 +46,7 @@ namespace PRIRORA.MeterSlotsLib
         private readonly MeterSlot[,] m_meterValues;
 
         private const Int32 LegNumber = 0; // For all meter types.
-        private readonly double[] m_peakHoldDurations; // in milliseconds, indexed by MeterType (0-maxTypes)
+        private readonly double[] m_peakHoldDurations; // in seconds, indexed by MeterType (0-maxTypes)
         private readonly double[] m_overloadDurations; // in seconds, indexed by MeterType (0-maxTypes)
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace PRIRORA.MeterSlotsLib
         /// </summary>
         public bool ResetLatchedOverload(short meterType, int slot)
         {
-            if (!m_meteringProfile.MeterSpecificationIsInRange(meterType, slot))
+            if (!m_meteringProfile.MeterSpecificationIsInRange(meterType, slot, LegNumber))
             {
                 s_trace.TraceEvent(TraceEventType.Error, 0, "ResetLatchedOverload({0}, {1}): slot specification is out of range.", meterType, slot);
                 return false;
@@ -277,7 +277,7 @@ namespace PRIRORA.MeterSlotsLib
         {
             // No harm in repeating the parameter exception checks in Base, plus this prevents callers from
             // modifying the meter slot before the parameters have been validated in the base call.
-            if (m_meteringProfile.MeterSpecificationIsInRange(meterType, slot))
+            if (m_meteringProfile.MeterSpecificationIsInRange(meterType, slot, LegNumber))
             {
                 MeterSlot meterSlot = m_meterValues[meterType, slot];
 

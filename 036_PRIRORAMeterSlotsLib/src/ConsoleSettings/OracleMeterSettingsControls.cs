@@ -1,4 +1,3 @@
-using PRIRORA.Options;
 using PRIRORA.Utils;
 // ReSharper disable MemberHidesStaticFromOuterClass
 

@@ -33,8 +33,8 @@ namespace PRIRORA.MeterSlotsLib.ConsoleSettings {
   [System.Reflection.Obfuscation(Exclude = true)]
   internal static class PeakOverloadHoldSettingsFunctions {
     /// <summary>
-    /// With this false, the high limit is the plain maximum and the infinity threshold is NaN, so
-    /// no setting counts as infinite hold.
+    /// With this false, the high limit is the plain maximum, so no setting reaches the pseudo
+    /// infinity (1e12) that counts as infinite hold.
     /// </summary>
     [System.Reflection.ObfuscationAttribute(Feature = "renaming")]
     private static bool PeakHoldDurationSupportsInfinite => false;
@@ -77,24 +77,20 @@ namespace PRIRORA.MeterSlotsLib.ConsoleSettings {
       // Initially, this function allows a slot's normal level display to switch to peak hold after one second.
       var peakHoldDurationFunction = new MeterSettingRealGenericFunction(
         functionId: PeakHoldDurationFunctionId,
-        functionNames: new[] { "PkH", "Peak Hold Duration" },
-        value: PeakHoldDurationInit,
-        lowLimit: PeakHoldDurationMin,
-        highLimit: PeakHoldDurationSupportsInfinite ? 1e12 : PeakHoldDurationMax,
-        displayHysteresisFraction: double.NaN,
-        infinityThreshold: PeakHoldDurationSupportsInfinite ? PeakHoldDurationMax : double.NaN
+        legends: new[] { "PkH", "Peak Hold Duration" },
+        initVal: PeakHoldDurationInit,
+        min: PeakHoldDurationMin,
+        max: PeakHoldDurationSupportsInfinite ? 1e12 : PeakHoldDurationMax
       );
 
-      // Same pattern as peak hold; if infinite hold were enabled, the high limit would become 1e12
-      // and any value above 60 would count as infinite.
+      // Same pattern as peak hold; if infinite hold were enabled, the high limit would become 1e12,
+      // which counts as infinite.
       var overloadHoldDurationFunction = new MeterSettingRealGenericFunction(
         functionId: OverloadHoldDurationFunctionId,
-        functionNames: new[] { "OvH", "Overload Hold Duration" },
-        value: OverloadHoldDurationInit,
-        lowLimit: OverloadHoldDurationMin,
-        highLimit: OverloadHoldDurationSupportsInfinite ? 1e12 : OverloadHoldDurationMax,
-        displayHysteresisFraction: double.NaN,
-        infinityThreshold: OverloadHoldDurationSupportsInfinite ? OverloadHoldDurationMax : double.NaN
+        legends: new[] { "OvH", "Overload Hold Duration" },
+        initVal: OverloadHoldDurationInit,
+        min: OverloadHoldDurationMin,
+        max: OverloadHoldDurationSupportsInfinite ? 1e12 : OverloadHoldDurationMax
       );
     }
   }

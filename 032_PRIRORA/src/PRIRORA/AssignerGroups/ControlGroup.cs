@@ -137,8 +137,7 @@ namespace PRIRORA.AssignerGroups
             return this;
         }
 
-        private static readonly FunctionId s_noFunctionId
-            = new FunctionId("No Function", AssignerRegularity.All, 0, 0);
+        private static readonly FunctionId s_noFunctionId = CommonFunctionIds.NoFunctionId;
 
         /// <summary>
         /// A reference rather than a value is compared in IsDummyControlId, so only this exact

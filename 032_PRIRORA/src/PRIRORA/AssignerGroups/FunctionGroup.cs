@@ -33,7 +33,7 @@ namespace PRIRORA.AssignerGroups
 
         public FunctionId NoFunctionId => s_noFunctionId;
 
-        private static readonly FunctionId s_noFunctionId = new FunctionId("No Function", AssignerRegularity.Back, 0, 0);
+        private static readonly FunctionId s_noFunctionId = AssignerLib.CommonFunctionIds.NoFunctionId;
 
         public static readonly FunctionGroupId BlankFunctionGroupId =
             new FunctionGroupId("BlankFunctionGroup", AssignerRegularity.Back, 0, 0);

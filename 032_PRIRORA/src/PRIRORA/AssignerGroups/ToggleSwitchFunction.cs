@@ -37,7 +37,7 @@ namespace PRIRORA.AssignerGroups
             SendToDisplays(m_currentState ? LedValueEventArgs.On : LedValueEventArgs.Off);
         }
         
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs switchArgs)
             {
