@@ -2,7 +2,6 @@ namespace PRIRORA.NucleusXViewModel
 {
     using PRIRORA.AssignerLib;
     using PRIRORA.CyrefenViewModel;
-    using PRIRORA.Referenced.Kernel;
     using PRIRORA.AssignerLib.Helpers;
 
     /// <summary>

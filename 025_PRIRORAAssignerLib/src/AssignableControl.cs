@@ -102,6 +102,14 @@ namespace PRIRORA.AssignerLib
         internal void PassOnInformOfDisconnect()
         {
             AssignFunction(Assigner.TheAssigner.NoFunction);
+            OnProcessDisconnect();
+        }
+
+        /// <summary>
+        /// Called after the control has been moved off a function that went away.
+        /// </summary>
+        protected virtual void OnProcessDisconnect()
+        {
         }
 
         internal void TimedPrepare(PrepareEventArgs e)

@@ -21,6 +21,7 @@ namespace PRIRORA.AssignerLib
 
         public event EventHandler<ValueEventArgs> DisplayChanged;
         public event EventHandler<PrepareEventArgs> PrepareChanged;
+        public event EventHandler ProcessDisconnectChanged;
 
         public override void Display(ValueEventArgs e)
         {
@@ -30,6 +31,19 @@ namespace PRIRORA.AssignerLib
         public override void Prepare(PrepareEventArgs e)
         {
             PrepareChanged?.Invoke(this, e);
+        }
+
+        protected override void OnProcessDisconnect()
+        {
+            ProcessDisconnectChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Takes the control off its function and out of the Assigner before it is dropped.
+        /// </summary>
+        public void PrepareForDestroy()
+        {
+            Dispose();
         }
     }
 }
