@@ -10,6 +10,7 @@ namespace PRIRORA.NetworkTypes
 	{
 		private const int NumTiles = 16;
 		private const int NumLayers = 2;
+		private const int NumDawPortStrips = 8;
 
 		private static readonly Dictionary<AssignerRegularity, (int Min, int Count)> s_ranges = new Dictionary<AssignerRegularity, (int, int)>
 		{
@@ -18,6 +19,10 @@ namespace PRIRORA.NetworkTypes
 			// One virtual MIDI port per tile on each layer; Regular3 numbers the same ports.
 			{ AssignerRegularity.VirtualMidiPort, (1, NumLayers * NumTiles) },
 			{ AssignerRegularity.Regular3, (1, NumLayers * NumTiles) },
+			// One DAW port per virtual MIDI port, eight strips on each.
+			{ AssignerRegularity.Daw, (1, NumLayers * NumTiles) },
+			{ AssignerRegularity.DawPort_Outs, (1, NumLayers * NumTiles) },
+			{ AssignerRegularity.DawPort_Strips, (1, NumLayers * NumTiles * NumDawPortStrips) },
 		};
 
 		public static int Min(this AssignerRegularity regularity) => s_ranges.TryGetValue(regularity, out var range) ? range.Min : 0;
@@ -25,6 +30,14 @@ namespace PRIRORA.NetworkTypes
 		public static int NumRegulars(this AssignerRegularity regularity) => s_ranges.TryGetValue(regularity, out var range) ? range.Count : 0;
 
 		public static int Max(this AssignerRegularity regularity) => Min(regularity) + NumRegulars(regularity) - 1;
+
+		public static IEnumerable<int> AllRegulars(this AssignerRegularity regularity)
+		{
+			for (var regular = Min(regularity); regular <= Max(regularity); regular++)
+			{
+				yield return regular;
+			}
+		}
 
 		public static bool IsRegularValid(this AssignerRegularity regularity, int regular) => regular >= Min(regularity) && regular <= Max(regularity);
 	}

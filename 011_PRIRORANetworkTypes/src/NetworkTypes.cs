@@ -1008,7 +1008,10 @@ namespace PRIRORA.NetworkTypes
 		None = 0,
 		Read = 1,
 		Write = 2,
-		Trim = 3
+		Trim = 3,
+		Latch = 4,
+		Manual = 5,
+		Safe = 6
 	}
 
 	public enum DawAutoStatus
@@ -1062,6 +1065,43 @@ namespace PRIRORA.NetworkTypes
 		/// </summary>
 		[ProtoEnum(Name = "DawType_MidiCc")]
 		[Description("MIDI CC")] MidiCc = 10,
+		[ProtoEnum(Name = "DawType_DigitalPerformer")]
+		[Description("Digital Performer")] DigitalPerformer = 11,
+		[ProtoEnum(Name = "DawType_Nuendo")]
+		[Description("Nuendo")] Nuendo = 12,
+		[ProtoEnum(Name = "DawType_ProTools2020")]
+		[Description("Pro Tools (MCU)")] ProTools2020 = 13,
+		[ProtoEnum(Name = "DawType_WorldPremierPyramix")]
+		[Description("Pyramix (WorldPremier)")] WorldPremierPyramix = 14,
+		[ProtoEnum(Name = "DawType_WorldPremierPyramix2020")]
+		[Description("Pyramix 2020 (WorldPremier)")] WorldPremierPyramix2020 = 15,
+		/// <summary>
+		/// Synonyms, one value per DAW: the names the DAW control code uses for the members above.
+		/// </summary>
+		[ProtoEnum(Name = "DawType_Unknown")]
+		[Description("None")] Unknown = None,
+		[ProtoEnum(Name = "DawType_ProTools")]
+		[Description("Pro Tools")] ProTools = Hui,
+		[ProtoEnum(Name = "DawType_LogicPro")]
+		[Description("Logic Pro")] LogicPro = McuLogicPro,
+		[ProtoEnum(Name = "DawType_Cubase")]
+		[Description("Cubase/Nuendo")] Cubase = McuCubase,
+		[ProtoEnum(Name = "DawType_CubaseMcu")]
+		[Description("Cubase/Nuendo")] CubaseMcu = McuCubase,
+		[ProtoEnum(Name = "DawType_Ableton")]
+		[Description("Ableton Live")] Ableton = McuAbletonLive,
+		[ProtoEnum(Name = "DawType_StudioOne")]
+		[Description("Studio One")] StudioOne = McuStudioOne,
+		[ProtoEnum(Name = "DawType_Luna")]
+		[Description("LUNA")] Luna = McuLuna,
+		[ProtoEnum(Name = "DawType_Pyramix")]
+		[Description("Pyramix")] Pyramix = McuPyramix,
+		[ProtoEnum(Name = "DawType_Mixbus")]
+		[Description("Mixbus")] Mixbus = McuMixbus,
+		[ProtoEnum(Name = "DawType_Reaper")]
+		[Description("REAPER")] Reaper = McuReaper,
+		[ProtoEnum(Name = "DawType_MidiCcApp")]
+		[Description("MIDI CC")] MidiCcApp = MidiCc,
 	}
 
 	public enum DeEsserCompressionMode

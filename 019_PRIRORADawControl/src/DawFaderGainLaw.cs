@@ -19,24 +19,24 @@ namespace PRIRORA.DawControl
         private readonly IReadOnlyList<double> m_decibelValues;
 
         /// <summary>
-        /// cubaseNuendoSetToTwelve matters only for Cubase.
+        /// cubaseNuendoSetToTwelve matters only for Cubase and Nuendo.
         /// </summary>
         public DawFaderGainLaw(DawType dawType, bool cubaseNuendoSetToTwelve = false)
         {
             // If this is a HUI protocol DAW then the mapping never changes, so we use the HUI mapping
-            if (IsHuiProtocolBased(dawType))
+            if (dawType.IsHuiProtocolBased())
             {
                 HuiFaderGainMap.GetPriroraToHuiDecibelAndFaderPositionValues(out m_decibelValues, out m_dawFaderPositionValues);
             }
             // If this is an MCU protocol DAW then certain DAWs have well-known MCU mappings, so use those as priority
-            else if (IsMcuProtocolBased(dawType))
+            else if (dawType.IsMcuProtocolBased())
             {
                 if (dawType == DawType.LogicPro)
                 {
                     McuFaderGainMap.GetPriroraToLogicProDecibelAndFaderPositionValues(out m_decibelValues, out m_dawFaderPositionValues);
                 }
                 //  Cubase 9 and before has +6dB headroom, 10 and after have +12dB headroom.
-                else if (dawType == DawType.Cubase)
+                else if (dawType == DawType.Cubase || dawType == DawType.Nuendo)
                 {
                     if (cubaseNuendoSetToTwelve)
                     {

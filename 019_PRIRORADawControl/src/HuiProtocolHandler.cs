@@ -17,7 +17,7 @@ namespace PRIRORA.DawControl
 
         private int m_selectedSwitchZone;
         private readonly HuiProtocolHandler m_handler;
-        private static readonly DawFaderGainLaw s_huiFaderGainLaw = new DawFaderGainLaw(NetworkTypes.DawType.DigitalPerformer, false);
+        private static readonly DawFaderGainLaw s_huiFaderGainLaw = new DawFaderGainLaw(NetworkTypes.DawType.ProTools, false);
         private readonly int[] m_lastFaderMsbValue = new int[DawProtocolHandler.NumPortChannels];
 
         public HuiControllerMessageProcessor(HuiProtocolHandler handler)

@@ -132,7 +132,7 @@ namespace PRIRORA.ControlRoomCore.Tests
         /// <summary>
         /// A UMP word (most significant byte first on the wire) as the translator reads it on this platform.
         /// </summary>
-        private static int Word(uint word) => (int)(MidiUtils.IsUmpLittleEndian == BitConverter.IsLittleEndian ? word : BinaryPrimitives.ReverseEndianness(word));
+        private static int Word(uint word) => (int)(MidiUtilsLib.MidiUtils.IsUmpLittleEndian == BitConverter.IsLittleEndian ? word : BinaryPrimitives.ReverseEndianness(word));
 
         private sealed class RecordingMidiPort : IMidiPort
         {

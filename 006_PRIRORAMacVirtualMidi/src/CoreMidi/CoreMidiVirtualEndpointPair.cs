@@ -83,7 +83,7 @@ namespace PRIRORA.MacVirtualMidi.CoreMidi
 
         static CoreMidiVirtualEndpointPair()
         {
-            s_usingUmpMidiPackets = MidiUtils.MidiVersion == MidiUtils.MidiProtocolVersion.MidiProtocol2;
+            s_usingUmpMidiPackets = MidiUtilsLib.MidiUtils.MidiVersion == MidiUtilsLib.MidiUtils.MidiProtocolVersion.MidiProtocol2;
         }
 
         public CoreMidiVirtualEndpointPair(string name)
