@@ -1,4 +1,6 @@
 using PRIRORA.AssignerLib;
+using PRIRORA.ControlRoomCore.Daw;
+using PRIRORA.DawControlAssigner;
 using PRIRORA.MacVirtualMidi;
 using PRIRORA.NetworkTypes;
 using PRIRORA.RalneRen.AppInit;
@@ -24,6 +26,7 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("InitialiseAssigner", InitialiseAssigner));
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
             coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
+            coreSection.AddLast(CreateInitElement("CreateDawControlManager", CreateDawControlManager));
             coreSection.AddLast(CreateInitElement("StartGarbageTest", StartGarbageTest));
             coreSection.AddLast(CreateInitElement("StartThreadTest", StartThreadTest));
             TopLevelInitSection.AddLast(coreSection);
@@ -62,6 +65,14 @@ namespace PRIRORA.ControlRoomCore
             }
 
             VirtualMidiPortManager.Instance.CreateVirtualMidiPorts(new VirtualMidiPortModeInhibitor());
+        }
+
+        /// <summary>
+        /// One DAW port per virtual MIDI port, each without a DAW until one is chosen.
+        /// </summary>
+        private void CreateDawControlManager(InitParameters parameters)
+        {
+            _ = new DawControlManagerTermCommands(new VirtualMidiDawControlManager());
         }
     }
 }

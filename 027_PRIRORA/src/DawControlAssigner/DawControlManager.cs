@@ -66,7 +66,7 @@ namespace PRIRORA.DawControlAssigner
     public IDawControlInterface? GetDawControlInterface(int portNum)
     {
       IDawControlInterface? interfaceToReturn;
-      lock (m_dawControlInterfaces)
+      lock (m_dawControlInterfaceLock)
       {
         if (!m_dawControlInterfaces.TryGetValue(portNum, out interfaceToReturn))
         {
@@ -259,14 +259,14 @@ namespace PRIRORA.DawControlAssigner
       IReadOnlyList<int> portNumbers;
       switch (portBehaviour)
       {
-        case OutgoingMessagePortBehaviour.SinglePort:
+        case OutgoingMessagePortBehaviour.StraightThrough:
           portNumbers = new[] { portNum };
           break;
-        case OutgoingMessagePortBehaviour.SingleMasterPort:
+        case OutgoingMessagePortBehaviour.SendOnFirstPort:
           // Element 0 of the port list is treated as the master port of that DAW.
           portNumbers = new[] { allPortsOnDaw[0] };
           break;
-        case OutgoingMessagePortBehaviour.AllPorts:
+        case OutgoingMessagePortBehaviour.SendOnAllPorts:
           portNumbers = allPortsOnDaw;
           break;
         default:

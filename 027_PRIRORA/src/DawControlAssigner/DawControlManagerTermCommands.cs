@@ -20,26 +20,26 @@ namespace PRIRORA.DawControlAssigner
 
     private void MakeTerminalCommands()
     {
-      var dawControlLevel = new CmdLevel(name: "DAWcontrol", description: "DAW Control diagnostics");
+      var dawControlLevel = new CmdLevel("DAWcontrol", "DAW Control diagnostics");
 
       dawControlLevel.AddCmd(
         new Cmd(
-          name: "ShowAll",
-          description: "Shows info for all DAW ports",
-          cbFunc: ShowAllPorts
+          "ShowAll",
+          "Shows info for all DAW ports",
+          ShowAllPorts
         )
       );
 
       dawControlLevel.AddCmd(
         new Cmd(
-          name: "ShowPort",
-          description: "Shows status info for a given IpMidi port",
-          cbFunc: ShowPortCmd,
-          mandatoryArgs: new Argument[]
+          "ShowPort",
+          "Shows status info for a given IpMidi port",
+          ShowPortCmd,
+          new Argument[]
           {
             new MandatoryArgument(
-              name: "portNumber",
-              description: "1-based MIDI port number"
+              "portNumber",
+              "1-based MIDI port number"
             ),
           }
         )
@@ -47,18 +47,18 @@ namespace PRIRORA.DawControlAssigner
 
       dawControlLevel.AddCmd(
         new Cmd(
-          name: "BodgePort",
-          description: "Bodges DAW type for a given IpMidi port",
-          cbFunc: BodgePortCmd,
-          mandatoryArgs: new Argument[]
+          "BodgePort",
+          "Bodges DAW type for a given IpMidi port",
+          BodgePortCmd,
+          new Argument[]
           {
             new MandatoryArgument(
-              name: "portNumber",
-              description: "1-based MIDI port number"
+              "portNumber",
+              "1-based MIDI port number"
             ),
             new MandatoryArgument(
-              name: "DawType",
-              description: "Daw Type"
+              "DawType",
+              "Daw Type"
             ),
           }
         )
