@@ -1,12 +1,18 @@
+using System.Runtime.CompilerServices;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.DawControlAssigner;
+using PRIRORA.Communication.ComPort;
+using PRIRORA.Communication.Ftdi;
 using PRIRORA.MacVirtualMidi;
 using PRIRORA.NetworkTypes;
-using PRIRORA.RalneRen.AppInit;
+using PRIRORA.PropertyNotification;
 using PRIRORA.RalneRen.AppInit.Evratix;
+using PRIRORA.RalneRen.AppInit;
 using PRIRORA.StatusBarLib;
 using PRIRORA.TalbeVik;
+using PRIRORA.TempestSerialProtocol;
+using PRIRORA.ValdaRio;
 using PRIRORA.VirtualMidi;
 
 namespace PRIRORA.ControlRoomCore
@@ -27,6 +33,8 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
             coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
             coreSection.AddLast(CreateInitElement("CreateDawControlManager", CreateDawControlManager));
+            coreSection.AddLast(CreateInitElement("StartDeviceDetection", StartDeviceDetection));
+            coreSection.AddLast(CreateInitElement("CreateProtoBufManager", CreateProtoBufManager));
             coreSection.AddLast(CreateInitElement("StartGarbageTest", StartGarbageTest));
             coreSection.AddLast(CreateInitElement("StartThreadTest", StartThreadTest));
             TopLevelInitSection.AddLast(coreSection);
@@ -73,6 +81,25 @@ namespace PRIRORA.ControlRoomCore
         private void CreateDawControlManager(InitParameters parameters)
         {
             _ = new DawControlManagerTermCommands(new VirtualMidiDawControlManager());
+        }
+
+        /// <summary>
+        /// Detected devices reach the PriroraDeviceDetector.RegisterForDeviceInfo callbacks. The
+        /// FTDI device and TxMessage levels are added by their classes' static constructors, run
+        /// here so the commands exist before the first device or message.
+        /// </summary>
+        private void StartDeviceDetection(InitParameters parameters)
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(FtdiDeviceCommunication).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(TxMessage).TypeHandle);
+            PriroraDeviceDetector.RegisterDeviceDetector(new FtdiDeviceDetector());
+            PriroraDeviceDetector.RegisterDeviceDetector(new ComPortDeviceDetector());
+            PriroraDeviceDetector.StartDetection();
+        }
+
+        private void CreateProtoBufManager(InitParameters parameters)
+        {
+            _ = new ProtoBufManager();
         }
     }
 }
