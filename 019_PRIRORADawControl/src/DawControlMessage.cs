@@ -336,6 +336,16 @@ namespace PRIRORA.DawControl
         ShowEqStriptools,
         ShowDynStriptools,
         ShowMicPreSection,
+        /// <summary>
+        /// A strip's meter, and the messages by which a DSP card's meters are switched off.
+        /// </summary>
+        Meter,
+        Dsp1DisableMeters,
+        Dsp2DisableMeters,
+        Dsp3DisableMeters,
+        Dsp4DisableMeters,
+        Dsp5DisableMeters,
+        Dsp6DisableMeters,
 
         // Special type to get null handling code paths exercised
         Null,

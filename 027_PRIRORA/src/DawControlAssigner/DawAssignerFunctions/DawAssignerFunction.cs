@@ -114,7 +114,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
             PriroraAssert.Assert(false, "DawAssignerFunction.ProcessDawInput() must be overridden for objects which accept DAW input.");
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             PriroraAssert.Assert(false, "DawAssignerFunction.Input() must be overridden for objects which accept input from the assigner.");
         }

@@ -25,7 +25,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
             m_deltaValueDecoder = new DeltaValueDecoder(NominalFullTurnDelta, 4);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is DeltaValueEventArgs deltaValueEventArgs)
             {

@@ -30,7 +30,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
             return EnumValueEventArgs<TEnum>.GetEnumValueEventArgs(m_defaultEnumValue);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Input of any other type is ignored without tracing.
             if (e is EnumValueEventArgs<TEnum> enumValue)

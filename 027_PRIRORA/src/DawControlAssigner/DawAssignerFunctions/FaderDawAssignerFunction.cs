@@ -32,7 +32,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
             return s_defaultFaderGain;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             switch (e)
             {

@@ -43,7 +43,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
         /// Notification comes before the base handling, so listeners hear of the input before the
         /// workstation is sent it.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             m_switchInputNotifierManager.NotifyOfNewInput(Regular, e);
             base.Input(e);

@@ -58,7 +58,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
             Input(SwitchValueEventArgs.Release);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // The group acts on release rather than press, so the other members are cleared when
             // this switch completes its action.

@@ -34,6 +34,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
             DawControlMessage.Dsp1DisableMeters,
             DawControlMessage.Dsp2DisableMeters,
             DawControlMessage.Dsp3DisableMeters,
+            DawControlMessage.Dsp4DisableMeters,
             DawControlMessage.Dsp5DisableMeters,
             DawControlMessage.Dsp6DisableMeters,
         };

@@ -27,7 +27,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
             m_deltaPerScrollStep = 4 * deltaScaleFactor;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is ScrollValueEventArgs scrollValueEventArgs)
             {

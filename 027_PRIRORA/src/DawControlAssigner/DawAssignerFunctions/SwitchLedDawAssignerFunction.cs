@@ -58,7 +58,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
     /// <summary>
     /// Called when a switch event occurs on a port that has been assigned to this DAW Assigner Function.
     /// </summary>
-    protected override void Input(ValueEventArgs e)
+    protected internal override void Input(ValueEventArgs e)
     {
       if (e is SwitchValueEventArgs switchValue)
       {

@@ -23,7 +23,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
         {
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Any input reaching this function throws.
             throw new NotImplementedException("This function does not accept input");

@@ -19,7 +19,7 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor
 
         public EditAssignModeController(int port)
         {
-            m_editAssignModeControl = new AutoEventAssignerControl("Automatic", AssignerRegularity.DAW_PidsLightons, 0, 0);
+            m_editAssignModeControl = new AutoEventAssignerControl("Automatic", AssignerRegularity.DAW_PidsLightons, port, 0);
             m_editAssignModeControl.DisplayChanged += this.InsertParamModeCtrlDisplayChanged;
             Assigner.TheAssigner.AssignById(m_editAssignModeControl, new FunctionId("PluginInsertParam", AssignerRegularity.DawPort_Outs, port, 0));
         }
@@ -43,9 +43,9 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor
         {
             if (e is LedValueEventArgs ev)
             {
-                // LED on means Parameter mode and LED off means LeftRight; the event is raised
+                // LED on means Param mode and LED off means Insert; the event is raised
                 // only on an actual change, so repeated LED updates are ignored.
-                EditAssignMode newMode = ev.LedStatus == LedStatus.On ? EditAssignMode.Parameter : EditAssignMode.LeftRight;
+                EditAssignMode newMode = ev.LedStatus == LedStatus.On ? EditAssignMode.Param : EditAssignMode.Insert;
                 s_trace.TraceEvent(TraceEventType.Information, $"InsertParamModeCtrlDisplayChanged with new mode {newMode} cur mode {EditorMode}");
                 if (this.EditorMode != newMode)
                 {

@@ -14,12 +14,12 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor
     {
         private readonly SwitchInputNotifierManager m_insertSwitchInputNotifierManager;
 
-        private static readonly FunctionId s_ledOnFunctionId = new FunctionId("LedOn", AssignerRegularity.DAW_SwitchEventsLeds, 0, 0);
+        private static readonly FunctionId s_ledOnFunctionId = new FunctionId("LedOn", AssignerRegularity.SystemWide | AssignerRegularity.Private | AssignerRegularity.Global, 0, 0);
 
         public InsertSwitchManager(int dawPort)
         {
             this.m_insertSwitchInputNotifierManager =
-                new SingleFunctionSwitchInputNotifierManager(SwitchEventType.SwDown, SwitchEventType.SwUp);
+                new SingleFunctionSwitchInputNotifierManager(new[] { SwitchEventType.SwDown, SwitchEventType.SwUp });
             this.m_insertSwitchInputNotifierManager.AddInputNotifierFunction(
                 new SwitchValueSenderAssignerFunction(new FunctionId("Insert.InputNotify", AssignerRegularity.DawPort_Outs, dawPort, 0)));
         }

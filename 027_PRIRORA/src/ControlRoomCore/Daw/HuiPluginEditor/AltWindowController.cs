@@ -50,7 +50,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
             m_altWindowControl = new AutoEventAssignerControl();
             m_altWindowControl.DisplayChanged += AltWindowCtrlDisplayChanged;
             Assigner.TheAssigner.AssignById(m_altWindowControl, new FunctionId("AltWindow",
-                AssignerRegularity.HuiEncoderLedExtraColour, m_port, 0));
+                AssignerRegularity.DawPort_Outs, m_port, 0));
         }
 
         /// <summary>

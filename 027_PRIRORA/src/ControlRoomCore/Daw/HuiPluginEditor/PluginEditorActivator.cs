@@ -47,7 +47,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
             // This is assigned by control id, unlike the editor-active control, which is assigned
             // by the control object itself.
             Assigner.TheAssigner.AssignById(m_panActivatorCtrl.Id, new FunctionId("PressRelease.ActivatePanMode",
-                AssignerRegularity.HuiEncoderLedExtraColour, midiPort, 0));
+                AssignerRegularity.DawPort_Outs, midiPort, 0));
         }
 
         /// <summary>

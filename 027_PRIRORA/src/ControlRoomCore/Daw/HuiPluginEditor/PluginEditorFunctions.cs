@@ -1,4 +1,5 @@
 using PRIRORA.AssignerLib;
+using PRIRORA.DawControlAssigner.DawAssignerFunctions;
 using PRIRORA.DawControlAssigner.HuiPluginEditor;
 using PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles;
 using PRIRORA.NetworkTypes;
@@ -41,9 +42,10 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
         /// unique for it's port.
         /// </summary>
         /// <param name="midiPort">The port number of the functions</param>
+        /// <param name="pluginScrollFunction">The port's plugin scroll V-Pot function, which the page up/down switches scroll</param>
         /// <param name="longPluginNameLength">The length of the long plugin name</param>
         /// <param name="shortPluginNameLength">The length of the short plugin name</param>
-        public PluginEditorFunctions(int midiPort, int longPluginNameLength, int shortPluginNameLength = 0)
+        public PluginEditorFunctions(int midiPort, EncoderDawAssignerFunction pluginScrollFunction, int longPluginNameLength, int shortPluginNameLength = 0)
         {
             m_midiPortNumber = midiPort;
 
@@ -59,7 +61,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
             // Create the special message function first, so can be passed in to the Scribble object, which then
             // uses it to provide special message handling
             var specialMsgFunction = new ReadonlyLedAssignerFunction("HuiPluginIsShowingSpecialMessages",
-                AssignerRegularity.HuiEncoderLedExtraColour, midiPort, 0, LedStatus.Off);
+                AssignerRegularity.DawPort_Outs, midiPort, 0, LedStatus.Off);
 
             // The scribble functions
             ScribbleFunctions = new EditorScribbleFunctions(midiPort, specialMsgFunction, longPluginNameLength, shortPluginNameLength);
@@ -73,9 +75,9 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
             // Page part - these functions manage the pages available for Insert mode and Param mode displays
             ParamPageFunctions = new PluginParamPageFunctions(midiPort);
             // The page functions are subscribed to page changes so the page buttons and text
-            // follow the scribble processor. Their scroll wrappers only exist after
-            // CreateScrollWrapperFunctions is called. Until then the disable calls in the handler
-            // act on null fields.
+            // follow the scribble processor. Their scroll wrappers are created first, as the
+            // handler enables and disables them.
+            ParamPageFunctions.CreateScrollWrapperFunctions(pluginScrollFunction);
             ScribbleProcessor.ParamPageInformationChanged += ParamPageFunctions.OnParamPageInformationChanged;
 
             // This must run after SlotAccess and ScribbleFunctions are created, because it

@@ -70,7 +70,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
             // The display, which is then made available as a property along with the functions
             m_pageInformationTextFunction =
                 new ReadonlyStringAssignerFunction("HuiPluginEditorPageInformation",
-                    AssignerRegularity.HuiEncoderLedExtraColour, port, 0, s_noPagesAvailableStrArg);
+                    AssignerRegularity.DawPort_Outs, port, 0, s_noPagesAvailableStrArg);
         }
 
         /// <summary>

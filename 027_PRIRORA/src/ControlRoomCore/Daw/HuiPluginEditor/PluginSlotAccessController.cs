@@ -30,7 +30,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
         }
 
         /// <summary>
-        /// Slots 1 to 4 are reached directly on the None page. Slot 5 is reached on the InsertFive
+        /// Slots 1 to 4 are reached directly on the InsertsOneToFour page. Slot 5 is reached on the InsertFive
         /// page through select button 1.
         /// </summary>
         private static readonly SeverityTraceSource s_trace =
@@ -137,16 +137,16 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
                 var vsel = new AutoEventAssignerControl();
                 m_pluginVSelects.Add(select, vsel);
                 Assigner.TheAssigner.AssignById(vsel,
-                    new FunctionId("PluginSel" + select, AssignerRegularity.HuiEncoderLedExtraColour, m_port, 0));
+                    new FunctionId("PluginSel" + select, AssignerRegularity.DawPort_Outs, m_port, 0));
             }
 
             m_pluginScrollDownControl = new AutoEventAssignerControl();
             Assigner.TheAssigner.AssignById(m_pluginScrollDownControl,
-                new FunctionId("PluginScrollDown", AssignerRegularity.HuiEncoderLedExtraColour, m_port, 0));
+                new FunctionId("PluginScrollDown", AssignerRegularity.DawPort_Outs, m_port, 0));
             
             m_pluginScrollUpControl = new AutoEventAssignerControl();
             Assigner.TheAssigner.AssignById(m_pluginScrollUpControl,
-                new FunctionId("PluginScrollUp", AssignerRegularity.HuiEncoderLedExtraColour, m_port, 0));
+                new FunctionId("PluginScrollUp", AssignerRegularity.DawPort_Outs, m_port, 0));
         }
 
         /// <summary>
@@ -192,9 +192,9 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
                 // Priority 2: Maintain the same slot when the track changes.
                 if (m_previousPageAndSlotRequest != null)
                 {
-                    // Maps a stored request back to a slot number. Example: the None page with
+                    // Maps a stored request back to a slot number. Example: the InsertsOneToFour page with
                     // button 3 gives slot 3; the InsertFive page gives slot 5.
-                    var newSlotIndex = m_previousPageAndSlotRequest.Page == InsertsPage.None
+                    var newSlotIndex = m_previousPageAndSlotRequest.Page == InsertsPage.InsertsOneToFour
                         ? m_previousPageAndSlotRequest.Slot
                         : NumPluginSlots;
                     
@@ -230,9 +230,9 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
                 }
 
                 // Get the required page and slot for the request...
-                var newPage = slotIndex == NumPluginSlots ? InsertsPage.InsertFive : InsertsPage.None;
+                var newPage = slotIndex == NumPluginSlots ? InsertsPage.InsertFive : InsertsPage.InsertsOneToFour;
                 // Example: slot 5 becomes the InsertFive page with button 1, and slot 3 becomes
-                // the None page with button 3.
+                // the InsertsOneToFour page with button 3.
                 var newSlotNum = slotIndex == NumPluginSlots ? 1 : slotIndex;
 
                 // A different request replaces the ongoing one. Input already sent for the old
@@ -343,7 +343,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
                         0, $"CheckAndSelectCorrectSlotParameters paging to {m_currentPageAndSlotRequest.Page} for port {m_port}");
 
                     // Only two pages exist, so the direction follows from the target page: up to
-                    // InsertFive, down to None.
+                    // InsertFive, down to InsertsOneToFour.
                     if (m_currentPageAndSlotRequest.Page == InsertsPage.InsertFive)
                     {
                         m_pluginScrollUpControl.Send(SwitchValueEventArgs.Press);

@@ -41,7 +41,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
         var switchFunctionName = $"{FunctionNamePrefix}{slotIndex}";
 
         var switchFunction = new EventSwitchAssignerFunction(switchFunctionName,
-          AssignerRegularity.Daw,
+          AssignerRegularity.DawPort_Outs,
           dawPort,
           0,
           s_pluginSlotAccessFunctionLegends[slotIndex],

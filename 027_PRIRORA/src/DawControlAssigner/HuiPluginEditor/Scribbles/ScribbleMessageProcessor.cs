@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using PRIRORA.AssignerLib;
-using PRIRORA.DawControlAssigner.HuiPluginEditor.EditAssignMode;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 
@@ -105,7 +104,7 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles
                     ctrl.DisplayChanged += LowerScribbleCtrlDisplayChanged;
                 }
 
-                Assigner.TheAssigner.AssignById(ctrl.Id, new FunctionId($"CsLabel{i}", AssignerRegularity.Control, m_port, 0));
+                Assigner.TheAssigner.AssignById(ctrl.Id, new FunctionId($"CsLabel{i}", AssignerRegularity.DawPort_Outs, m_port, 0));
             }
         }
 
@@ -139,12 +138,12 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles
                                 SetUpperScribbleMode(UpperScribbleMode.WaitingForParameterInfo);
                             }
                         }
-                        else if (m_modeController.EditorMode == EditAssignMode.EditAssignMode.Param)
+                        else if (m_modeController.EditorMode == EditAssignMode.Param)
                         {
                             SetUpperScribbleMode(UpperScribbleMode.ParameterInfo);
                             m_scribbleFunctions.SetSwitchParamText(text.TxtValue, control.Index);
                         }
-                        else if (m_modeController.EditorMode == EditAssignMode.EditAssignMode.Insert 
+                        else if (m_modeController.EditorMode == EditAssignMode.Insert 
                             && CheckIsStartOfInsertInfoMessage(text.TxtValue, control.Index))
                         {
                             SetUpperScribbleMode(UpperScribbleMode.InsertInfo);
@@ -203,8 +202,8 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles
                         {
                             // Any non-special lower chunk outside Insert mode is treated as
                             // parameter text.
-                            SetLowerScribbleMode(m_modeController.EditorMode == EditAssignMode.EditAssignMode.Insert 
-                                ? LowerScribbleMode.Inserts 
+                            SetLowerScribbleMode(m_modeController.EditorMode == EditAssignMode.Insert 
+                                ? LowerScribbleMode.InsertSlotNames 
                                 : LowerScribbleMode.Parameters);
                             if (m_lowerScribbleMode == LowerScribbleMode.Parameters)
                             {
@@ -229,13 +228,13 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles
             if (index == 1)
             {
                 var val = txtValue.Trim();
-                // Matched after trimming but case-sensitively; "Insert 1-4" selects page One and
-                // "Insert 5" page Two.
+                // Matched after trimming but case-sensitively; "Insert 1-4" selects page InsertsOneToFour
+                // and "Insert 5" page InsertFive.
                 var isInsert14 = val.Equals("Insert 1-4", StringComparison.Ordinal);
                 var isInsert5 = val.Equals("Insert 5", StringComparison.Ordinal);
                 if (isInsert14 || isInsert5)
                 {
-                    CurrentInsertsPage = isInsert14 ? InsertsPage.One : InsertsPage.Two;
+                    CurrentInsertsPage = isInsert14 ? InsertsPage.InsertsOneToFour : InsertsPage.InsertFive;
                     s_trace.TraceEvent(TraceEventType.Information, 0, "CheckForStartOfInsertInfoMessage got DAW-sent inserts page \"{0}\"", CurrentInsertsPage);
                     // A new insert page clears the parameter view and resets slot and page info to
                     // zero until fresh data arrives.
@@ -304,13 +303,13 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles
             // the last 7 the slot text.
             if (m_selectedPluginNameAndSlotInfo.Length == 30)
             {
-                var slotNumberAndMessage = m_selectedPluginNameAndSlotInfo.Substring(23, 7).Trim();
+                var slotNumberAndMessage = m_selectedPluginNameAndSlotInfo.Substring(23, 7);
                 var pluginName = m_selectedPluginNameAndSlotInfo.Substring(0, 23).Trim();
                 // Reset before parsing so a slot string that fails to parse leaves slot 0 rather
                 // than the previous slot.
                 CurrentActiveInsertSlot = 0;
                 m_scribbleFunctions.SetPluginNameString(pluginName);
-                m_scribbleFunctions.SetInsertInfoString(slotNumberAndMessage);
+                m_scribbleFunctions.SetInsertInfoString(slotNumberAndMessage.Trim());
                 UpdateSlotNumberFromInfoString(slotNumberAndMessage);
             }
             else
@@ -323,8 +322,7 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles
         {
             // "Slot 1"
             var slotSubStr = slotInfoStr.ToCharArray();
-            // Expects exactly seven characters with the digit at position 5, as in "Slot 1 ";
-            // trimmed input is usually shorter and then leaves the slot unchanged.
+            // Expects exactly seven characters with the digit at position 5, as in "Slot 1 ".
             if (slotSubStr.Length == 7 && char.IsDigit(slotSubStr[5]))
             {
                 var slotNumber = (int) char.GetNumericValue(slotSubStr[5]);
@@ -391,7 +389,7 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles
         private void ModeControllerEditorModeChanged(object sender, EventArgs e)
         {
             s_trace.TraceEvent(TraceEventType.Information, 0, "ModeControllerEditorModeChanged. now {0}", m_modeController.EditorMode);
-            if (m_modeController.EditorMode == EditAssignMode.EditAssignMode.Insert)
+            if (m_modeController.EditorMode == EditAssignMode.Insert)
             {
                 // Entering Insert mode clears parameter text so stale values are not shown beside
                 // insert info.
