@@ -1,17 +1,21 @@
+using System.IO;
 using System.Runtime.CompilerServices;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.DawControlAssigner;
 using PRIRORA.Communication.ComPort;
 using PRIRORA.Communication.Ftdi;
+using PRIRORA.GenericFunctionLib;
 using PRIRORA.MacVirtualMidi;
 using PRIRORA.NetworkTypes;
 using PRIRORA.PropertyNotification;
 using PRIRORA.RalneRen.AppInit.Evratix;
 using PRIRORA.RalneRen.AppInit;
+using PRIRORA.RalneRen.FileSystem;
 using PRIRORA.StatusBarLib;
 using PRIRORA.TalbeVik;
 using PRIRORA.TempestSerialProtocol;
+using PRIRORA.UtilsLib;
 using PRIRORA.ValdaRio;
 using PRIRORA.VirtualMidi;
 
@@ -31,6 +35,7 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("AddCommonCommands", AddCommonCommands));
             coreSection.AddLast(CreateInitElement("InitialiseAssigner", InitialiseAssigner));
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
+            coreSection.AddLast(CreateInitElement("InitialiseGenericStorage", InitialiseGenericStorage));
             coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
             coreSection.AddLast(CreateInitElement("CreateDawControlManager", CreateDawControlManager));
             coreSection.AddLast(CreateInitElement("StartDeviceDetection", StartDeviceDetection));
@@ -100,6 +105,25 @@ namespace PRIRORA.ControlRoomCore
         private void CreateProtoBufManager(InitParameters parameters)
         {
             _ = new ProtoBufManager();
+        }
+
+        /// <summary>
+        /// Memento files (in the Data folder) answer file-operation requests sent to the
+        /// FileOperations function. The console (CSGS) and user (USGS) settings files load once
+        /// every part has made its functions, and the console settings are saved at shutdown.
+        /// </summary>
+        private void InitialiseGenericStorage(InitParameters parameters)
+        {
+            MementoFileStorageGenericStorage.SetMementoFileStorageProvider(new MementoFileStorageProvider(Path.Combine(SystemFilePaths.BaseDir, "Data")));
+            _ = new FileOperationInputAssignerFunction("FileOperations", AssignerRegularity.SystemWide, 0, 0, new StorageFileOperationsHandler());
+            RuntimeHelpers.RunClassConstructor(typeof(ConsoleStorageGenericStorage).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(UserStorageGenericStorage).TypeHandle);
+            LifetimeManagement.OnEndInit += (sender, e) =>
+            {
+                ConsoleStorageGenericStorage.LoadValuesFromFile();
+                UserStorageGenericStorage.LoadValuesFromFile();
+            };
+            LifetimeManagement.OnBeginShutDown += (sender, e) => ConsoleStorageGenericStorage.PrepareForShutdown();
         }
     }
 }
