@@ -81,11 +81,13 @@ namespace PRIRORA.ControlRoomCore
         }
 
         /// <summary>
-        /// One DAW port per virtual MIDI port, each without a DAW until one is chosen.
+        /// One DAW port per virtual MIDI port, each without a DAW until one is chosen, with its DAW
+        /// assigner functions and HUI plugin editor.
         /// </summary>
         private void CreateDawControlManager(InitParameters parameters)
         {
             _ = new DawControlManagerTermCommands(new VirtualMidiDawControlManager());
+            DawPortFunctions.CreateForAllPorts();
         }
 
         /// <summary>

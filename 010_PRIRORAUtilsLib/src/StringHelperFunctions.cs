@@ -37,5 +37,30 @@ namespace PRIRORA.UtilsLib
 
 			return text.Substring(0, maxLength);
 		}
+
+		/// <summary>
+		/// The string made to fit maxLength characters the StringCompactLibrary way: common words
+		/// abbreviated, then vowels that follow a letter dropped, then cut with an ellipsis.
+		/// </summary>
+		public static string Compact(this string text, int maxLength)
+		{
+			if (text == null || text.Length <= maxLength)
+			{
+				return text;
+			}
+
+			Strings.StringCompactLibrary.AbbreviateWords(text, out var compacted, Strings.AbbreviationInvariantCaseEquivalent.None);
+			if (compacted.Length > maxLength)
+			{
+				compacted = Strings.StringCompactLibrary.RemoveVowels(compacted);
+			}
+
+			while (compacted.Length > maxLength)
+			{
+				compacted = Strings.StringCompactLibrary.TruncateStringAndAppendEllipsis(compacted);
+			}
+
+			return compacted;
+		}
 	}
 }

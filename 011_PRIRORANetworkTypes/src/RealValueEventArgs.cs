@@ -49,6 +49,8 @@ namespace PRIRORA.NetworkTypes
 
 		public override bool CanBeConsideredImmutable => m_shared;
 
+		public static RealValueEventArgs Zero => GetRealValueEventArgs(0);
+
 		public static RealValueEventArgs GetRealValueEventArgs(double realValue)
 		{
 			if (s_cache.TryGetValue(realValue, out var cached))

@@ -24,6 +24,8 @@ namespace PRIRORA.AssignerLib
 
         public ControlId Id { get; }
 
+        public int Index => Id.Index;
+
         /// <summary>
         /// The function this control is assigned to; null until the first assignment.
         /// </summary>

@@ -25,7 +25,7 @@ namespace PRIRORA.ControlRoomCore.Tests
         [Fact]
         public void AssignerReportsItsState()
         {
-            var output = ProgramFixture.Run("ASSigner STats", "ASSigner LFuncs Led", "ASSigner LAtency Low", "ASSigner FIDStats", "ASSigner NFIDStats",
+            var output = ProgramFixture.Run("ASSigner STats", "ASSigner LFuncs LedO", "ASSigner LAtency Low", "ASSigner FIDStats", "ASSigner NFIDStats",
                 "ASSigner ShowTOuched", "ASSigner Touch -n 2", "ASSigner LAtency Normal");
 
             Assert.Contains("Number of functions [", output);
