@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using PRIRORA.AssignerLib;
 using PRIRORA.DawControl;
 using PRIRORA.DawControlAssigner;
 using PRIRORA.MidiUtilsLib;
@@ -124,6 +125,72 @@ namespace PRIRORA.ControlRoomCore.Tests
             Manager.SendProgramChangeMessage(9, 0, 1, 2, 5);
 
             Assert.Equal(new[] { "B3-07-64 / 0", "B0-00-01-B0-20-02-C0-05 / 0" }, sent);
+        }
+
+        [Fact]
+        public void DawAssignerFunctionsSendAndReceiveThroughTheirPort()
+        {
+            var (port, sent) = SetUpPort(21, "ProTools");
+            var strip2 = DawPortChanMapping.GetRegular(AssignerRegularity.DawPort_Strips, 21, 2);
+            var fader = new Probe(new FunctionId("Fader", AssignerRegularity.DawPort_Strips, strip2, 0));
+            var solo = new Probe(new FunctionId("Solo", AssignerRegularity.DawPort_Strips, strip2, 0));
+            var vPot = new Probe(new FunctionId("ChVPot", AssignerRegularity.DawPort_Strips, strip2, 0));
+            var name = new Probe(new FunctionId("ChName", AssignerRegularity.DawPort_Strips, strip2, 0));
+            var insert = new Probe(new FunctionId("Insert", AssignerRegularity.DawPort_Strips, strip2, 0));
+            var insertNotify = new Probe(new FunctionId("Insert.InputNotify", AssignerRegularity.DawPort_Outs, 21, 0));
+
+            fader.Send(new RealValueEventArgs(0));
+            fader.Send(TouchValueEventArgs.TouchOn);
+            solo.Send(SwitchValueEventArgs.Press);
+            vPot.Send(new DeltaValueEventArgs(10, 100, 10));
+            insert.Send(SwitchValueEventArgs.Press);
+            Receive(port, "B0 02 5D", "B0 22 20", "B0 0C 02", "B0 2C 43", "B0 12 45", "F0 00 00 66 05 00 10 02 4B 69 63 6B F7");
+
+            Assert.Equal(new[]
+            {
+                "B0-02-5F-B0-22-60 / 0", "B0-0F-02-B0-2F-40 / 0", "B0-0F-02-B0-2F-43 / 0", "B0-42-4A / 0", "B0-0F-02-B0-2F-46 / 0",
+            }, sent);
+            Assert.Equal(-1, fader.Real);
+            Assert.Equal(LedStatus.On, solo.Led);
+            Assert.Equal(5, ((DawLedRingValueEventArgs)vPot.Shown).LedRingValue);
+            Assert.Equal("Kick", ((TextValueEventArgs)name.Shown).TxtValue);
+            Assert.Equal(SwitchEventType.Press, ((SwitchValueEventArgs)insertNotify.Shown).SwitchValue);
+        }
+
+        [Fact]
+        public void HuiPluginEditorFollowsTheScribbleStripAndReachesSlotsAndPages()
+        {
+            var (port, sent) = SetUpPort(25, "ProTools");
+            Probe Function(string name) => new Probe(new FunctionId(name, AssignerRegularity.DawPort_Outs, 25, 0));
+            var (switchText, vPotText, page, pluginName) = (Function("HuiPluginEditorSwitchText1"), Function("HuiPluginEditorVPotText2"),
+                Function("HuiPluginEditorPageInformation"), Function("HuiPluginEditorPluginNameText"));
+            var (slot2, slot3, special) = (Function("PluginSlotAccess2"), Function("PluginSlotAccess3"), Function("HuiPluginEditorSpecialMessageText"));
+
+            Receive(port, "B0 0C 1C", "B0 2C 40", LargeDisplay(0, "Page 1/3Sk", "EQ 3 Band", "", "   Slot 2"), LargeDisplay(0, "Freq", "", "", "", "", "1.2 kHz"));
+            var shown = (Text(switchText).Trim(), Text(vPotText).Trim(), Text(page), Text(pluginName));
+            Function("HuiPluginEditorScrollUp").Send(SwitchValueEventArgs.Press);
+            slot3.Send(SwitchValueEventArgs.Press);
+            Receive(port, "B0 0C 1C", "B0 2C 00", LargeDisplay(0, "Press a ch", "annel stri", "p's INSERT", " switch", "to choose ", "the plug-i", "ns to edit", ""));
+
+            Assert.Equal(("Freq", "1.2 kHz", "Page 1 of 3", "EQ 3 Band"), shown);
+            Assert.Equal((LedStatus.On, LedStatus.On), (slot2.Led, slot3.Led));
+            Assert.Equal("Press a channel strip's INSERT switch to choose the plug-ins to edit", Text(special));
+            Assert.Equal(new[]
+            {
+                "B0-4C-54 / 0", "B0-0F-1C-B0-2F-40 / 0", "B0-0F-1C-B0-2F-00 / 0", "B0-0F-1C-B0-2F-44 / 0", "B0-0F-09-B0-2F-45 / 0", "B0-0F-09-B0-2F-05 / 0",
+            }, sent);
+        }
+
+        private static string Text(Probe probe) => ((TextValueEventArgs)probe.Shown).TxtValue;
+
+        /// <summary>
+        /// A HUI large display SysEx writing the texts, padded to 10 characters, into the zones
+        /// from the first one on.
+        /// </summary>
+        private static string LargeDisplay(int firstZone, params string[] texts)
+        {
+            var zones = texts.Select((text, i) => $"{firstZone + i:X2}{Convert.ToHexString(System.Text.Encoding.ASCII.GetBytes(text.PadRight(10)))}");
+            return "F0 00 00 66 05 00 12" + string.Concat(zones) + "F7";
         }
 
         private static (MockVirtualMidiPort Port, List<string> Sent) SetUpPort(int portNum, string dawType)

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
@@ -275,7 +276,8 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles
             pageInfoStr = pageInfoStr.Substring(0, 10);
             s_trace.TraceEvent(TraceEventType.Information, "SetPageInformationFromScribble sent text '" + pageInfoStr + "' to fn");
             m_scribbleFunctions.SetPluginParamPageInfoString(pageInfoStr);
-            // Characters 5-9 hold the page pair, e.g. "1/3Sk" in the example above.
+            // Characters 5-9 hold the page pair, e.g. "1/3Sk" in the example above, where the
+            // plugin name follows the last page number.
             var slashedStringData = pageInfoStr.Substring(5, 5);
             var strings = slashedStringData.Split('/');
             var currentPage = 0;
@@ -284,7 +286,7 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles
             // published, so (0, 0) means unknown pages.
             if (strings.Length == 2
                 && int.TryParse(strings[0], out currentPage)
-                && int.TryParse(strings[1], out maxPage))
+                && int.TryParse(new string(strings[1].TakeWhile(char.IsDigit).ToArray()), out maxPage))
             {
                 s_trace.TraceEvent(TraceEventType.Information, $"SetPageInformationFromScribble got {currentPage} and {maxPage}");
             }
