@@ -2,10 +2,10 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using PRIRORA.AssignerGroups;
 using PRIRORA.AssignerLib;
-using PRIRORA.ControlRoomCore.Daw;
-using PRIRORA.DawControlAssigner;
 using PRIRORA.Communication.ComPort;
 using PRIRORA.Communication.Ftdi;
+using PRIRORA.ControlRoomCore.Daw;
+using PRIRORA.DawControlAssigner;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.MacVirtualMidi;
 using PRIRORA.MeterSlotsLib;
@@ -112,12 +112,16 @@ namespace PRIRORA.ControlRoomCore
 
         /// <summary>
         /// One DAW port per virtual MIDI port, each without a DAW until one is chosen, with its DAW
-        /// assigner functions and HUI plugin editor.
+        /// assigner functions and HUI plugin editor; the DAW meters count lit segments, two per strip.
         /// </summary>
         private void CreateDawControlManager(InitParameters parameters)
         {
             _ = new DawControlManagerTermCommands(new VirtualMidiDawControlManager());
-            DawPortFunctions.CreateForAllPorts();
+            var dawMeters = MeterSlots.RegisterMetering(new MeteringProfile(MeterDomain.Daw, 1, 2 * AssignerRegularity.DawPort_Strips.NumRegulars(), 1)
+            {
+                SignalFormat = SignalFormat.NumberOfLitSegments,
+            });
+            DawPortFunctions.CreateForAllPorts(dawMeters);
         }
 
         /// <summary>

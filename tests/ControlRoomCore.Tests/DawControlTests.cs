@@ -5,6 +5,7 @@ using System.Linq;
 using PRIRORA.AssignerLib;
 using PRIRORA.DawControl;
 using PRIRORA.DawControlAssigner;
+using PRIRORA.MeterSlotsLib;
 using PRIRORA.MidiUtilsLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.VirtualMidi;
@@ -138,13 +139,14 @@ namespace PRIRORA.ControlRoomCore.Tests
             var name = new Probe(new FunctionId("ChName", AssignerRegularity.DawPort_Strips, strip2, 0));
             var insert = new Probe(new FunctionId("Insert", AssignerRegularity.DawPort_Strips, strip2, 0));
             var insertNotify = new Probe(new FunctionId("Insert.InputNotify", AssignerRegularity.DawPort_Outs, 21, 0));
+            var meter = new Probe(new FunctionId("Meter", AssignerRegularity.DawPort_Strips, strip2, 0));
 
             fader.Send(new RealValueEventArgs(0));
             fader.Send(TouchValueEventArgs.TouchOn);
             solo.Send(SwitchValueEventArgs.Press);
             vPot.Send(new DeltaValueEventArgs(10, 100, 10));
             insert.Send(SwitchValueEventArgs.Press);
-            Receive(port, "B0 02 5D", "B0 22 20", "B0 0C 02", "B0 2C 43", "B0 12 45", "F0 00 00 66 05 00 10 02 4B 69 63 6B F7");
+            Receive(port, "B0 02 5D", "B0 22 20", "B0 0C 02", "B0 2C 43", "B0 12 45", "F0 00 00 66 05 00 10 02 4B 69 63 6B F7", "A0 02 05", "A0 02 5A");
 
             Assert.Equal(new[]
             {
@@ -155,6 +157,9 @@ namespace PRIRORA.ControlRoomCore.Tests
             Assert.Equal(5, ((DawLedRingValueEventArgs)vPot.Shown).LedRingValue);
             Assert.Equal("Kick", ((TextValueEventArgs)name.Shown).TxtValue);
             Assert.Equal(SwitchEventType.Press, ((SwitchValueEventArgs)insertNotify.Shown).SwitchValue);
+            var (leftMeter, rightMeter) = (((MeterPrepareEventArgs)meter.Prepared).SourceInfoList[0].MeterEntry, ((MeterPrepareEventArgs)meter.Prepared).SourceInfoList[1].MeterEntry);
+            Assert.Equal((6.0, false, 12.0, true), (MeterSlots.GetRawMeterValue(leftMeter), MeterSlots.GetMeterOverload(leftMeter),
+                MeterSlots.GetRawMeterValue(rightMeter), MeterSlots.GetMeterOverload(rightMeter)));
         }
 
         [Fact]

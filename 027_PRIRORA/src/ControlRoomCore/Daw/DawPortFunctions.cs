@@ -5,13 +5,15 @@ using PRIRORA.DawControl;
 using PRIRORA.DawControlAssigner;
 using PRIRORA.DawControlAssigner.DawAssignerFunctions;
 using PRIRORA.DawControlAssigner.HuiPluginEditor;
+using PRIRORA.MeterSlotsLib;
 using PRIRORA.NetworkTypes;
 
 namespace PRIRORA.ControlRoomCore.Daw
 {
     /// <summary>
     /// The DAW assigner functions of one DAW port, each named after its DawControlMessage: the
-    /// strip messages once per strip (DawPort_Strips), the others once per port (DawPort_Outs).
+    /// strip messages (and the strip's meter) once per strip (DawPort_Strips), the others once per
+    /// port (DawPort_Outs).
     /// Every port also gets the HUI plugin editor, whose Insert switches are the strips' Insert
     /// functions.
     /// </summary>
@@ -60,7 +62,7 @@ namespace PRIRORA.ControlRoomCore.Daw
                 DawControlMessage.DawOffline, DawControlMessage.Null,
             }).Concat(Enumerable.Range(0, 8).Select(zone => DawControlMessage.CsLabel1 + zone)));
 
-        public DawPortFunctions(int port)
+        public DawPortFunctions(int port, MeterValuesCache dawMeters)
         {
             var insertSwitchManager = new InsertSwitchManager(port);
             foreach (var channel in Enumerable.Range(0, DawProtocolHandler.NumPortChannels))
@@ -80,6 +82,7 @@ namespace PRIRORA.ControlRoomCore.Daw
                     DawControlMessage.ChVPotLed, sendsToDaw: false);
                 _ = new LabelDawAssignerFunction(StripId(DawControlMessage.ChName, regular), Legends(DawControlMessage.ChName),
                     DawControlMessage.ChName, ChannelNameLength);
+                _ = new DawStripMeterAssignerFunction(StripId(DawControlMessage.Meter, regular), Legends(DawControlMessage.Meter), dawMeters);
                 _ = new EnumDawAssignerFunction<DawAutoMode>(StripId(DawControlMessage.AutoMode, regular), Legends(DawControlMessage.AutoMode),
                     DawControlMessage.AutoMode, false, true);
             }
@@ -121,9 +124,9 @@ namespace PRIRORA.ControlRoomCore.Daw
         /// <summary>
         /// The functions of every DAW port.
         /// </summary>
-        public static IReadOnlyList<DawPortFunctions> CreateForAllPorts()
+        public static IReadOnlyList<DawPortFunctions> CreateForAllPorts(MeterValuesCache dawMeters)
         {
-            return AssignerRegularity.DawPort_Outs.AllRegulars().Select(port => new DawPortFunctions(port)).ToList();
+            return AssignerRegularity.DawPort_Outs.AllRegulars().Select(port => new DawPortFunctions(port, dawMeters)).ToList();
         }
 
         private static FunctionId StripId(DawControlMessage msg, int regular) => new FunctionId(msg.ToString(), AssignerRegularity.DawPort_Strips, regular, 0);
