@@ -4,6 +4,8 @@ using PRIRORA.AssignerGroups;
 using PRIRORA.AssignerLib;
 using PRIRORA.Communication.ComPort;
 using PRIRORA.Communication.Ftdi;
+using PRIRORA.ControlRoomCore.Daw;
+using PRIRORA.DawControlAssigner;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.MacVirtualMidi;
 using PRIRORA.MeterSlotsLib;
@@ -41,6 +43,7 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("InitialiseGroups", InitialiseGroups));
             coreSection.AddLast(CreateInitElement("InitialiseGenericStorage", InitialiseGenericStorage));
             coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
+            coreSection.AddLast(CreateInitElement("CreateDawControlManager", CreateDawControlManager));
             coreSection.AddLast(CreateInitElement("StartDeviceDetection", StartDeviceDetection));
             coreSection.AddLast(CreateInitElement("CreateProtoBufManager", CreateProtoBufManager));
             coreSection.AddLast(CreateInitElement("StartGarbageTest", StartGarbageTest));
@@ -105,6 +108,20 @@ namespace PRIRORA.ControlRoomCore
             }
 
             VirtualMidiPortManager.Instance.CreateVirtualMidiPorts(new VirtualMidiPortModeInhibitor());
+        }
+
+        /// <summary>
+        /// One DAW port per virtual MIDI port, each without a DAW until one is chosen, with its DAW
+        /// assigner functions and HUI plugin editor; the DAW meters count lit segments, two per strip.
+        /// </summary>
+        private void CreateDawControlManager(InitParameters parameters)
+        {
+            _ = new DawControlManagerTermCommands(new VirtualMidiDawControlManager());
+            var dawMeters = MeterSlots.RegisterMetering(new MeteringProfile(MeterDomain.Daw, 1, 2 * AssignerRegularity.DawPort_Strips.NumRegulars(), 1)
+            {
+                SignalFormat = SignalFormat.NumberOfLitSegments,
+            });
+            DawPortFunctions.CreateForAllPorts(dawMeters);
         }
 
         /// <summary>
