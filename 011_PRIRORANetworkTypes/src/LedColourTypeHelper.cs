@@ -46,6 +46,13 @@ namespace PRIRORA.NetworkTypes
 			{ LedColourType.LightGreen, 0xFC58},
 			{ LedColourType.DarkSeaGreen, 0x9CFF},
 			{ LedColourType.GreenishYellow, 0x0000},
+			{ LedColourType.Off, 0x0000 },
+			{ LedColourType.UnLit, 0x0000 },
+			{ LedColourType.LED_ALL_OFF, 0x0000 },
+			{ LedColourType.Green, 0x07E0 },
+			{ LedColourType.Orange, 0xFD20 },
+			{ LedColourType.Grey, 0x8410 },
+			{ LedColourType.DarkGray, 0x2104 },
 		};
 
 		private static readonly Dictionary<LedColourType, BacklightColour> s_ledColourToBacklightColour = new Dictionary<LedColourType, BacklightColour> {

@@ -470,6 +470,9 @@ namespace PRIRORA.NetworkTypes
 		GreenishYellow = 18,
 	}
 
+	/// <summary>
+	/// How a bar shows a value. Pinpoint is SingleDot.
+	/// </summary>
 	public enum BarValueDisplayMode
 	{
 		Off = 0,
@@ -479,7 +482,9 @@ namespace PRIRORA.NetworkTypes
 		BarFromRight = 4,
 		SpreadFromCentre = 5,
 		InvertibleSpreadFromCentre = 6,
-		Bitfield = 7
+		Bitfield = 7,
+		Value = 8,
+		Pinpoint = SingleDot
 	}
 
 	public enum AmbisonicsBinauralVirtualSpeakerArray
@@ -1005,6 +1010,9 @@ namespace PRIRORA.NetworkTypes
 		SceneEnd = 3
 	}
 
+	/// <summary>
+	/// A DAW channel's automation mode. Off is None.
+	/// </summary>
 	public enum DawAutoMode
 	{
 		None = 0,
@@ -1013,7 +1021,8 @@ namespace PRIRORA.NetworkTypes
 		Trim = 3,
 		Latch = 4,
 		Manual = 5,
-		Safe = 6
+		Safe = 6,
+		Off = None
 	}
 
 	public enum DawAutoStatus
@@ -1027,7 +1036,8 @@ namespace PRIRORA.NetworkTypes
 		TrimRead = 6,
 		TrimWrite = 7,
 		TrimLatch = 8,
-		TrimTouch = 9
+		TrimTouch = 9,
+		Ustored = 10
 	}
 
 	[System.Reflection.Obfuscation(Exclude = true)]

@@ -26,6 +26,21 @@ namespace PRIRORA.EvratixDisplay
         WaitingForConfig = 3,
 
         /// <summary>
+        /// DAW disconnected message
+        /// </summary>
+        Disconnected = 4,
+
+        /// <summary>
+        /// HUI send: select a channel message
+        /// </summary>
+        Channel = 5,
+
+        /// <summary>
+        /// HUI send: select a group message
+        /// </summary>
+        Group = 6,
+
+        /// <summary>
         /// Blank the whole screen
         /// </summary>
         AllBlank = 255

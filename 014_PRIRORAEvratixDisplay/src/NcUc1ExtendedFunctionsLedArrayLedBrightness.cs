@@ -24,6 +24,8 @@ namespace PRIRORA.EvratixDisplay
         ///<summary>
         /// LED on state
         ///</summary>
-        ON = 0x03
+        ON = 0x03,
+        Off = OFF,
+        Bright = ON
     }
 }

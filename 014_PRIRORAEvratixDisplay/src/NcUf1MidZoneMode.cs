@@ -15,6 +15,7 @@ namespace PRIRORA.EvratixDisplay
         ModeSelect = 1,
         MidMenuNormal = 2,
         MidMenuChannelExpand = 3,
+        Encoders = 4,
         /// <summary>
         /// SoloClearHidden shares the value 1 with ModeSelect.
         /// </summary>
@@ -34,6 +35,10 @@ namespace PRIRORA.EvratixDisplay
         BARMTR_K14_STEREO = 12,
         BARMTR_K20_MONO = 13,
         BARMTR_K20_STEREO = 14,
+        BARMTR_VU_MONO = 15,
+        BARMTR_VU_STEREO = 16,
+        BARMTR_AES_PPM_TYPEI_MONO = 17,
+        BARMTR_AES_PPM_TYPEI_STEREO = 18,
         ANALOG_ZONE_OFF = 0,
         ANALOG_MTR_VU_MONO = 1,
         ANALOG_MTR_VU_STEREO = 2,

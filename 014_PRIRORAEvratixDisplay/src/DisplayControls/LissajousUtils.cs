@@ -19,10 +19,10 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
         /// </summary>
         public static byte[] ConvertLissajousData(int pluginResolution, int tileResolution, IReadOnlyList<byte> pointsArray)
         {
-            PriroraAssert.Assert(tileResolution > 0, msg: "The resolution given to ConvertLissajousData is invalid.");
+            PriroraAssert.Assert(tileResolution > 0, "The resolution given to ConvertLissajousData is invalid.");
 
-            // Each byte holds two 4-bit points, so half the point count is allocated.
-            var diamondPoints = new byte[CalculatePointNumber(tileResolution) / 2];
+            // Each byte holds two 4-bit points, so half the point count (rounded up) is allocated.
+            var diamondPoints = new byte[(CalculatePointNumber(tileResolution) + 1) / 2];
 
             var discretized = DiscretizePoints(pointsArray, pluginResolution);
             var adjusted = ConvertTwoDimensionalArraySize(discretized, tileResolution);
@@ -74,8 +74,8 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             //Minimum step size is the amount the number of rows jumps by between each new row
             int minimumSteps = pluginResolution % 2 == 0 ? 2 : 1;
 
-            // Index into pointsArray; a NaN entry stops the walk and leaves the remaining cells at
-            // zero.
+            // Index into pointsArray; the end of the points stops the walk and leaves the remaining
+            // cells at zero.
             int pointIndex = 0;
 
             bool done = false;
@@ -85,7 +85,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             {
                 for (int y = 0; y < minimumSteps && done == false; ++y)
                 {
-                    if (Double.IsNaN(pointsArray[pointIndex]))
+                    if (pointIndex >= pointsArray.Count)
                     {
                         done = true;
                         continue;
@@ -116,7 +116,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             {
                 for (int y = 0; y < minimumSteps && done == false; ++y)
                 {
-                    if (Double.IsNaN(pointsArray[pointIndex]))
+                    if (pointIndex >= pointsArray.Count)
                     {
                         done = true;
                         continue;
@@ -171,7 +171,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
         /// </summary>
         private static byte[,] DownscaleTwoDimensionalArray(byte[,] dataArray, byte[,] returnArray)
         {
-            PriroraAssert.Assert(dataArray.GetLength(0) > 0 && returnArray.GetLength(0) > 0, msg: "Incorrect array sizes provided to DownscaleTwoDimensionalArray.");
+            PriroraAssert.Assert(dataArray.GetLength(0) > 0 && returnArray.GetLength(0) > 0, "Incorrect array sizes provided to DownscaleTwoDimensionalArray.");
 
             //once converted, a single index in the original array corresponds to this many in the new arrray
             double convertedJumpSize = (double)returnArray.GetLength(0) / (double)dataArray.GetLength(0);
@@ -248,7 +248,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
         /// </summary>
         private static byte[,] UpscaleTwoDimensionalArray(byte[,] dataArray, byte[,] returnArray)
         {
-            PriroraAssert.Assert(dataArray.GetLength(0) > 0 && returnArray.GetLength(0) > 0, msg: "Incorrect array sizes provided to UpscaleTwoDimensionalArray.");
+            PriroraAssert.Assert(dataArray.GetLength(0) > 0 && returnArray.GetLength(0) > 0, "Incorrect array sizes provided to UpscaleTwoDimensionalArray.");
 
             //In this case, the end values won't be able to be computed by dividing by the convertedJumpSize so they are calculated seperately
             double convertedOldJumpSize = (double)dataArray.GetLength(0) / (double)returnArray.GetLength(0);
@@ -331,7 +331,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
         {
             // Checks that the buffer holds at least half the diamond's point count, two points per
             // byte.
-            PriroraAssert.Assert(CalculatePointNumber(twoDimArray.GetLength(0)) <= returnArray.Length * 2, msg: "returnArray does not have sufficient capacity in DiamondFlatten");
+            PriroraAssert.Assert(CalculatePointNumber(twoDimArray.GetLength(0)) <= returnArray.Length * 2, "returnArray does not have sufficient capacity in DiamondFlatten");
 
             int x = twoDimArray.GetLength(0) % 2 == 0 ? twoDimArray.GetLength(0) / 2 - 1 : (twoDimArray.GetLength(0) - 1) / 2;
             int local_x = x;
