@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using PRIRORA.DeviceManagement;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
 using PRIRORA.Severity;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
@@ -178,8 +177,10 @@ namespace PRIRORA.EvratixDisplay
 			var key = $"DrawText{m_DisplayIndex}{EnvironmentEx.TickCount64}";
 			bool fitsInByte = x <= byte.MaxValue && y <= byte.MaxValue;
 			var cmd = fitsInByte ? (byte) DisplayTextMsgParams.DrawByteTextToSpecificDisplay :  (byte) DisplayTextMsgParams.DrawUShortTextToSpecificDisplay;
-			// The text is cut to 255 characters because the length is sent as a single byte.
-			var strLen = text.Length > byte.MaxValue ? byte.MaxValue : (byte)text.Length;
+			// The text is cut to what the frame's payload (at most 255 bytes) leaves after the
+			// command, display, font, coordinates and length.
+			int maxLength = byte.MaxValue - (fitsInByte ? 6 : 8);
+			var strLen = (byte)(text.Length > maxLength ? maxLength : text.Length);
 			var message = TxMessage.Allocate((byte)MsgOut.DrawCyrefenBlock);
 			message.AddByte(cmd);
 			message.AddByte(m_DisplayIndex);

@@ -22,12 +22,17 @@ namespace PRIRORA.EvratixDisplay
 
         private readonly byte? m_disabledMeterSignalValue;
 
+        /// <summary>
+        /// The peak value sent while the meter is off.
+        /// </summary>
+        private readonly byte m_peakMeterOffSegmentValue;
+
         private readonly int m_leg;
 
         private readonly int m_stripIndex;
 
         public QuanoViaSegmentedTileMeterDriver(double[] segmentLevels, MeterDisplayCallback meterDisplayCallback, int stripIndex, int leg = 0, bool gainReductionMeter = false,
-            bool signalTopBitShowsOverload = false, bool peakTopBitShowsOverload = false, byte? disabledMeterSignalValue = null) :
+            bool signalTopBitShowsOverload = false, bool peakTopBitShowsOverload = false, byte? disabledMeterSignalValue = null, byte peakMeterOffSegmentValue = 0) :
             base(segmentLevels, gainReductionMeter)
         {
             m_stripIndex = stripIndex;
@@ -35,13 +40,14 @@ namespace PRIRORA.EvratixDisplay
             m_signalTopBitShowsOverload = signalTopBitShowsOverload;
             m_peakTopBitShowsOverload = peakTopBitShowsOverload;
             m_disabledMeterSignalValue = disabledMeterSignalValue;
+            m_peakMeterOffSegmentValue = peakMeterOffSegmentValue;
             m_meterDisplayCallback = meterDisplayCallback;
         }
 
         public override void TurnOff()
         {
             // A null disabled value sends 0 as the signal value.
-            m_meterDisplayCallback(m_stripIndex, m_leg, m_disabledMeterSignalValue.GetValueOrDefault(), 0);
+            m_meterDisplayCallback(m_stripIndex, m_leg, m_disabledMeterSignalValue.GetValueOrDefault(), m_peakMeterOffSegmentValue);
         }
 
         public override void SendLevel(double level)

@@ -1,5 +1,6 @@
 using System;
 using PRIRORA.DeviceManagement;
+using PRIRORA.AssignerLib;
 using PRIRORA.DisplayUtils;
 using PRIRORA.NetworkTypes;
 

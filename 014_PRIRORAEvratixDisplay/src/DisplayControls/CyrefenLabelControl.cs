@@ -1,11 +1,9 @@
-using Hardware;
 using System;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
 using PRIRORA.AssignerLib;
 using PRIRORA.DisplayUtils;
 using PRIRORA.DisplayUtils.DisplayStrings;
-using Utils;
 
 namespace PRIRORA.EvratixDisplay.DisplayControls
 {
@@ -86,7 +84,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             {
                 // Values arriving while output is not receiving are ignored, leaving the blank
                 // label from Prepare.
-                ValueDisplayText valueDisplayText = m_valueDisplayStringGenerator.BuildValueDisplayString(e, m_prepareArgs, m_desiredMaxChars, null, false);
+                ValueDisplayText valueDisplayText = m_valueDisplayStringGenerator.BuildValueDisplayString(e, m_prepareArgs, m_desiredMaxChars ?? int.MaxValue, null, false);
 
                 var valueTextToShow = false;
                 String valueText;

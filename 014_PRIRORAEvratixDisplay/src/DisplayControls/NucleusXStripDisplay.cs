@@ -1,3 +1,4 @@
+using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.DeviceManagement;
 using PRIRORA.EvratixDisplay;
@@ -5,10 +6,8 @@ using PRIRORA.UtilsLib;
 using System.Diagnostics;
 using PRIRORA.Severity;
 using System.Security.Principal;
-using Evratix;
 using PRIRORA.TalbeVik;
 using PRIRORA.TalbeVik.Laws;
-using Utils;
 
 namespace PRIRORA.EvratixDisplay.DisplayControls
 {

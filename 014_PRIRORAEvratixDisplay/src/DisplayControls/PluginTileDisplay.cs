@@ -11,7 +11,6 @@ using PRIRORA.DisplayUtils.DisplayStrings;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums;
 using PRIRORA.Severity;
-using PRIRORA.PriroraDeviceManagement.AssignerControls;
 using PRIRORA.TalbeVik.Laws;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
@@ -967,6 +966,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 switch (graphicsMode)
                 {
                     case NcUc1GraphicsMode.STATUS_PAGE:
+                    case NcUc1GraphicsMode.NoFunction:
                         gfxLayoutMode = NcUc1GraphicsLayoutMode.Intro;
                         graphicsData = 0;
                         break;

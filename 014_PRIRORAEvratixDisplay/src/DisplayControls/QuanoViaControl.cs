@@ -886,8 +886,8 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             }
             else if (e is LedValueEventArgs ledValueEventArgs)
             {
-                // Only Dim clears the bit. Every other LED status, Off included, sets it.
-                newBit = ledValueEventArgs.LedStatus != LedStatus.Dim;
+                // Off and Dim clear the bit, as in UpdateBoolFromLedOrBoolArgs.
+                newBit = ledValueEventArgs.LedStatus is not LedStatus.Off and not LedStatus.Dim;
             }
             else
             {

@@ -5,7 +5,6 @@ using PRIRORA.DeviceManagement.IO.Graph;
 using PRIRORA.DeviceManagement.IO.RawMeter;
 using PRIRORA.NetworkTypes;
 using PRIRORA.TalbeVik;
-using PRIRORA.Utils.Extensions;
 
 namespace PRIRORA.EvratixDisplay.DisplayControls
 {
@@ -25,63 +24,62 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             DisplayIfValidEventAssignerControl ctrl;
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.LayerOption", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseOptionLayout = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnLayerOptionChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.DawDisconnected", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseDawDisconnectedLayout = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnDawDisconnectedChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.IdentifyTile", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseIdentifyTileLayout = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnIdentifyTileChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.LayerSelect", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseOptionSelectingLayout = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnLayerSelectChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.MeterPluginMode", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseMeterPluginDisplayMode = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnMeterPluginModeChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.HuiLayoutSubMode", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseHuiDisplayMode = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnHuiLayoutSubModeChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.McuLayoutSubMode", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseMcuDisplayMode = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnMcuLayoutSubModeChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.PluginLayoutSubMode", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UsePluginDisplayMode = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnPluginLayoutSubModeChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.MeterPluginLayoutSubMode", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UsePluginMeterDisplayMode = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnMeterPluginLayoutSubModeChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.TopMode", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseDigitalTopMode = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnTopModeChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.Timecode", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseDigitalTimecode = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnTimecodeChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.TimecodeMode", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseTimecodeMode = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnTimecodeModeChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.MidZoneMode", assignerRegularity, regular);
-            // Two handlers on one control split a single flag into two modes. When the control is
-            // valid, exactly one of top or mid mode is true. When it is not valid, both are false.
-            // The IsValid check comes from the sender because ctrl is reassigned later.
-            ctrl.DisplayIfValidChanged += (s, e) => UseDigitalMeterTopMode = ((DisplayIfValidEventAssignerControl)s).IsValid && e.Value.ToBool();
-            ctrl.DisplayIfValidChanged += (s, e) => UseDigitalMeterMidtMode = ((DisplayIfValidEventAssignerControl)s).IsValid && !e.Value.ToBool();
+            // Two handlers on one control: the mode itself, and the meter ranges and tables it
+            // selects.
+            ctrl.DisplayIfValidChanged += OnMidZoneModeChanged;
+            ctrl.DisplayIfValidChanged += OnMidZoneMeterMinMaxChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.ConvertTopStringsUpperCase", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => ConvertUpperCaseTopString = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnConvertTopStringsUpperCaseChanged;
             m_priroraDevice.AddControl(ctrl);
 
             // Each of the eight top strings gets three controls: its text, a selected flag and an
@@ -94,51 +92,46 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 // writes TopStringArray[2].
                 int index = i - 1;
                 ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.StringArray{i}", assignerRegularity, regular);
-                ctrl.DisplayIfValidChanged += (s, e) => TopStringArray[index] = e.Value.AsStringValue();
+                ctrl.DisplayIfValidChanged += (s, e) => UpdateStringArrayValue("StringArray", e, index, info => ref info.m_stringArray);
                 m_priroraDevice.AddControl(ctrl);
 
                 ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.StringArraySelected{i}", assignerRegularity, regular);
-                ctrl.DisplayIfValidChanged += (s, e) => TopStringArraySelected[index] = e.Value.ToBool();
+                ctrl.DisplayIfValidChanged += (s, e) => UpdateByteBitfieldValue("StringArraySelect", e, index, MaxStringArrayDataCount, info => ref info.m_stringArraySelect);
                 m_priroraDevice.AddControl(ctrl);
 
                 ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.StringArrayActive{i}", assignerRegularity, regular);
-                ctrl.DisplayIfValidChanged += (s, e) => TopStringArrayActive[index] = e.Value.ToBool();
+                ctrl.DisplayIfValidChanged += (s, e) => UpdateByteBitfieldValue("StringArrayActive", e, index, MaxStringArrayDataCount, info => ref info.m_stringArrayActive);
                 m_priroraDevice.AddControl(ctrl);
             }
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.SoloActive", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => SoloActive = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnSoloActiveChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.SelAssignStr", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => SelectedAssignString = e.Value.AsStringValue();
+            ctrl.DisplayIfValidChanged += OnSelAssignStringChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.DigitalMetersTruePeak", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => UseDigitalMetersTruePeak = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnDigitalMetersTruePeakChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.EQCurve", assignerRegularity, regular);
-            // A pending change to the curve is reported before its value arrives, so the curve can
-            // react ahead of DisplayIfValidChanged.
-            ctrl.PrepareChanged += (s, e) => OnEQCurveCoefficientPrepareChanged(); ;
-            // An invalid value does not leave the old curve string in place. It is replaced by the
-            // recommended default from e.Badness, turned into a string.
-            ctrl.DisplayIfValidChanged += (s, e) => EQCurveCoefficientStr = ((DisplayIfValidEventAssignerControl)s).IsValid ? e.Value.AsStringValue() : e.Badness.RecommendedDefaultValue.ToString();
+            // The curve's scale arrives with the prepare, before its points.
+            ctrl.PrepareChanged += OnEQCurvePrepared;
+            ctrl.DisplayIfValidChanged += OnEQGraphDataChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.RtaScaleTop", assignerRegularity, regular);
-            // A true value selects the overload scale label and false selects the normal one. The
-            // bottom scale below follows the same rule.
-            ctrl.DisplayIfValidChanged += (s, e) => RtaTopScaleStr = e.Value.ToBool() ? RtaTopScaleOverloadString : RtaTopScaleNormalString;
+            ctrl.DisplayIfValidChanged += OnRtaScaleTopChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.RtaScaleBottom", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => RtaBottomScaleStr = e.Value.ToBool() ? RtaBottomScaleOverloadString : RtaBottomScaleNormalString;
+            ctrl.DisplayIfValidChanged += OnRtaScaleBottomChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.RtaSelectedBand", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => RtaSelectedBandString = e.Value.AsStringValue();
+            ctrl.DisplayIfValidChanged += OnRtaSelectedBandChanged;
             m_priroraDevice.AddControl(ctrl);
 
             // The meter infos and drivers come from the same manager, so the control gets exactly
@@ -156,7 +149,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             m_priroraDevice.AddControl(rtaTextMeterControl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.RtaPeakHold", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => RtaPeakHoldActive = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += OnRtaPeakHoldChanged;
             m_priroraDevice.AddControl(ctrl);
 
             // The list order fixes the channel order of the control, index 0 then 1. ToArray
@@ -171,12 +164,12 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             var dbfsTextDriver2 = new RawToTextTileMeterDriver(VuPpmMeterTextUpdated, 1, -120d);
             // The text variant uses its own range infos, separate from the bar version's
             // s_vuMeterRangeInfos.
-            m_vuPpmMeterTextControl = new SignalMeterAssignerControl($"{CtrlNamePrefix}.TextVuPpmMeter", assignerRegularity, regular, 0, s_vuMeterTextRangeInfos, dbfsTextDriver1, dbfsTextDriver2);
+            m_vuPpmMeterTextControl = new SignalMeterAssignerControl($"{CtrlNamePrefix}.TextVuPpmMeter", assignerRegularity, regular, 0, s_vuMeterTextRangeInfos, new TileMeterDriver[] { dbfsTextDriver1, dbfsTextDriver2 });
             m_priroraDevice.AddControl(m_vuPpmMeterTextControl);
 
             var barPeakMeterDriver1 = new RawLerpToTileMeterDriver(BarPeakMeterUpdated, 0, s_linearMeterLerp);
             var barPeakMeterDriver2 = new RawLerpToTileMeterDriver(BarPeakMeterUpdated, 1, s_linearMeterLerp);
-            var barPeakMeter = new SignalMeterAssignerControl($"{CtrlNamePrefix}.BarPeakMeter", assignerRegularity, regular, 0, s_barMeterRangeInfos, barPeakMeterDriver1, barPeakMeterDriver2);
+            var barPeakMeter = new SignalMeterAssignerControl($"{CtrlNamePrefix}.BarPeakMeter", assignerRegularity, regular, 0, s_barMeterRangeInfos, new TileMeterDriver[] { barPeakMeterDriver1, barPeakMeterDriver2 });
             m_priroraDevice.AddControl(barPeakMeter);
             // Peak drivers go into m_barMeterDrivers before the RMS drivers added below, giving
             // the order peak 0, peak 1, RMS 0, RMS 1.
@@ -186,7 +179,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
 
             var barPeakMeterDriverText1 = new RawToTextTileMeterDriver(BarPeakMeterTextUpdated, 0, -120d);
             var barPeakMeterDriverText2 = new RawToTextTileMeterDriver(BarPeakMeterTextUpdated, 1, -120d);
-            var barPeakMeterText = new SignalMeterAssignerControl($"{CtrlNamePrefix}.TextBarPeakMeter", assignerRegularity, regular, 0, s_barMeterRangeInfos, barPeakMeterDriverText1, barPeakMeterDriverText2);
+            var barPeakMeterText = new SignalMeterAssignerControl($"{CtrlNamePrefix}.TextBarPeakMeter", assignerRegularity, regular, 0, s_barMeterRangeInfos, new TileMeterDriver[] { barPeakMeterDriverText1, barPeakMeterDriverText2 });
             m_priroraDevice.AddControl(barPeakMeterText);
             m_peakAndRmsMeterTextControls.Add(barPeakMeterText);
 
@@ -195,13 +188,13 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             var barCombinedPeakLevelTextDriver = new RawToTextTileMeterDriver(BarPeakMeterCombinedPeakLevelTextUpdated, 0, -120d);
             // This is a single-channel meter, so it gets only the first bar range info to match
             // its one driver.
-            var barCombinedPeakTextMeter = new SignalMeterAssignerControl($"{CtrlNamePrefix}.TextBarPeakCombinedPeakLevelMeter", assignerRegularity, regular, 0, new[] { s_barMeterRangeInfos[0] }, barCombinedPeakLevelTextDriver);
+            var barCombinedPeakTextMeter = new SignalMeterAssignerControl($"{CtrlNamePrefix}.TextBarPeakCombinedPeakLevelMeter", assignerRegularity, regular, 0, s_barMeterRangeInfos[0], barCombinedPeakLevelTextDriver);
             m_priroraDevice.AddControl(barCombinedPeakTextMeter);
             m_peakAndRmsMaxMeterControls.Add(barCombinedPeakTextMeter);
 
             var barRmsMeterDriver1 = new RawLerpToTileMeterDriver(BarRmsMeterUpdated, 0, s_linearMeterLerp);
             var barRmsMeterDriver2 = new RawLerpToTileMeterDriver(BarRmsMeterUpdated, 1, s_linearMeterLerp);
-            var barRmsMeter = new SignalMeterAssignerControl($"{CtrlNamePrefix}.BarRmsMeter", assignerRegularity, regular, 0, s_barMeterRangeInfos, barRmsMeterDriver1, barRmsMeterDriver2);
+            var barRmsMeter = new SignalMeterAssignerControl($"{CtrlNamePrefix}.BarRmsMeter", assignerRegularity, regular, 0, s_barMeterRangeInfos, new TileMeterDriver[] { barRmsMeterDriver1, barRmsMeterDriver2 });
             m_priroraDevice.AddControl(barRmsMeter);
             m_peakAndRmsMeterControls.Add(barRmsMeter);
             m_barMeterDrivers.Add(barRmsMeterDriver1);
@@ -209,7 +202,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
 
             var barRmsMeterDriverText1 = new RawToTextTileMeterDriver(BarRmsMeterTextUpdated, 0, -120d);
             var barRmsMeterDriverText2 = new RawToTextTileMeterDriver(BarRmsMeterTextUpdated, 1, -120d);
-            var barRmsMeterText = new SignalMeterAssignerControl($"{CtrlNamePrefix}.TextBarRmsMeter", assignerRegularity, regular, 0, s_barMeterRangeInfos, barRmsMeterDriverText1, barRmsMeterDriverText2);
+            var barRmsMeterText = new SignalMeterAssignerControl($"{CtrlNamePrefix}.TextBarRmsMeter", assignerRegularity, regular, 0, s_barMeterRangeInfos, new TileMeterDriver[] { barRmsMeterDriverText1, barRmsMeterDriverText2 });
             m_priroraDevice.AddControl(barRmsMeterText);
             m_peakAndRmsMeterTextControls.Add(barRmsMeterText);
 
@@ -236,19 +229,17 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             // This is a plain EventAssignerControl, not a DisplayIfValid one, so its value is
             // taken through DisplayChanged.
             var scrollPercentageCtrl = new EventAssignerControl($"{CtrlNamePrefix}.ScrollPercentage", assignerRegularity, regular);
-            scrollPercentageCtrl.PrepareChanged += (s, e) => PluginScrollPosition = 0;
-            // The mask clears the sign bit, so the scroll position is never negative. For example,
-            // -1 (0xFFFFFFFF) becomes 2147483647, and 0x80000005 becomes 5. PrepareChanged resets
-            // the position to 0 before each new value.
-            scrollPercentageCtrl.DisplayChanged += (s, e) => PluginScrollPosition = e.Value.AsIntegerValue() & 0x7FFFFFFF;
+            // The prepare sets the law that turns the values into a percentage.
+            scrollPercentageCtrl.PrepareChanged += HandleScrollbarPercentPrepared;
+            scrollPercentageCtrl.DisplayChanged += HandleScrollbarPercentUpdated;
             m_priroraDevice.AddControl(scrollPercentageCtrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.AnalogueMetersPeakHold", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => AnalogueMetersPeakHold = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += HandleAnalogueMetersPeakHoldEnumChanged;
             m_priroraDevice.AddControl(ctrl);
 
             ctrl = new DisplayIfValidEventAssignerControl($"{CtrlNamePrefix}.AnalogueMetersDualFormat", assignerRegularity, regular);
-            ctrl.DisplayIfValidChanged += (s, e) => AnalogueMetersDualFormat = e.Value.ToBool();
+            ctrl.DisplayIfValidChanged += HandleAnalogueMetersDualFormatEnumChanged;
             m_priroraDevice.AddControl(ctrl);
         }
     }

@@ -1,24 +1,12 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.DeviceManagement;
-using PRIRORA.DeviceManagement.IO.Network;
 using PRIRORA.DeviceManagement.AssignerControls;
 using PRIRORA.DeviceManagement.IO.RawMeter;
 using PRIRORA.DisplayUtils;
-using PRIRORA.EvratixDisplay.Options.DisplayOptions;
-using PRIRORA.EvratixDisplay.Properties;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.Enums.DisplayApp;
 using PRIRORA.NetworkTypes.Enums.NucleusXGraphics;
-using PRIRORA.NetworkTypes.Enums.RemoteProtocol;
-using PRIRORA.NetworkTypes.Enums.FlypadControl;
-using PRIRORA.PriroraDeviceManagementProtobuf;
-using StaticAssignerLibrary;
-using PRIRORA.PriroraNetworked.ProtocolBuffers;
 using System.Text;
 using System.Runtime.CompilerServices;
-using PRIRORA.Assigner;
-using PRIRORA.DeviceManagement.Interfaces;
-using PRIRORA.NetworkTypes.Enums.UfxDisplayStrip.Uf1;
 
 namespace PRIRORA.EvratixDisplay.DisplayControls
 {
@@ -45,38 +33,38 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 int regularThisStrip = GetStripRegular(stripIndex, tileRegular);
 
                 var preOrPostAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.PreOrPost", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                preOrPostAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_preOrPost, DefaultInfo.m_stripData[stripIndex].m_preOrPost, e); };
+                preOrPostAssigner.DisplayIfValidChanged += (sender, e) => UpdateByteBitfieldValue("PrePost", e, stripIndex, 4, info => ref info.m_prePost);
                 m_priroraDevice.AddControl(preOrPostAssigner);
                 var muteSelAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.MuteSel", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                muteSelAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_muteSel, DefaultInfo.m_stripData[stripIndex].m_muteSel, e); };
+                muteSelAssigner.DisplayIfValidChanged += (sender, e) => UpdateByteBitfieldValue("MuteSel", e, stripIndex, 4, info => ref info.m_muteSel);
                 m_priroraDevice.AddControl(muteSelAssigner);
                 var topStringAssigner = new LegendOrLabelEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.NucleusX, regularThisStrip, 0, 11);
-                topStringAssigner.LegendOrLabelChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_topString, DefaultInfo.m_stripData[stripIndex].m_topString, e); };
+                topStringAssigner.LegendOrLabelChanged += (sender, e) => UpdateStringArrayValue("TopString", e, stripIndex, info => ref info.m_topStringValues);
                 m_priroraDevice.AddControl(topStringAssigner);
 
                 var topSwitchStateDisplayer = new CyrefenControlDisplayer();
                 // Kept per strip so GetTopSwitchStateDisplayer can hand it out; unlike the other
                 // controls it is not added to the device here.
                 m_topSwitchStateDisplayers[stripIndex] =  topSwitchStateDisplayer ;
-                topSwitchStateDisplayer.DisplayIfValidChanged += (_, e) => UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_topSwitchState, DefaultInfo.m_stripData[stripIndex].m_topSwitchState, e);
+                topSwitchStateDisplayer.DisplayIfValidChanged += (_, e) => UpdateByteBitfieldValue("TopStrSel", e, stripIndex, 4, info => ref info.m_topStrSel);
 
                 var trackNameAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.TrackName", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                trackNameAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_trackName, DefaultInfo.m_stripData[stripIndex].m_trackName, e); };
+                trackNameAssigner.DisplayIfValidChanged += (sender, e) => UpdateStringArrayValue("TrackName", e, stripIndex, info => ref info.m_trackNameValues);
                 m_priroraDevice.AddControl(trackNameAssigner);
                 var lowZoneModeAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                lowZoneModeAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_lowZoneMode, DefaultInfo.m_stripData[stripIndex].m_lowZoneMode, e); };
+                lowZoneModeAssigner.DisplayIfValidChanged += (sender, e) => UpdateEnumFromEnumValueEventArgs<NucleusXGraphicsLowZoneMode>("LowZoneMode", e, stripIndex, info => ref info.m_lowZoneModes);
                 m_priroraDevice.AddControl(lowZoneModeAssigner);
                 var lowZoneColourAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneColour", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                lowZoneColourAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_lowZoneColour, DefaultInfo.m_stripData[stripIndex].m_lowZoneColour, e); };
+                lowZoneColourAssigner.DisplayIfValidChanged += (sender, e) => UpdateEnumFromEnumValueEventArgs<NcUf1LowbarColourMode>("LowZoneColour", e, stripIndex, info => ref info.m_lowZoneColours);
                 m_priroraDevice.AddControl(lowZoneColourAssigner);
                 var topZoneOnAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                topZoneOnAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_topZoneOn, DefaultInfo.m_stripData[stripIndex].m_topZoneOn, e); };
+                topZoneOnAssigner.DisplayIfValidChanged += (sender, e) => UpdateByteBitfieldValue("TopZoneOn", e, stripIndex, 4, info => ref info.m_topZoneOn);
                 m_priroraDevice.AddControl(topZoneOnAssigner);
                 var autoModeAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.AutoMode", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                autoModeAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_autoMode, DefaultInfo.m_stripData[stripIndex].m_autoMode, e); };
+                autoModeAssigner.DisplayIfValidChanged += (sender, e) => UpdateEnumFromEnumValueEventArgs<DawAutoMode>("AutoMode", e, stripIndex, info => ref info.m_dawAutoModeValues);
                 m_priroraDevice.AddControl(autoModeAssigner);
                 var autoStatusAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.AutoStatus", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                autoStatusAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_autoStatus, DefaultInfo.m_stripData[stripIndex].m_autoStatus, e); };
+                autoStatusAssigner.DisplayIfValidChanged += (sender, e) => UpdateEnumFromEnumValueEventArgs<DawAutoStatus>("AutoStatus", e, stripIndex, info => ref info.m_dawAutoStatusValues);
                 m_priroraDevice.AddControl(autoStatusAssigner);
 
                 var compMeterDriver = new QuanoViaSegmentedTileMeterDriver(s_channelDynamicsMeterInfo.Segments, ChanStripCompMeterUpdated, stripIndex, 0, true, false);
@@ -86,27 +74,25 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 var gateMeterAssigner = new GateMeterAssignerControl("Evratix.Uf1.LargeDisplay.Strip.ChanStripGateMeter", AssignerRegularity.NucleusX, regularThisStrip, 0, s_channelDynamicsMeterInfo, gateMeterDriver);
                 m_priroraDevice.AddControl(gateMeterAssigner);
                 var lowBarValueAssigner = new EventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                // The law is stored in one field shared by all four strips, so the most recent
-                // prepare event from any strip decides how every strip's display value is scaled.
-                lowBarValueAssigner.PrepareChanged += (sender, e) => { UpdateLawFromPrepareArgs(e, ref m_lowBarValueLaw); };
-                // Uses the law captured by the latest prepare event, so a prepare must arrive
-                // before display values are scaled as intended.
-                lowBarValueAssigner.DisplayChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_lowBarValue, DefaultInfo.m_stripData[stripIndex].m_lowBarValue, e, m_lowBarValueLaw); };
+                // Each strip keeps its own law and display mode from its prepare, which must arrive
+                // before the values it scales.
+                lowBarValueAssigner.PrepareChanged += (sender, e) => LowBarValuePrepared(e, stripIndex);
+                lowBarValueAssigner.DisplayChanged += (sender, e) => LowBarValueUpdated(e, stripIndex);
                 m_priroraDevice.AddControl(lowBarValueAssigner);
                 var midZoneHighlightedAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.MidZoneHighlighted", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                midZoneHighlightedAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_midZoneHighlighted, DefaultInfo.m_stripData[stripIndex].m_midZoneHighlighted, e); };
+                midZoneHighlightedAssigner.DisplayIfValidChanged += (sender, e) => UpdateByteBitfieldValue("MidZoneHighlighted", e, stripIndex, 4, info => ref info.m_midZoneHighlighted);
                 m_priroraDevice.AddControl(midZoneHighlightedAssigner);
                 var lowStringAssigner = new CyrefenLabelControl("Evratix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.NucleusX, regularThisStrip, 0, false, null);
-                lowStringAssigner.TextValueUpdated += (sender, e) => UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_lowString, DefaultInfo.m_stripData[stripIndex].m_lowString, e);
+                lowStringAssigner.TextValueUpdated += (sender, e) => UpdateStringArrayValue("LowString", e, stripIndex, info => ref info.m_lowStringValues);
                 m_priroraDevice.AddControl(lowStringAssigner);
                 var chanSlotAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.ChanSlot", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                chanSlotAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_slotIcon, DefaultInfo.m_stripData[stripIndex].m_slotIcon, e); };
+                chanSlotAssigner.DisplayIfValidChanged += (sender, e) => UpdateStringArrayValue("ChanSlot", e, stripIndex, info => ref info.m_chanSlotStringValues, true);
                 m_priroraDevice.AddControl(chanSlotAssigner);
                 var channelTypeTextAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.ChannelTypeText", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                channelTypeTextAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_channelTypeText, DefaultInfo.m_stripData[stripIndex].m_channelTypeText, e); };
+                channelTypeTextAssigner.DisplayIfValidChanged += (sender, e) => UpdateStringArrayValue("ChannelTypeText", e, stripIndex, info => ref info.m_chanTypeStringValues);
                 m_priroraDevice.AddControl(channelTypeTextAssigner);
                 var topBgColourAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.TopBgColour", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                topBgColourAssigner.DisplayIfValidChanged += (sender, e) => { UpdateOrInvalidateValue(ref UpdateInfo.m_stripData[stripIndex].m_topBgColour, DefaultInfo.m_stripData[stripIndex].m_topBgColour, e); };
+                topBgColourAssigner.DisplayIfValidChanged += (sender, e) => UpdateEnumFromEnumValueEventArgs<LedColourType>("TopBgColour", e, stripIndex, info => ref info.m_topBgColours);
                 m_priroraDevice.AddControl(topBgColourAssigner);
 
                 // Each strip owns two adjacent bits in the arrow bitfield, left first. For
@@ -114,10 +100,10 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 int leftArrowBitfieldIndex = stripIndex * 2;
                 int rightArrowBitfieldIndex = leftArrowBitfieldIndex + 1;
                 var leftArrowAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneLeftArrow", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                leftArrowAssigner.DisplayIfValidChanged += (_, e) => OnArrowButtonStateChangedFeedback(e, stripIndex, leftArrowBitfieldIndex);
+                leftArrowAssigner.DisplayIfValidChanged += (_, e) => UpdateByteBitfieldValue("LowZoneArrows", e, leftArrowBitfieldIndex, 8, info => ref info.m_lowZoneArrows);
                 m_priroraDevice.AddControl(leftArrowAssigner);
                 var rightArrowAssigner = new DisplayIfValidEventAssignerControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneRightArrow", AssignerRegularity.NucleusX, regularThisStrip, 0);
-                rightArrowAssigner.DisplayIfValidChanged += (_, e) => OnArrowButtonStateChangedFeedback(e, stripIndex, rightArrowBitfieldIndex);
+                rightArrowAssigner.DisplayIfValidChanged += (_, e) => UpdateByteBitfieldValue("LowZoneArrows", e, rightArrowBitfieldIndex, 8, info => ref info.m_lowZoneArrows);
                 m_priroraDevice.AddControl(rightArrowAssigner);
             }
         }
@@ -323,7 +309,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 showingMeterPlugin = CurrentInfo.m_meterPluginModeActive;
             }
 
-            return showingMeterPlugin == true && subMode == NcGraphicsMeterPluginLayoutSubMode.RtaDisplay;
+            return showingMeterPlugin == true && subMode == NcGraphicsMeterPluginLayoutSubMode.RtaMeter;
         }
 
 
@@ -339,7 +325,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 subMode = CurrentInfo.m_meterPluginLayoutSubMode;
                 showingMeterPlugin = CurrentInfo.m_meterPluginModeActive;
             }
-            return showingMeterPlugin == true && subMode == NcGraphicsMeterPluginLayoutSubMode.Overview;
+            return showingMeterPlugin == true && subMode == NcGraphicsMeterPluginLayoutSubMode.DigitalMeter;
         }
 
         /// <summary>
@@ -354,7 +340,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 subMode = CurrentInfo.m_meterPluginLayoutSubMode;
                 showingMeterPlugin = CurrentInfo.m_meterPluginModeActive;
             }
-            return showingMeterPlugin == true && subMode == NcGraphicsMeterPluginLayoutSubMode.VuPpm;
+            return showingMeterPlugin == true && subMode == NcGraphicsMeterPluginLayoutSubMode.AnalogueMeter;
         }
         #endregion
     }

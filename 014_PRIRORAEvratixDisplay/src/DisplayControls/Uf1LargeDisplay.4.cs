@@ -1,5 +1,4 @@
 using PRIRORA.TalbeVik.Laws;
-using PRIRORA.TempestSerialProtocol.DataTypes;
 using PRIRORA.UtilsLib;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using System.Linq;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.DisplayUtils;
 using PRIRORA.NetworkTypes;
-using static PRIRORA.EvratixDisplay.DisplayControls.NcUf8RtaGraphicsLayout;
 
 namespace PRIRORA.EvratixDisplay.DisplayControls
 {
@@ -36,8 +34,8 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             // slots 6 and 7.
             byte siganlTileCount = (byte)(shouldTurnOff ? -120 : Math.Abs(signalValuedB));
             byte peakTileCount = (byte)(rtaPerceivedVu ? -120 : Math.Abs(peakValuedB));
-            MeterUpdated(siganlTileCount, peakTileCount, meterArrayIndex, info => info.m_rtaMeterValues);
-            MeterUpdated(peakTileCount, 0, meterArrayIndex + 1, info => info.m_rtaMeterValues);
+            MeterUpdated(siganlTileCount, peakTileCount, meterArrayIndex, info => ref info.m_rtaMeterValues);
+            MeterUpdated(peakTileCount, 0, meterArrayIndex + 1, info => ref info.m_rtaMeterValues);
         }
         #endregion
 
@@ -74,8 +72,8 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             // slot 0 keeps the last band label.
             if (selectedBand == 0 || shouldTurnOff) // i.e. not set
             {
-                UpdateStringArrayValue("RtaMeterText", string.Empty, 1, info => info.m_rtaMeterText);
-                UpdateStringArrayValue("RtaMeterText", string.Empty, 2, info => info.m_rtaMeterText);
+                UpdateStringArrayValue("RtaMeterText", string.Empty, 1, info => ref info.m_meterValueStringArray);
+                UpdateStringArrayValue("RtaMeterText", string.Empty, 2, info => ref info.m_meterValueStringArray);
                 return;
             }
 
@@ -85,9 +83,9 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             {
                 string signalString = GetMeterTextForDecibelLevel(signalValuedB);
                 string peakString = GetMeterTextForDecibelLevel(peakValuedB);
-                UpdateStringArrayValue("RtaMeterText", selectedBand.ToShortDescription(true), 0, info => info.m_rtaMeterText);// e.g. '125'
-                UpdateStringArrayValue("RtaMeterText", signalString, 1, info => info.m_rtaMeterText); //DB as Text
-                UpdateStringArrayValue("RtaMeterText", peakString, 2, info => info.m_rtaMeterText); //PK as Text
+                UpdateStringArrayValue("RtaMeterText", selectedBand.ToShortDescription(true), 0, info => ref info.m_meterValueStringArray);// e.g. '125'
+                UpdateStringArrayValue("RtaMeterText", signalString, 1, info => ref info.m_meterValueStringArray); //DB as Text
+                UpdateStringArrayValue("RtaMeterText", peakString, 2, info => ref info.m_meterValueStringArray); //PK as Text
             }
         }
         #endregion
@@ -98,7 +96,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
         {
             if (!IsShowingVuPpm()) return;
 
-            MeterUpdated(signalTileByte, peakTileByte, meterArrayIndex, info => info.m_vuPpmSignalValues, info => info.m_vuPpmPeakValues);
+            MeterUpdated(signalTileByte, peakTileByte, meterArrayIndex, info => ref info.m_meterValues, info => ref info.m_meterPeakHoldValues);
         }
 
         private void VuPpmMeterTextUpdated(int meterArrayIndex, string signalDbString, string maxDbString, bool overload, bool overloadInfinite)
@@ -108,12 +106,12 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             // Each meter owns two text slots: the even slot holds the signal and the odd slot the
             // max. Meter 1 uses slots 2 and 3.
             int baseMeterArrayIndex = meterArrayIndex * 2;
-            UpdateStringArrayValue("VuPpmLeftMono", signalDbString, baseMeterArrayIndex, info => info.m_vuPpmMeterText);
-            UpdateStringArrayValue("VuPpmLeftRight", maxDbString, baseMeterArrayIndex + 1, info => info.m_vuPpmMeterText);
+            UpdateStringArrayValue("VuPpmLeftMono", signalDbString, baseMeterArrayIndex, info => ref info.m_meterValueStringArray);
+            UpdateStringArrayValue("VuPpmLeftRight", maxDbString, baseMeterArrayIndex + 1, info => ref info.m_meterValueStringArray);
             // Each meter owns two overload bits: bit 2*i is the current overload and bit 2*i+1 is
             // the infinite hold.
-            UpdateByteBitfieldValue("MeterOverload", overload, 2*meterArrayIndex, 4, info => info.m_meterOverload);
-            UpdateByteBitfieldValue("MeterOverload", overloadInfinite, 2 * meterArrayIndex + 1, 4, info => info.m_meterOverload);
+            UpdateByteBitfieldValue("MeterOverload", overload, 2*meterArrayIndex, 4, info => ref info.m_metersOverloadValues);
+            UpdateByteBitfieldValue("MeterOverload", overloadInfinite, 2 * meterArrayIndex + 1, 4, info => ref info.m_metersOverloadValues);
         }
         #endregion
 
@@ -217,11 +215,11 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             if (!IsShowingMeterOverview()) return;
 
             // Peak and signal go to separate arrays, each with no peak-hold part of its own.
-            MeterUpdated(signalTileByte, 0, meterArrayIndex, info => info.m_barPeakSignalValues);
-            MeterUpdated(peakTileByte, 0, meterArrayIndex, info => info.m_barPeakPeakValues);
+            MeterUpdated(signalTileByte, 0, meterArrayIndex, info => ref info.m_meterPeakValues);
+            MeterUpdated(peakTileByte, 0, meterArrayIndex, info => ref info.m_meterPeakHoldValues);
             // Only the infinite-hold bit is set here. The current-overload bit is set by the text
             // handler.
-            UpdateByteBitfieldValue("MeterOverload", overloadInfinite, 2 * meterArrayIndex + 1, 4, info => info.m_meterOverload);
+            UpdateByteBitfieldValue("MeterOverload", overloadInfinite, 2 * meterArrayIndex + 1, 4, info => ref info.m_metersOverloadValues);
         }
         #endregion
 
@@ -231,7 +229,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
         {
             if (!IsShowingMeterOverview()) return;
 
-            MeterUpdated(signalTileByte, 0, meterArrayIndex, info => info.m_barRmsSignalValues);
+            MeterUpdated(signalTileByte, 0, meterArrayIndex, info => ref info.m_meterValues);
         }
         #endregion
 
@@ -243,14 +241,14 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             // In m_barMeterText, slot 0 is the peak max, slots 1 and 2 are the peak signals, slot
             // 3 is the RMS max, and slots 4 and 5 are the RMS signals.
             int baseMeterArrayIndex = meterArrayIndex == 0 ? 1 : 2; //Selects the signal values in the array; ugly but works. 1 = sig 1, 2 = sig 2.
-            UpdateStringArrayValue("BarPeakMeterSignal", signaldBString, baseMeterArrayIndex, info => info.m_barMeterText);
-            UpdateByteBitfieldValue("MeterOverload", overload, 2 * meterArrayIndex, 4, info => info.m_meterOverload);
+            UpdateStringArrayValue("BarPeakMeterSignal", signaldBString, baseMeterArrayIndex, info => ref info.m_meterValueStringArray);
+            UpdateByteBitfieldValue("MeterOverload", overload, 2 * meterArrayIndex, 4, info => ref info.m_metersOverloadValues);
         }
 
         private void BarPeakMeterCombinedPeakLevelTextUpdated(int meterArrayIndex, string signaldBString, string peakdBString, bool overload, bool infiniteOverload)
         {
             if (!IsShowingMeterOverview()) return;
-            UpdateStringArrayValue("BarPeakMeterMax", peakdBString, 0, info => info.m_barMeterText);
+            UpdateStringArrayValue("BarPeakMeterMax", peakdBString, 0, info => ref info.m_meterValueStringArray);
         }
         #endregion
 
@@ -260,13 +258,13 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             if (!IsShowingMeterOverview()) return;
 
             int baseMeterArrayIndex = meterArrayIndex == 0 ? 4 : 5; //Selects the signal values in the array; ugly but works. 4 = sig 1, 5 = sig 2.
-            UpdateStringArrayValue("BarPeakMeterLeftMono", signaldBString, baseMeterArrayIndex, info => info.m_barMeterText);
+            UpdateStringArrayValue("BarPeakMeterLeftMono", signaldBString, baseMeterArrayIndex, info => ref info.m_meterValueStringArray);
         }
 
         private void BarRmsMeterCombinedPeakLevelTextUpdated(int meterArrayIndex, string signaldBString, string peakdBString, bool overload, bool infiniteOverload)
         {
             if (!IsShowingMeterOverview()) return;
-            UpdateStringArrayValue("BarRmsMeterMax", peakdBString, 3, info => info.m_barMeterText);
+            UpdateStringArrayValue("BarRmsMeterMax", peakdBString, 3, info => ref info.m_meterValueStringArray);
         }
         #endregion
         #endregion //Meters
@@ -427,7 +425,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             // Only strips 0..3 and leg 0 are valid.
             PriroraAssert.Assert(stripIndex < 4, "Invalid strip index when setting Comp meter values");
             PriroraAssert.Assert(leg == 0, "Invalid leg when setting Comp meter values");
-            MeterUpdated(signalSegmentValue, peakSegmentValue, stripIndex, info => info.m_chanStripCompMeterValues);
+            MeterUpdated(signalSegmentValue, peakSegmentValue, stripIndex, info => ref info.m_compMeterValues);
         }
         #endregion
         #region Chan strip Gate
@@ -442,7 +440,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             }
             PriroraAssert.Assert(stripIndex < 4, "Invalid strip index when setting Gate meter values");
             PriroraAssert.Assert(leg == 0, "Invalid leg when setting Gate meter values");
-            MeterUpdated(signalSegmentValue, peakSegmentValue, stripIndex, info => info.m_chanStripGateMeterValues);
+            MeterUpdated(signalSegmentValue, peakSegmentValue, stripIndex, info => ref info.m_gateMeterValues);
         }
         #endregion
 

@@ -2,17 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using PRIRORA.Options;
 using PRIRORA.Severity;
 using PRIRORA.TalbeVik;
-using PRIRORA.TalbeVik.Messaging;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
 using PRIRORA.NetworkTypes;
+using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.NetworkTypes.Enums.NucleusXGraphics;
-using PRIRORA.DisplayUtils.Hpp.MeterPlugin;
-using PRIRORA.DisplayUtils.Hpp.MessageSimulation;
-using PRIRORA.DisplayUtils.Mpp.Uf1Large;
 
 namespace PRIRORA.EvratixDisplay.DisplayControls
 {
@@ -608,8 +604,8 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
 
             // Both titles share one ID and are told apart by the array slot: left goes in slot 5,
             // right in slot 6.
-            UpdateStringArrayValue(nameof(Uf1LargeDisplayIDs.AnalogueMeterDualFormat), leftString, 5, () => Uf1LargeDisplayIDs.AnalogueMeterDualFormat);
-            UpdateStringArrayValue(nameof(Uf1LargeDisplayIDs.AnalogueMeterDualFormat), rightString, 6, () => Uf1LargeDisplayIDs.AnalogueMeterDualFormat);
+            UpdateStringArrayValue(nameof(Uf1LargeDisplayIDs.AnalogueMeterDualFormat), leftString, (int)Uf1LargeDisplayIDs.AnalogueMeterDualFormat, info => ref info.m_meterValueStringArray);
+            UpdateStringArrayValue(nameof(Uf1LargeDisplayIDs.AnalogueMeterDualFormat), rightString, (int)Uf1LargeDisplayIDs.AnalogueMeterDualFormat + 1, info => ref info.m_meterValueStringArray);
         }
 
         /// <summary>

@@ -1,9 +1,6 @@
-using PRIRORA.Options;
 using PRIRORA.Severity;
-using PRIRORA.PriroraDeviceManagement;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
-using PRIRORA.Assigner;
 using PRIRORA.DisplayUtils;
 using System;
 using System.Linq;
@@ -234,7 +231,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
 
             TxMessage xMessage = TxMessage.Allocate(103);
             xMessage.AddByte(1);
-            xMessage.AddByte(MaxBrightnessValue);
+            xMessage.AddByte((byte)NcUf1GraphicsObjectId.GobjLowbarData);
             foreach (ushort lowbarValue in lowbarData)
             {
                 xMessage.AddUShort(lowbarValue);

@@ -6,9 +6,6 @@ using PRIRORA.DeviceManagement;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums.NucleusXGraphics;
 using PRIRORA.Severity;
-using static PRIRORA.EvratixDisplay.DisplayControls.MeterUtils;
-using static PRIRORA.EvratixDisplay.DisplayControls.GenericEvratixUtils;
-using static PRIRORA.EvratixDisplay.DisplayControls.UF1Utils;
 
 namespace PRIRORA.EvratixDisplay.DisplayControls
 {
@@ -182,54 +179,54 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             s_nonLinearMeterLerp = new[]
             {
                 (x: -120d,  y: (byte)0),
-                (x: -60d,   y: (byte)MidiCcLowStringMaxLength),
+                (x: -60d,   y: (byte)22),
                 (x: -40d,   y: (byte)49),
                 (x: -30d,   y: (byte)78),
                 (x: -20d,   y: (byte)108),
                 (x: -10d,   y: (byte)146),
                 (x: -5d,    y: (byte)173),
-                (x: 0d,     y: (byte)Uf1MaxEQScaleValue)
+                (x: 0d,     y: (byte)200)
             };
 
             s_nonLinearX2MeterLerp = new[]
             {
                 (x: -120d,  y: (byte)0),
-                (x: -30d,   y: (byte)MidiCcLowStringMaxLength),
+                (x: -30d,   y: (byte)22),
                 (x: -20d,   y: (byte)49),
                 (x: -15d,   y: (byte)78),
                 (x: -10d,   y: (byte)108),
                 (x: -5d,    y: (byte)146),
-                (x: 0d,     y: (byte)Uf1MaxEQScaleValue)
+                (x: 0d,     y: (byte)200)
             };
 
             s_linearMeterLerp = new[]
             {
                 (x: -50d,   y: (byte)0),
-                (x: 0d,     y: (byte)Uf1MaxEQScaleValue)
+                (x: 0d,     y: (byte)200)
             };
 
             s_linearX2MeterLerp = new[]
             {
                 (x: -25d,   y: (byte)0),
-                (x: 0d,     y: (byte)Uf1MaxEQScaleValue)
+                (x: 0d,     y: (byte)200)
             };
 
             s_k12MeterLerp = new[]
             {
                 (x: -24d,   y: (byte)0),
-                (x: 12d,    y: (byte)Uf1MaxEQScaleValue)
+                (x: 12d,    y: (byte)200)
             };
 
             s_k14MeterLerp = new[]
             {
                 (x: -24d,   y: (byte)0),
-                (x: 14d,   y: (byte)Uf1MaxEQScaleValue)
+                (x: 14d,   y: (byte)200)
             };
 
             s_k20MeterLerp = new[]
             {
                 (x: -24d,   y: (byte)0),
-                (x: 20d,    y: (byte)Uf1MaxEQScaleValue)
+                (x: 20d,    y: (byte)200)
             };
 
             // Several characters share one pattern because the display cannot tell them apart, for
@@ -244,7 +241,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 { '7', 0x0E }, { 'H', 0xE8 }, { 'X', 0xEC }, { '(', 0x72 }, { '8', 0xFE }, { 'I', 0x0C },
                 { 'Y', 0xDC }, { ')', 0x1E }, { '9', 0xDE }, { 'J', 0x3C }, { 'Z', 0xB6 }, { '*', 0xC6 },
                 { ':', 0x00 }, { 'K', 0xE0 }, { '[', 0x72 }, { '+', 0x8C }, { ';', 0x22 }, { 'L', 0x70 },
-                { '\\', (byte)Uf1MaxEQScaleValue }, { ',', 0x20 }, { '<', 0x8C }, { 'M', 0x6E }, { ']', 0x1E }, { '-', 0x80 },
+                { '\\', 0xC8 }, { ',', 0x20 }, { '<', 0x8C }, { 'M', 0x6E }, { ']', 0x1E }, { '-', 0x80 },
                 { '=', 0x90 }, { 'N', 0xA8 }, { '^', 0x46 }, { '.', 0x10 }, { '>', 0xE0 }, { 'O', 0xB8 },
                 { '_', 0x10 }, { '/', 0xA4 }, { '?', 0xA6 },
             };
@@ -284,7 +281,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             // object gobjScrollbarPos: Position of the scrollbar.
             var msg = TempestSerialProtocol.TxMessage.Allocate(103);
             msg.AddByte(1);
-            msg.AddByte((byte)NumRtaBars);
+            msg.AddByte((byte)NcUf1GraphicsObjectId.GobjScrollbarPos);
             msg.AddByte(scrollPercentage);
             msg.End();
             m_priroraDevice.QueueForSend("UF1LargeDisplay GOBJ_SCROLLBAR_POS", msg, false);

@@ -1,24 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
-using PRIRORA.PluginUtils.RTA;
-using Severity;
 using PRIRORA.DeviceManagement.IO.RawMeter;
-using PRIRORA.Options.Bars;
-using PRIRORA.Options.LabelsAndNumbers;
-using PRIRORA.TalbeVik.MeterPlugin.EQ;
-using SlotLib.Enums;
 using System.Timers;
-using PRIRORA.Options.MeterPlugin;
-using PRIRORA.Options.RTA;
 using PRIRORA.TalbeVik;
 using PRIRORA.TalbeVik.Laws;
 using PRIRORA.NetworkTypes;
 using PRIRORA.DisplayUtils;
-using PRIRORA.Options.Leds;
-using PRIRORA.Options.Meters;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using System.Linq.Expressions;
-using PRIRORA.NetworkTypes.Enums.Uf1;
 using PRIRORA.NetworkTypes.Enums.NucleusXGraphics;
 
 namespace PRIRORA.EvratixDisplay.DisplayControls

@@ -1,26 +1,11 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.DeviceManagement;
 using PRIRORA.DeviceManagement.AssignerControls;
-using PRIRORA.Laws.Brokers;
-using PRIRORA.Laws;
-using PRIRORA.Mackie.HuiProtocol;
-using PRIRORA.MidiProtocol;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
-using PRIRORA.PitchBend.Controls;
 using PRIRORA.Severity;
-using PRIRORA.SknDeviceManagement;
-using PRIRORA.SknGeneric;
-using PRIRORA.SknObjects;
-using PRIRORA.SoftKeyNucleus.SknGraphics;
-using PRIRORA.SoftKeyNucleus;
-using PRIRORA.PriroraDeviceManagement.Images;
-using PRIRORA.PriroraDeviceManagement.Properties;
-using PRIRORA.PriroraDeviceManagement;
 using PRIRORA.TalbeVik;
 using PRIRORA.TalbeVik.Laws;
 using PRIRORA.TempestSerialProtocol;
-using PRIRORA.UtilsLib.MaxMinManagement;
 using PRIRORA.UtilsLib;
 using System;
 using System.Diagnostics;
@@ -204,22 +189,21 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             priroraDevice.AddControl(autoStatusValues);
 
             // Hui and Mcu Meter
-            var huiMcuLeftMeterDriver = new QuanoViaSegmentedTileMeterDriver(s_huiMcuMeterInfo.Segments, HuiMcuMeterValueUpdated, stripIndex: 0, leg: 0, invert: false, supportsPeakMeter: true);
+            var huiMcuLeftMeterDriver = new QuanoViaSegmentedTileMeterDriver(s_huiMcuMeterInfo.Segments, HuiMcuMeterValueUpdated, stripIndex: 0, leg: 0, gainReductionMeter: false);
             // Left and right are distinguished only by leg. Both drivers call the same handler.
-            var huiMcuRightMeterDriver = new QuanoViaSegmentedTileMeterDriver(s_huiMcuMeterInfo.Segments, HuiMcuMeterValueUpdated, stripIndex: 0, leg: 1, invert: false, supportsPeakMeter: true);
+            var huiMcuRightMeterDriver = new QuanoViaSegmentedTileMeterDriver(s_huiMcuMeterInfo.Segments, HuiMcuMeterValueUpdated, stripIndex: 0, leg: 1, gainReductionMeter: false);
             var hui_mcu_MeterAssignerControls = new SignalMeterAssignerControl(
                 $"{CtrlNamePrefix}.HuiMcuMeter",
                 assignerRegularity,
                 regular,
                 SmallScreenGroupId,
                 new[] { s_huiMcuMeterInfo, s_huiMcuMeterInfo },
-                new TileMeterDriver[] { huiMcuLeftMeterDriver, huiMcuRightMeterDriver },
-                useCaseMeter: false);
+                new TileMeterDriver[] { huiMcuLeftMeterDriver, huiMcuRightMeterDriver });
             priroraDevice.AddControl(hui_mcu_MeterAssignerControls);
 
             // Specific meters for the channel strip
-            var signalLeftMeterDriver = new QuanoViaSegmentedTileMeterDriver(s_signalMeterInfo.Segments, SignalMeterUpdated, stripIndex: 0, leg: 0, invert: false, supportsPeakMeter: true, peakMeterOffSegmentValue: 255);
-            var signalRightMeterDriver = new QuanoViaSegmentedTileMeterDriver(s_signalMeterInfo.Segments, SignalMeterUpdated, stripIndex: 0, leg: 1, invert: false, supportsPeakMeter: true, peakMeterOffSegmentValue: 255);
+            var signalLeftMeterDriver = new QuanoViaSegmentedTileMeterDriver(s_signalMeterInfo.Segments, SignalMeterUpdated, stripIndex: 0, leg: 0, gainReductionMeter: false, peakMeterOffSegmentValue: 255);
+            var signalRightMeterDriver = new QuanoViaSegmentedTileMeterDriver(s_signalMeterInfo.Segments, SignalMeterUpdated, stripIndex: 0, leg: 1, gainReductionMeter: false, peakMeterOffSegmentValue: 255);
 
             var signalMeterAssignerControls = new SignalMeterAssignerControl(
                 $"{CtrlNamePrefix}.PluginSignalMeter",
@@ -227,8 +211,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 regular,
                 SmallScreenGroupId,
                 new[] { s_signalMeterInfo, s_signalMeterInfo },
-                new TileMeterDriver[] { signalLeftMeterDriver, signalRightMeterDriver },
-                useCaseMeter: false);
+                new TileMeterDriver[] { signalLeftMeterDriver, signalRightMeterDriver });
             priroraDevice.AddControl(signalMeterAssignerControls);
 
             // ChanStrip
@@ -237,8 +220,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 ChanStripCompMeterUpdated,
                 stripIndex: 0,
                 leg: 0,
-                invert: true,
-                supportsPeakMeter: false);
+                gainReductionMeter: true);
             var chanStripCompMeterAssignerControl = new CompMeterAssignerControl(
                 CtrlNamePrefix + ".ChanStripCompMeter",
                 assignerRegularity,
@@ -253,8 +235,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 ChanStripGateMeterUpdated,
                 stripIndex: 0,
                 leg: 0,
-                invert: true,
-                supportsPeakMeter: false);
+                gainReductionMeter: true);
             var chanStripGateMeterAssignerControl = new GateMeterAssignerControl(
                 CtrlNamePrefix + ".ChanStripGateMeter",
                 assignerRegularity,
@@ -305,12 +286,12 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             topString.LegendOrLabelChanged += (_, e) => UpdateStringFromTextArgs("TopString", e, DefaultInfo.m_topStringValues, ref CurrentInfo.m_topStringValues, ref UpdateInfo.m_topStringValues);
             priroraDevice.AddControl(topString);
 
-            var trackNameString = new CyrefenLabelControl($"{CtrlNamePrefix}.TrackName", assignerRegularity, regular, SmallScreenGroupId, supportsDbLabels: true);
+            var trackNameString = new CyrefenLabelControl($"{CtrlNamePrefix}.TrackName", assignerRegularity, regular, SmallScreenGroupId, splitOutDbUnits: true);
             trackNameString.TextValueUpdated += (_, e) => UpdateStringFromTextArgs("TrackName", e, DefaultInfo.m_trackNameValues, ref CurrentInfo.m_trackNameValues, ref UpdateInfo.m_trackNameValues);
             trackNameString.DbFlagUpdated += (_, e) => UpdateBoolFromLedOrBoolArgs("TrackNameDbFlag", e, DefaultInfo.m_trackNameDbLabelOn, ref CurrentInfo.m_trackNameDbLabelOn, ref UpdateInfo.m_trackNameDbLabelOn);
             priroraDevice.AddControl(trackNameString);
 
-            var faderGainString = new CyrefenLabelControl($"{CtrlNamePrefix}.FaderGainString", assignerRegularity, regular, SmallScreenGroupId, supportsDbLabels: true);
+            var faderGainString = new CyrefenLabelControl($"{CtrlNamePrefix}.FaderGainString", assignerRegularity, regular, SmallScreenGroupId, splitOutDbUnits: true);
             faderGainString.TextValueUpdated += (_, e) => UpdateStringFromTextArgs("FaderGainString", e, DefaultInfo.m_faderGainStringValues, ref CurrentInfo.m_faderGainStringValues, ref UpdateInfo.m_faderGainStringValues);
             faderGainString.DbFlagUpdated += (_, e) => UpdateBoolFromLedOrBoolArgs("FaderGainDbFlag", e, DefaultInfo.m_faderGainDbLabelOn, ref CurrentInfo.m_faderGainDbLabelOn, ref UpdateInfo.m_faderGainDbLabelOn);
             priroraDevice.AddControl(faderGainString);
@@ -368,7 +349,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                     const int yPos = 1;
                     const int width = 63;
 
-                    m_quanoVia.DrawBox((ushort)xPos, (ushort)yPos, width, StandardLowZoneMaxLength, updateInfo.m_testFootSwitchA.Value, "testFootSwitchA");
+                    m_quanoVia.DrawBox((ushort)xPos, (ushort)yPos, width, 19, updateInfo.m_testFootSwitchA.Value, "testFootSwitchA");
                 }
                 if (updateInfo.m_testFootSwitchB != null)
                 {
@@ -376,7 +357,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                     const int yPos = 1;
                     const int width = 63;
 
-                    m_quanoVia.DrawBox((ushort)xPos, (ushort)yPos, width, StandardLowZoneMaxLength, updateInfo.m_testFootSwitchB.Value, "testFootSwitchB");
+                    m_quanoVia.DrawBox((ushort)xPos, (ushort)yPos, width, 19, updateInfo.m_testFootSwitchB.Value, "testFootSwitchB");
                 }
                 if (updateInfo.m_testStripEncoderValue != null || updateInfo.m_testStripEncoderColour != null)
                 {
@@ -1018,8 +999,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             msg.AddByte((byte)topBgColour);
             msg.End();
 
-            // The queue label names the large display, but the group id sent is the small screen.
-            m_priroraDevice.QueueForSend("UF1LargeDisplay GOBJ_TOP_BG_COLOUR", msg);
+            m_priroraDevice.QueueForSend("UF1SmallDisplay GOBJ_TOP_BG_COLOUR", msg);
         }
 
         public void SendGraphicsFaderGainString(string faderGainText)
