@@ -5,6 +5,7 @@ using PRIRORA.NetworkTypes;
 using System.Diagnostics;
 using PRIRORA.TalbeVik;
 using PRIRORA.UtilsLib;
+using ProcessUtil = PRIRORA.TalbeVik.ProcessUtil;
 
 namespace PRIRORA.CyrefenViewModel
 {
