@@ -104,7 +104,7 @@ namespace PRIRORA.ControlSurfaceInfo
             InputValidity.FromInputSocket, OutputValidity.FromInterpreter, DisplayUnits.Generic, LedColourType.Green, true)
          { }
 
-         protected override void Input(ValueEventArgs e)
+         protected internal override void Input(ValueEventArgs e)
          {
             // Input of any other type is logged as an error and not forwarded, leaving the current
             // mode unchanged.

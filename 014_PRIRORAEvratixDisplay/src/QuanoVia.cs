@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using PRIRORA.DeviceManagement;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
 using PRIRORA.Severity;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;

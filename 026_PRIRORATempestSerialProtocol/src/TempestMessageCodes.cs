@@ -3,7 +3,9 @@ namespace PRIRORA.TempestSerialProtocol
     /// <summary>
     /// Message codes of the tile protocol (the code byte of FF code len payload crc). A reply
     /// carries the code of its request. The values agree with NorsaRo's MessageCodesEx where both
-    /// name a message; codes 45, 51, 52, 56 to 59, 102 and 103 are taken by other message sets.
+    /// name a message, and the keyboard and mouse packets are EvratixDisplay's CyrefenMessages'
+    /// keyboard and mouse control; codes 45, 51, 52, 56 to 59, 102 and 103 are taken by other
+    /// message sets.
     /// </summary>
     public static class TempestMessageCodes
     {
@@ -31,8 +33,7 @@ namespace PRIRORA.TempestSerialProtocol
         /// </summary>
         public const byte CODE_GET_FIRMWARE_VERSION = 75;
         /// <summary>
-        /// Empty, it asks for the ushort hardware version; with a payload it carries the device
-        /// serial to the tile.
+        /// Asks for the ushort hardware version.
         /// </summary>
         public const byte CODE_GET_HW_VERSION = 78;
 
@@ -40,8 +41,8 @@ namespace PRIRORA.TempestSerialProtocol
         public const byte CODE_SEND_FIRMWARE_CHECKSUM = 81;
         public const byte CODE_SEND_FIRMWARE_DATA = 82;
 
-        public const byte CODE_SEND_KEY_CONTROL_PACKET = 90;
-        public const byte CODE_SEND_MOUSE_CONTROL_PACKET = 91;
+        public const byte CODE_SEND_KEY_CONTROL_PACKET = 106;
+        public const byte CODE_SEND_MOUSE_CONTROL_PACKET = 105;
         public const byte CODE_SEND_MEDIA_KEY_CONTROL_PACKET = 92;
         public const byte CODE_SEND_SPCP_HOST_DATA = 95;
 

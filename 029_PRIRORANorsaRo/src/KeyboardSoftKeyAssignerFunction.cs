@@ -13,8 +13,8 @@ namespace PRIRORA.NorsaRo
     public class KeyboardSoftKeyAssignerFunction : DisableableAssignerFunction
     {
         public KeyboardSoftKeyAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends, LedColourType baseColour = LedColourType.None) :
-            base(name, regularity, regular, index, DisplayAs.IconNumber, inputValidity: InputValidity.Valid,
-                    outputValidity: OutputValidity.Valid, units: DisplayUnits.Binary, baseColour: baseColour)
+            base(name, regularity, regular, index, DisplayAs.IconNumber, inputValid: InputValidity.Valid,
+                    outputValid: OutputValidity.Valid, displayUnits: DisplayUnits.Binary, baseColour: baseColour)
         {
             AddLegends(legends);
             // Starts invalid until a non-empty sequence is set.
@@ -83,7 +83,7 @@ namespace PRIRORA.NorsaRo
             return keySequence.Count == 1;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             SwitchValueEventArgs sv = e as SwitchValueEventArgs;
             if (sv == null)

@@ -23,7 +23,7 @@ namespace PRIRORA.NorsaRo
             m_sendMouseStateAction = sendMouseStateAction;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             ScrollValueEventArgs deltaArgs = e as ScrollValueEventArgs;
             if (deltaArgs == null)

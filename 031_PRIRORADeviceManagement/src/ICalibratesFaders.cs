@@ -9,9 +9,9 @@ namespace PRIRORA.DeviceManagement
     public interface ICalibratesFaders
     {
         /// <summary>
-        /// The defaults are fast sensitivity, no release delay and a short initial pause.
+        /// The defaults are line sensitivity, no release delay and a short initial pause.
         /// </summary>
-        void CalibrateFaders(FaderTouchSensitivityMode faderTouchSensitivityMode = FaderTouchSensitivityMode.FastMode, double faderTouchReleaseDelayMs = 0, bool longInitialPause = false);
+        void CalibrateFaders(FaderTouchSensitivityMode faderTouchSensitivityMode = FaderTouchSensitivityMode.LineMode, double faderTouchReleaseDelayMs = 0, bool longInitialPause = false);
         void TouchCalibrationComplete();
         void HandleTileDisconnect();
         bool InFaderCalibrationMode { get; }

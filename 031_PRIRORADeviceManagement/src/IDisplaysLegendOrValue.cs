@@ -1,3 +1,4 @@
+using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.DisplayUtils;
 

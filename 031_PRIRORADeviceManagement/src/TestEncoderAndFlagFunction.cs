@@ -97,7 +97,7 @@ namespace PRIRORA.DeviceManagement
 			SendToDisplays( new RealValueEventArgs( colourIndex ) );
 		}
 
-		protected override void Input( ValueEventArgs e )
+		protected internal override void Input( ValueEventArgs e )
 		{
 			var args = e as RealValueEventArgs;
 
@@ -321,7 +321,7 @@ namespace PRIRORA.DeviceManagement
 				m_currentColour = colour;
 
 				// Send the new colour to the test function to forward the colour across the network. 
-				var status = colour == LedColourType.Off ? LedStatus.Off : LedStatus.Led;
+				var status = colour == LedColourType.Off ? LedStatus.Off : LedStatus.On;
 				// The colour goes out through the switch function, so the control's button LED
 				// follows it.
 				m_switchFunction.SendToDisplays( LedValueEventArgs.Create( status, colour, default( LedColourType ) ) );

@@ -50,7 +50,7 @@ namespace PRIRORA.DeviceManagement
 			                                                              DisplayAs.FaderWithLabel, 0, 0, 100, new[] { "Test", "TestFaderPercent" } );
 		}
 
-		protected override void Input( ValueEventArgs e )
+		protected internal override void Input( ValueEventArgs e )
 		{
 			switch( TestMode )
 			{
@@ -328,7 +328,7 @@ namespace PRIRORA.DeviceManagement
 			{
 			}
 
-			protected override void Input( ValueEventArgs e )
+			protected internal override void Input( ValueEventArgs e )
 			{
 				s_trace.TraceEvent( System.Diagnostics.TraceEventType.Error, "MeterTestFunc.Input {0} got unexpected value {1}", Id.Name, e );
 			}

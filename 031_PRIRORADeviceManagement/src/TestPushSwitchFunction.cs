@@ -4,7 +4,6 @@ using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.RalneRen;
-using PRIRORA.PriroraDevices;
 
 namespace PRIRORA.DeviceManagement
 {
@@ -45,7 +44,7 @@ namespace PRIRORA.DeviceManagement
 			SendArgs(m_on);
 		}
 
-		protected override void Input(ValueEventArgs e)
+		protected internal override void Input(ValueEventArgs e)
 		{
 			if (!(e is SwitchValueEventArgs sw))
 			{

@@ -57,7 +57,7 @@ namespace PRIRORA.DeviceManagement
 			}
 		}
 
-		protected override void Input(ValueEventArgs e)
+		protected internal override void Input(ValueEventArgs e)
 		{
 			if (!(e is SwitchValueEventArgs sw))
 			{

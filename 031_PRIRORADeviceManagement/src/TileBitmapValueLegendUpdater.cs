@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
+using PRIRORA.AssignerLib;
 using PRIRORA.DeviceManagement.AssignerControls;
 using PRIRORA.DisplayUtils;
 using PRIRORA.Severity;

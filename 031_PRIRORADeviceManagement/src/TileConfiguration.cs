@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using PRIRORA.UtilsLib;
-using PRIRORA.Diags;
 using System.Xml.Serialization;
 
 
-using PRIRORA.SerialFramework.PriroraSerialMessage.RxConfigMessage;
 using PRIRORA.NetworkTypes;
 
 namespace PRIRORA.DeviceManagement

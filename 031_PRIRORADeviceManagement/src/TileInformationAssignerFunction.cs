@@ -18,10 +18,17 @@ namespace PRIRORA.DeviceManagement
 				index: index,
 				displayAs: DisplayAs.TileInformation,
 				initialValue: null,
-				inputValidity: InputValidity.ReadWrite,
-				outputValidity: OutputValidity.ReadWrite,
-				soakBarUnits: DisplayUnits.Default,
-				greenLedColour: LedColourType.Default,
-				debounce: true) { }
+				inputValid: InputValidity.ReadWrite,
+				outputValid: OutputValidity.ReadWrite,
+				displayUnits: DisplayUnits.Default,
+				baseColour: LedColourType.Default) { }
+
+		/// <summary>
+		/// The information is passed on to the displays as it comes.
+		/// </summary>
+		protected internal override void Input(ValueEventArgs e)
+		{
+			SendToDisplays(e);
+		}
 	}
 }

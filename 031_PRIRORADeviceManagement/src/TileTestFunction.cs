@@ -4,7 +4,6 @@ using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.RalneRen;
-using PRIRORA.PriroraDevices;
 
 namespace PRIRORA.DeviceManagement
 {
@@ -41,7 +40,7 @@ namespace PRIRORA.DeviceManagement
 		/// <param name="regular">The assigner regular value of the function.</param>
 		/// <param name="index">The assigner index value of the function..</param>
 		protected TileTestFunction(string name, AssignerRegularity regularity, int regular, int index, DisplayAs displayAs, ValueEventArgs initialValue = null)
-			: base(name, regularity, regular, index, displayAs: displayAs, initialValue: initialValue, inputValidity: InputValidity.ReadWrite, outputValidity: OutputValidity.ReadWrite, soakBarUnits: DisplayUnits.Default, greenLedColour: LedColourType.Default, debounce: true) { }
+			: base(name, regularity, regular, index, displayAs: displayAs, initialValue: initialValue, inputValid: InputValidity.ReadWrite, outputValid: OutputValidity.ReadWrite, displayUnits: DisplayUnits.Default, baseColour: LedColourType.Default) { }
 
 		/// <summary>
 		/// Update soak leds with new colour

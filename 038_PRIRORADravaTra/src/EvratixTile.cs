@@ -14,9 +14,7 @@ using PRIRORA.DeviceManagement.IO.AnalogueMeter;
 using PRIRORA.DeviceManagement.IO.Leds;
 using PRIRORA.DeviceManagement.IO.Faders;
 using PRIRORA.EvratixDisplay;
-using PRIRORA.Options;
 using PRIRORA.Severity;
-using PRIRORA.SerialFramework;
 using PRIRORA.ValdaRio;
 using PRIRORA.NorsaRo;
 using PRIRORA.TempestSerialProtocol;
@@ -137,10 +135,10 @@ namespace PRIRORA.DravaTra
                 do
                 {
                     var recvStatus = connection.Receive(replyTimeoutMs, out rxMsg);
-                    if (recvStatus != PriroraDeviceProtocol.ReceiveStatus.Success)
+                    if (recvStatus != PriroraDeviceProtocol.ReceiveStatus.Successful)
                     {
                         s_trace.TraceEvent(TraceEventType.Warning, 0, "SendAndWaitForAcknowledgement: Receive error: " + recvStatus.ToDescription() + ".");
-                        if (recvStatus != PriroraDeviceProtocol.ReceiveStatus.Timeout)
+                        if (recvStatus != PriroraDeviceProtocol.ReceiveStatus.TimeOut)
                         {
                             // Errors other than a timeout may return at once, so this back-off (a
                             // quarter of the timeout, at least 100 ms) stops the loop from
@@ -365,9 +363,8 @@ namespace PRIRORA.DravaTra
 		
         public void SetDeviceSerialString(string deviceSerialString = null)
         {
-            // The serial is sent with the hardware-version code. With a null or empty serial, an
-            // empty message is queued.
-            var msg = TxMessage.Allocate((byte)TempestMessageCodes.CODE_GET_HW_VERSION);
+            // With a null or empty serial, an empty message is queued.
+            var msg = TxMessage.Allocate((byte)MessageId.DeviceSerial);
             if (!string.IsNullOrEmpty(deviceSerialString))
             {
                 s_trace.TraceEvent(TraceEventType.Information, "Sending device serial '" + deviceSerialString + "' to tile");
@@ -741,17 +738,13 @@ namespace PRIRORA.DravaTra
 
         internal FaderMotorEnable FaderMotorAtIndex(int index)
         {
-            // The bound is checked against the fader controllers, not the motor-enable list, so
-            // the two lists are expected to stay the same length.
-            PriroraAssert.Assert(index < m_faderControllers.Count, "Trying to access fader motors outside of the m_faderMotorEnables array.");
+            PriroraAssert.Assert(index < m_faderMotorEnables.Count, "Trying to access fader motors outside of the m_faderMotorEnables array.");
             return m_faderMotorEnables[index];
         }
 
         internal FaderPositionOutput FaderPositionAtIndex(int index)
         {
-            // The bound is checked against the fader controllers, so the position-output list is
-            // expected to match it in length.
-            PriroraAssert.Assert(index < m_faderControllers.Count, "Trying to access fader positions outside of the m_faderPositionOutputs array.");
+            PriroraAssert.Assert(index < m_faderPositionOutputs.Count, "Trying to access fader positions outside of the m_faderPositionOutputs array.");
             return m_faderPositionOutputs[index];
         }
 

@@ -60,7 +60,8 @@ namespace PRIRORA.DravaTra
 				new MandatoryArgument("Tile Index", "A zero-based integer for the tile index in the collection of tiles of a given Tile ID.")));
 			level.AddCmd(new Cmd("Serial", "Sets device serial information on a tile, if supported", SetSerial,
 				new MandatoryArgument("Tile Id", "Base 10 integer to represent the device Tile ID"),
-				new MandatoryArgument("Tile Index", "A zero-based integer for the tile index in the collection of tiles of a given Tile ID.")));
+				new MandatoryArgument("Tile Index", "A zero-based integer for the tile index in the collection of tiles of a given Tile ID."),
+				new MandatoryArgument("serial", "The serial to write to the tile")));
 		}
 
 		private PriroraDevice m_latestHidKeyboardEmulationPriroraDevice = null;
@@ -648,11 +649,9 @@ namespace PRIRORA.DravaTra
 		{
 			EvratixTile tile = GetEvratixTileFromArgs(args);
 
-			if (tile != null)
+			if (tile != null && FetchTileSerialFromArgs(args, out var serial))
 			{
-				// The tile's current serial is written back to the device unchanged. The command
-				// takes no new serial argument.
-				tile.SetDeviceSerialString(tile.Serial);
+				tile.SetDeviceSerialString(serial);
 			}
 		}
 

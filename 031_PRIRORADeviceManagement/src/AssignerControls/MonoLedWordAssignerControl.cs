@@ -1,9 +1,6 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.DisplayUtils;
-using PRIRORA.ProtocolDefinitionsLib;
 using PRIRORA.NetworkTypes;
-using PRIRORA.ParameterSlotsLib;
-using PRIRORA.ParameterSlotsLib.Parameters.Defs;
 using PRIRORA.UtilsLib;
 
 #pragma warning disable 1591    // Not going to do doc comments on these classes

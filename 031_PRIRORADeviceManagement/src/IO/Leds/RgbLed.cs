@@ -130,15 +130,24 @@ namespace PRIRORA.DeviceManagement.IO.Leds
         /// </summary>
         public static Rgb ToTileRgb(this LedColourType colour)
         {
-            return s_colours[(byte) colour];
+            return s_colours[PaletteIndex(colour)];
         }
         public static Rgb ToTileDimRgb(this LedColourType colour)
         {
-            return s_dimColours[(byte) colour];
+            return s_dimColours[PaletteIndex(colour)];
         }
         public static Rgb ToTileRgb(this BacklightColour backlightColour)
         {
-            return s_backlightColours[(int) backlightColour];
+            return s_backlightColours[backlightColour <= BacklightColour.Black ? (int) backlightColour : s_backlightColours.Length - 1];
+        }
+
+        /// <summary>
+        /// LedColourType numbers the palette's colours Off (black) to Orange as the palette does;
+        /// any other colour is shown as Off, the last entry.
+        /// </summary>
+        private static int PaletteIndex(LedColourType colour)
+        {
+            return colour <= LedColourType.Orange ? (int) colour : s_colours.Length - 1;
         }
         
         [Conditional("DEBUG")]

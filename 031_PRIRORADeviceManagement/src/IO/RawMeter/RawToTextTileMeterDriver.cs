@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using PRIRORA.DeviceManagement.IO.Meters;
 using PRIRORA.UtilsLib;
 
 namespace PRIRORA.DeviceManagement.IO.RawMeter
