@@ -1,11 +1,17 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using PRIRORA.AssignerLib;
 using PRIRORA.Communication.ComPort;
 using PRIRORA.Communication.Ftdi;
+using PRIRORA.ControlSurfaceInfo;
+using PRIRORA.DeviceManagement;
+using PRIRORA.DravaTra;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.MacVirtualMidi;
 using PRIRORA.NetworkTypes;
+using PRIRORA.NorsaRo;
 using PRIRORA.PropertyNotification;
 using PRIRORA.RalneRen.AppInit.Evratix;
 using PRIRORA.RalneRen.AppInit;
@@ -36,6 +42,7 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("InitialiseGenericStorage", InitialiseGenericStorage));
             coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
             coreSection.AddLast(CreateInitElement("StartDeviceDetection", StartDeviceDetection));
+            coreSection.AddLast(CreateInitElement("CreateTileManager", CreateTileManager));
             coreSection.AddLast(CreateInitElement("CreateProtoBufManager", CreateProtoBufManager));
             coreSection.AddLast(CreateInitElement("StartGarbageTest", StartGarbageTest));
             coreSection.AddLast(CreateInitElement("StartThreadTest", StartThreadTest));
@@ -89,6 +96,28 @@ namespace PRIRORA.ControlRoomCore
             PriroraDeviceDetector.RegisterDeviceDetector(new FtdiDeviceDetector());
             PriroraDeviceDetector.RegisterDeviceDetector(new ComPortDeviceDetector());
             PriroraDeviceDetector.StartDetection();
+        }
+
+        /// <summary>
+        /// The tiles: their test mode (TileTestMode's function drives TestMode and each listed
+        /// tile), the tile manager (which registers for detected tiles), the tile information
+        /// listing every tile type's tiles, and the keyboard, mouse and media-key emulation
+        /// through the tiles.
+        /// </summary>
+        private void CreateTileManager(InitParameters parameters)
+        {
+            TestMode.Instance.Init();
+            var tileManager = new ControlRoomCoreTileManager();
+            var tileInfo = new TileInfo(null);
+            foreach (var tileType in Enum.GetValues<TileType>().Where(tileType => tileType != TileType.Unknown))
+            {
+                tileInfo.RegisterTileAddedCallback(tileType, tileManager.CreateTileAssignment);
+            }
+            tileInfo.MonitorControlSurfaceTiles();
+            Assigner.TheAssigner.AssignByName("TileTestModeMonitor", AssignerRegularity.SystemLevel, 0, 0, new FunctionId("TileTestMode", AssignerRegularity.Interpreted, 0, 0));
+            _ = new KeyboardEmulationManager(tileManager);
+            _ = new MouseEmulationManager(tileManager);
+            _ = new MediaKeysEmulationManager(tileManager);
         }
 
         private void CreateProtoBufManager(InitParameters parameters)
