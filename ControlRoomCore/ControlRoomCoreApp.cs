@@ -2,14 +2,20 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using PRIRORA.AssignerGroups;
 using PRIRORA.AssignerLib;
 using PRIRORA.Communication.ComPort;
 using PRIRORA.Communication.Ftdi;
+using PRIRORA.ControlRoomCore.Daw;
+using PRIRORA.DawControlAssigner;
 using PRIRORA.ControlSurfaceInfo;
 using PRIRORA.DeviceManagement;
 using PRIRORA.DravaTra;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.MacVirtualMidi;
+using PRIRORA.MeterSlotsLib;
+using PRIRORA.MeterSlotsLib.ConsoleSettings;
+using PRIRORA.MeterSlotsLib.LatchedOverloads;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NorsaRo;
 using PRIRORA.PropertyNotification;
@@ -39,8 +45,11 @@ namespace PRIRORA.ControlRoomCore
             coreSection.AddLast(CreateInitElement("AddCommonCommands", AddCommonCommands));
             coreSection.AddLast(CreateInitElement("InitialiseAssigner", InitialiseAssigner));
             coreSection.AddLast(CreateInitElement("InitialiseStatusBar", InitialiseStatusBar));
+            coreSection.AddLast(CreateInitElement("InitialiseMetering", InitialiseMetering));
+            coreSection.AddLast(CreateInitElement("InitialiseGroups", InitialiseGroups));
             coreSection.AddLast(CreateInitElement("InitialiseGenericStorage", InitialiseGenericStorage));
             coreSection.AddLast(CreateInitElement("CreateVirtualMidiPorts", CreateVirtualMidiPorts));
+            coreSection.AddLast(CreateInitElement("CreateDawControlManager", CreateDawControlManager));
             coreSection.AddLast(CreateInitElement("StartDeviceDetection", StartDeviceDetection));
             coreSection.AddLast(CreateInitElement("CreateTileManager", CreateTileManager));
             coreSection.AddLast(CreateInitElement("CreateProtoBufManager", CreateProtoBufManager));
@@ -68,6 +77,30 @@ namespace PRIRORA.ControlRoomCore
         }
 
         /// <summary>
+        /// The meter settings, with their peak and overload hold functions and controls where the
+        /// product has them, and the latched overloads of every meter values cache that
+        /// MeterSlots.RegisterMetering makes (the "Overloads" level), lighting MeterGlobalOverload.
+        /// </summary>
+        private void InitialiseMetering(InitParameters parameters)
+        {
+            _ = MeterSettings.Instance;
+            if (Options.Options.IsOracleFamily)
+            {
+                OracleMeterSettingsFunctions.CreateAssignerFunctions();
+                OracleMeterSettingsControls.CreateAssignerControls();
+            }
+            _ = new LatchedMeterOverloadsManager(MeterSlotsLatchedOverloadsCache.Instance, new GlobalOverloadLedFunction());
+        }
+
+        /// <summary>
+        /// The group manager, with its "Groups" level and the worker that assigns groups' controls.
+        /// </summary>
+        private void InitialiseGroups(InitParameters parameters)
+        {
+            _ = GroupManager.Instance;
+        }
+
+        /// <summary>
         /// CoreMIDI ports on macOS, the mock ports elsewhere; one per virtual MIDI port number.
         /// </summary>
         private void CreateVirtualMidiPorts(InitParameters parameters)
@@ -82,6 +115,20 @@ namespace PRIRORA.ControlRoomCore
             }
 
             VirtualMidiPortManager.Instance.CreateVirtualMidiPorts(new VirtualMidiPortModeInhibitor());
+        }
+
+        /// <summary>
+        /// One DAW port per virtual MIDI port, each without a DAW until one is chosen, with its DAW
+        /// assigner functions and HUI plugin editor; the DAW meters count lit segments, two per strip.
+        /// </summary>
+        private void CreateDawControlManager(InitParameters parameters)
+        {
+            _ = new DawControlManagerTermCommands(new VirtualMidiDawControlManager());
+            var dawMeters = MeterSlots.RegisterMetering(new MeteringProfile(MeterDomain.Daw, 1, 2 * AssignerRegularity.DawPort_Strips.NumRegulars(), 1)
+            {
+                SignalFormat = SignalFormat.NumberOfLitSegments,
+            });
+            DawPortFunctions.CreateForAllPorts(dawMeters);
         }
 
         /// <summary>
