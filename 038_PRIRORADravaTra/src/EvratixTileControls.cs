@@ -133,7 +133,7 @@ namespace PRIRORA.DravaTra
 
         internal int NumMonoLeds => m_monoLeds.Count;
 
-        protected void AddAnalogueMeter(IHasMeterRangeInfo range)
+        protected void AddAnalogueMeter(MeterInfo range)
         {
             lock (m_controlLockObj)
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using PRIRORA.AssignerLib;
+using PRIRORA.DawControlAssigner;
 using PRIRORA.DeviceManagement;
 using PRIRORA.DeviceManagement.AssignerControls;
 using PRIRORA.DeviceManagement.IO.Leds;
@@ -13,7 +14,7 @@ namespace PRIRORA.DravaTra
     /// <summary>
     /// Channel strips side by side. Each strip has three switches with RGB LEDs (Select, Solo,
     /// Cut), an encoder (turn and touch) with a ring of RingLedCount LEDs, a motor fader with
-    /// touch, and a meter. Normally a strip's controls work the DAW strip functions of the
+    /// touch, and a meter (the tile's analogue meter for the strip). Normally a strip's controls work the DAW strip functions of the
     /// strip's DAW port; in test mode they work the strip's tile test functions.
     /// </summary>
     public class StripSubTile : EvratixSubTile
@@ -51,6 +52,8 @@ namespace PRIRORA.DravaTra
         public override int NumFaders => m_numStrips;
         public int NumMonoLeds => m_numStrips * RingLedCount;
 
+        public int FirstStripRegular(int nucleusXRegular) => GetStripRegular(0, nucleusXRegular);
+
         /// <summary>
         /// Makes the controls and test functions once the tile has the inputs and outputs.
         /// </summary>
@@ -61,11 +64,12 @@ namespace PRIRORA.DravaTra
         }
 
         /// <summary>
-        /// The DAW strip the tile's strip works: the tile's DAW port (its regular) has eight.
+        /// The DAW strip the tile's strip works: the tile's regular is its DAW port on the first
+        /// layer.
         /// </summary>
-        private int DawStripRegular(int nucleusXRegular, int stripIndex)
+        private static int DawStripRegular(int nucleusXRegular, int stripIndex)
         {
-            return (nucleusXRegular - AssignerRegularity.Tile.Min()) * 8 + stripIndex + AssignerRegularity.DawPort_Strips.Min();
+            return DawPortChanMapping.GetRegular(AssignerRegularity.DawPort_Strips, nucleusXRegular, stripIndex);
         }
 
         private static FunctionId Daw(string name, int dawRegular) => new FunctionId(name, AssignerRegularity.DawPort_Strips, dawRegular, 0);
@@ -106,6 +110,8 @@ namespace PRIRORA.DravaTra
 
                 Add(new FaderAssignerControl("Evratix.Strip.Fader", regularity, regular, 0, GetFaderControllerChain(strip)), Daw("Fader", dawRegular), Test("Fader", regular));
                 Add(new SwitchAssignerControl("Evratix.Strip.FaderTouch", regularity, regular, 0, GetFaderTouchChain(strip)), null, Test("Fader", regular));
+                Add(new SignalMeterAssignerControl("Evratix.Strip.Meter", regularity, regular, 0, StripMeterInfo, device.AnalogueMeterAtIndex(m_meterOffset + strip)),
+                    Daw("Meter", dawRegular), Test("Fader." + StripMeterInfo.Name, regular));
             }
         }
 

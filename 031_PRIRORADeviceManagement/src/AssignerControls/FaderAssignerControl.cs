@@ -1,40 +1,39 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.DeviceManagement.IO.Faders;
 using PRIRORA.NetworkTypes;
+using PRIRORA.TalbeVik.Laws;
 
 namespace PRIRORA.DeviceManagement.AssignerControls
 {
     /// <summary>
-    /// A tile's motor fader. Moved by hand, it sends its function the value at that point of the
-    /// prepared travel (0 to 1 without real prepare data), and its touch as touch values; the
-    /// function's real value moves the fader there.
+    /// A tile's motor fader. Moved by hand, it sends its function the value at that point of its
+    /// travel, through the law the function's prepare data calls for (the fader gain law for gain
+    /// faders), and its touch as touch values; the function's real value moves the fader there.
+    /// Without real prepare data the travel runs from 0 to 1.
     /// </summary>
     public class FaderAssignerControl : AssignerControl
     {
         private readonly FaderController m_fader;
-        private RealPrepareEventArgs m_prepare;
+        private ILaw m_law;
 
         public FaderAssignerControl(string name, AssignerRegularity regularity, int regular, int index, FaderController fader)
             : base(name, regularity, regular, index)
         {
             m_fader = fader;
-            fader.PositionChanged += fraction => Send(new RealValueEventArgs(TravelMin + fraction * (TravelMax - TravelMin)));
+            fader.PositionChanged += fraction => Send(new RealValueEventArgs(m_law?.ControlToFunction(fraction) ?? fraction));
             fader.TouchChanged += touched => Send(touched ? TouchValueEventArgs.TouchOn : TouchValueEventArgs.TouchOff);
         }
 
-        private double TravelMin => m_prepare?.TravelMin ?? 0;
-        private double TravelMax => m_prepare?.TravelMax ?? 1;
-
         public override void Prepare(PrepareEventArgs e)
         {
-            m_prepare = e as RealPrepareEventArgs;
+            m_law = LawBuilder.MakeMeALaw(e, 1, 0, 0);
         }
 
         public override void Display(ValueEventArgs e)
         {
-            if (e is RealValueEventArgs real && TravelMax > TravelMin)
+            if (e is RealValueEventArgs real)
             {
-                m_fader.SetPosition((real.RealValue - TravelMin) / (TravelMax - TravelMin));
+                m_fader.SetPosition(m_law?.FunctionToControl(real.RealValue) ?? real.RealValue);
             }
         }
     }

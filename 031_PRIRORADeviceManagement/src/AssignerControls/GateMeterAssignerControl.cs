@@ -3,7 +3,6 @@ using System.Linq;
 using PRIRORA.DisplayUtils;
 using PRIRORA.NetworkTypes;
 using PRIRORA.MeterSlotsLib;
-using PRIRORA.DeviceManagement.IO.MeterArray;
 
 #pragma warning disable 1591    // Not going to do doc comments on these classes
 

@@ -6,22 +6,22 @@ namespace PRIRORA.DeviceManagement.AssignerControls
     /// </summary>
     public class GateStatusMeterAssignerControl : InstantaneousGainMeterAssignerControl
     {
-        public GateStatusMeterAssignerControl(string name, PRIRORA.NetworkTypes.AssignerRegularity regularity, int regular, int index, PRIRORA.DisplayUtils.IHasMeterRangeInfo meterRangeInfo, PRIRORA.DeviceManagement.IO.MeterArray.TileMeterDriver meterDriver) : base(name, regularity, regular, index, meterRangeInfo, meterDriver, CombineAs.Max) {
+        public GateStatusMeterAssignerControl(string name, PRIRORA.NetworkTypes.AssignerRegularity regularity, int regular, int index, IHasMeterRangeInfo meterRangeInfo, TileMeterDriver meterDriver) : base(name, regularity, regular, index, meterRangeInfo, meterDriver, CombineAs.Max) {
         }
     }
     public class CompMeterAssignerControl : InstantaneousGainMeterAssignerControl
     {
-        public CompMeterAssignerControl(string name, PRIRORA.NetworkTypes.AssignerRegularity regularity, int regular, int index, PRIRORA.DisplayUtils.IHasMeterRangeInfo meterRangeInfo, PRIRORA.DeviceManagement.IO.MeterArray.TileMeterDriver meterDriver) : base(name, regularity, regular, index, meterRangeInfo, meterDriver, CombineAs.Min) {
+        public CompMeterAssignerControl(string name, PRIRORA.NetworkTypes.AssignerRegularity regularity, int regular, int index, IHasMeterRangeInfo meterRangeInfo, TileMeterDriver meterDriver) : base(name, regularity, regular, index, meterRangeInfo, meterDriver, CombineAs.Min) {
         }
     }
     public class AutoMixMeterAssignerControl : InstantaneousGainMeterAssignerControl
     {
-        public AutoMixMeterAssignerControl(string name, PRIRORA.NetworkTypes.AssignerRegularity regularity, int regular, int index, PRIRORA.DisplayUtils.IHasMeterRangeInfo meterRangeInfo, PRIRORA.DeviceManagement.IO.MeterArray.TileMeterDriver meterDriver) : base(name, regularity, regular, index, meterRangeInfo, meterDriver, CombineAs.Min) {
+        public AutoMixMeterAssignerControl(string name, PRIRORA.NetworkTypes.AssignerRegularity regularity, int regular, int index, IHasMeterRangeInfo meterRangeInfo, TileMeterDriver meterDriver) : base(name, regularity, regular, index, meterRangeInfo, meterDriver, CombineAs.Min) {
         }
     }
     public class AutoMixGateMeterAssignerControl : InstantaneousGainMeterAssignerControl
     {
-        public AutoMixGateMeterAssignerControl(string name, PRIRORA.NetworkTypes.AssignerRegularity regularity, int regular, int index, PRIRORA.DisplayUtils.IHasMeterRangeInfo meterRangeInfo, PRIRORA.DeviceManagement.IO.MeterArray.TileMeterDriver meterDriver) : base(name, regularity, regular, index, meterRangeInfo, meterDriver, CombineAs.Max) {
+        public AutoMixGateMeterAssignerControl(string name, PRIRORA.NetworkTypes.AssignerRegularity regularity, int regular, int index, IHasMeterRangeInfo meterRangeInfo, TileMeterDriver meterDriver) : base(name, regularity, regular, index, meterRangeInfo, meterDriver, CombineAs.Max) {
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using PRIRORA.DisplayUtils;
 using PRIRORA.NetworkTypes;
 using PRIRORA.MeterSlotsLib;
-using PRIRORA.DeviceManagement.IO.MeterArray;
 
 namespace PRIRORA.DeviceManagement.AssignerControls
 {

@@ -8,7 +8,8 @@ namespace PRIRORA.DeviceManagement.AssignerControls
     /// <summary>
     /// Shows a real value as a ring of LEDs lit from the first: the value's place in the prepared
     /// travel lights that fraction of the ring, and the LED it ends in is lit at the step of the
-    /// brightness table nearest its lit part (the first step is off, the last full).
+    /// brightness table nearest its lit part (the first step is off, the last full). A DAW's ring
+    /// pattern lights the LEDs it names in full.
     /// </summary>
     public class LedRingDisplay : IDisplayer
     {
@@ -44,6 +45,15 @@ namespace PRIRORA.DeviceManagement.AssignerControls
             if (m_outputValid && e is RealValueEventArgs real)
             {
                 Light(Math.Max(0, Math.Min(1, (real.RealValue - m_travelMin) / (m_travelMax - m_travelMin))) * m_leds.Count);
+            }
+            else if (m_outputValid && e is DawLedRingValueEventArgs ring)
+            {
+                var states = ring.GetIndividualLedStates();
+                for (var i = 0; i < m_leds.Count; i++)
+                {
+                    m_leds[i].MainBrightnessPercentage = 100;
+                    m_leds[i].LedStatus = i < states.Count && states[i] ? LedStatus.On : LedStatus.Off;
+                }
             }
         }
 

@@ -292,7 +292,7 @@ namespace PRIRORA.DeviceManagement.AssignerControls
         {
             // Dots are excluded from the count because each one joins a neighbouring digit rather
             // than taking its own.
-            DebugAssert.Assert(displayString.Count(x => x != '.') <= m_numSegmentedDigits, $"Invalid display string -  Contains more digits than available segmented digits: '{displayString}'");
+            PriroraAssert.Assert(displayString.Count(x => x != '.') <= m_numSegmentedDigits, $"Invalid display string -  Contains more digits than available segmented digits: '{displayString}'");
             var digitData = new List<SegmentedDigitData>(m_numSegmentedDigits);
 
             for (int i = 0; i < displayString.Length; i++)

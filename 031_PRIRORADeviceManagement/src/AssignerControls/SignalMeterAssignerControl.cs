@@ -6,9 +6,6 @@ using PRIRORA.MeterSlotsLib;
 using PRIRORA.DisplayUtils;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
-using PRIRORA.DisplayUtils.Meters;
-using PRIRORA.ProtocolDefinitionsLib;
-using PRIRORA.DeviceManagement.IO.MeterArray;
 
 namespace PRIRORA.DeviceManagement.AssignerControls
 {
@@ -276,7 +273,7 @@ namespace PRIRORA.DeviceManagement.AssignerControls
 
                             // Overload flags are read only when the display mode uses them;
                             // otherwise both stay false.
-                            if (MeterOverloadDisplayModeHelpers.AnyOverloadDisplayRequired(m_meterOverloadDisplayMode))
+                            if (MeterOverloadDisplayModeHelpers.AnyOverloadDisplayRequired(MeterOverloadDisplayMode))
                             {
                                 MeterSlots.GetMeterOverloads(meterEntry, out var iMarkerOverLoaded,
                                     out var iMeterOverLoaded);

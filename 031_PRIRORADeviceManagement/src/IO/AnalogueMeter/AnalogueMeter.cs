@@ -5,24 +5,24 @@ namespace PRIRORA.DeviceManagement.IO.AnalogueMeter
 {
     /// <summary>
     /// A meter on the tile driven by one level byte (0 empty, 255 full), which spreads the dB
-    /// range of its MeterInfo evenly.
+    /// range of its MeterInfo evenly; in test mode it shows the lit part of its segments.
     /// </summary>
-    public class AnalogueMeter : TileMeterDriver
+    public class AnalogueMeter : TileMeterDriver, IDrivesSegmentedMeter
     {
         private readonly PriroraDevice m_tile;
         private readonly int m_num;
-        private readonly IHasMeterRangeInfo m_range;
+        private readonly MeterInfo m_range;
         private readonly object m_lockObject = new object();
         private byte? m_level;
 
-        public AnalogueMeter(PriroraDevice tile, int num, IHasMeterRangeInfo range)
+        public AnalogueMeter(PriroraDevice tile, int num, MeterInfo range)
         {
             m_tile = tile;
             m_num = num;
             m_range = range;
         }
 
-        public IHasMeterRangeInfo RangeInfo => m_range;
+        public int NumSegments => m_range.SegmentCount;
 
         public override void DisplayTestModeFraction(double fractionLit)
         {
