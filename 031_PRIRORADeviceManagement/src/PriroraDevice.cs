@@ -149,7 +149,8 @@ namespace PRIRORA.DeviceManagement
 
         /// <summary>
         /// Takes over an open connection to the tile and reads its versions. The threads start
-        /// with StartCommunicationThreads.
+        /// with StartCommunicationThreads. An earlier connection was closed when the tile went; it
+        /// may be on the same device as the new one, so it is only disposed.
         /// </summary>
         public void Connect(PriroraDeviceProtocol connection)
         {
@@ -157,7 +158,6 @@ namespace PRIRORA.DeviceManagement
             StopCommunicationThreads();
             if (Connection != null && Connection != connection)
             {
-                Connection.Close();
                 Connection.Dispose();
             }
 

@@ -6,6 +6,7 @@ using PRIRORA.DeviceManagement.IO;
 using PRIRORA.DeviceManagement.IO.Faders;
 using PRIRORA.DeviceManagement.IO.Leds;
 using PRIRORA.NetworkTypes;
+using PRIRORA.NorsaRo;
 
 namespace PRIRORA.DravaTra
 {
@@ -13,9 +14,10 @@ namespace PRIRORA.DravaTra
     /// The tile's inputs and outputs as its sub-tiles ask for them (each Add... call numbers the
     /// new ones after those already there), the controls kept for fine adjustment, and the
     /// tile-specific initialisation. Each tile type lays out its sub-tiles in its constructor and
-    /// assigns their controls to the normal functions, or to the test functions in test mode.
+    /// assigns their controls to the normal functions, or to the test functions in test mode. The
+    /// tile types the keys, mouse and media keys the emulation managers send.
     /// </summary>
-    public abstract partial class EvratixTile : IHibernates
+    public abstract partial class EvratixTile : IHibernates, IEmulatesHidKeyboard, IEmulatesHidMouse, IEmulatesMediaKeys
     {
         private readonly List<ISupportsFineAdjust> m_fineAdjustables = new List<ISupportsFineAdjust>();
 

@@ -7,7 +7,8 @@ namespace PRIRORA.DeviceManagement.IO.Faders
     /// One motor fader: turns the tile's physical positions into a fraction of the calibrated
     /// travel (0 bottom, 1 top) and back, follows its touch, and takes part in calibration, where
     /// it is moved to each calibration step and the position it reaches is read. Touching it
-    /// during calibration cancels its calibration, which then keeps its earlier range.
+    /// during calibration cancels its calibration, which then keeps its earlier range. A position
+    /// asked for during calibration is taken when the calibration ends.
     /// </summary>
     public class FaderController
     {
@@ -21,6 +22,7 @@ namespace PRIRORA.DeviceManagement.IO.Faders
         private readonly FaderMotorEnable m_motorEnable;
         private readonly int?[] m_calibrationReadings = new int?[NumCalibrationSteps];
         private int m_lastPhysicalPosition;
+        private double? m_requestedFraction;
 
         public FaderController(int index, FaderPositionOutput positionOutput, FaderMotorEnable motorEnable)
         {
@@ -59,6 +61,11 @@ namespace PRIRORA.DeviceManagement.IO.Faders
         public void SetPosition(double fraction)
         {
             fraction = Math.Max(0, Math.Min(1, fraction));
+            m_requestedFraction = fraction;
+            if (InCalibrationMode)
+            {
+                return;
+            }
             m_positionOutput.Position = (ushort)Math.Round(MinPhysicalPosition + fraction * (MaxPhysicalPosition - MinPhysicalPosition));
         }
 
@@ -117,6 +124,10 @@ namespace PRIRORA.DeviceManagement.IO.Faders
             if (!CalibrationCancelled && Array.TrueForAll(m_calibrationReadings, reading => reading.HasValue))
             {
                 SetCalibration(m_calibrationReadings[0].Value, m_calibrationReadings[NumCalibrationSteps - 1].Value);
+            }
+            if (m_requestedFraction.HasValue)
+            {
+                SetPosition(m_requestedFraction.Value);
             }
         }
 
