@@ -495,6 +495,21 @@ namespace PRIRORA.DeviceManagement
             QueueForSend(nameof(MessageId.ScreenIntensity), message);
         }
 
+        /// <summary>
+        /// A locked tile ignores the messages BlockMessageWhenLocked names and darkens its LEDs.
+        /// </summary>
+        public void SetLockMode(bool locked)
+        {
+            IsLocked = locked;
+            lock (m_controlLockObj)
+            {
+                foreach (var led in m_monoLeds.Cast<TileLed>().Concat(m_rgbLeds))
+                {
+                    led.SetLockMode(locked);
+                }
+            }
+        }
+
         public void SetTestMode(bool inTestMode)
         {
             lock (m_controlLockObj)

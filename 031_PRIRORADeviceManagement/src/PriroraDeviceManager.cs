@@ -81,6 +81,8 @@ namespace PRIRORA.DeviceManagement
                 new MandatoryArgument("serial", "The serial of the tile")));
             level.AddCmd(new Cmd("UpdateFirmware", "Sends a tile the firmware in the TileFirmware folder", UpdateFirmwareCmd,
                 new MandatoryArgument("serial", "The serial of the tile")));
+            level.AddCmd(new Cmd("Lock", "Locks (t) or unlocks (f) a tile's controls", LockCmd,
+                new MandatoryArgument("serial", "The serial of the tile"), new MandatoryArgument("locked", "t or f")));
         }
 
         #region Devices
@@ -204,6 +206,15 @@ namespace PRIRORA.DeviceManagement
         private void CalibrateFadersCmd(UserArgumentValues args)
         {
             GetDeviceFromArgs(args)?.CalibrateFaders(FaderTouchSensitivityMode.Standard);
+        }
+
+        private void LockCmd(UserArgumentValues args)
+        {
+            var device = GetDeviceFromArgs(args);
+            if (device != null && args.GetBoolValueForArgument("locked", out var locked))
+            {
+                device.SetLockMode(locked);
+            }
         }
 
         private void UpdateFirmwareCmd(UserArgumentValues args)

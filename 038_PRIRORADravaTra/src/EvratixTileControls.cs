@@ -28,7 +28,7 @@ namespace PRIRORA.DravaTra
         public abstract void AssignControls(bool testMode);
 
         /// <summary>
-        /// Sub-tile initialisation once the tile is connected and calibrated.
+        /// The tile's sub-tiles, initialised by CallTileSpecificInit.
         /// </summary>
         protected abstract IEnumerable<EvratixSubTile> SubTiles { get; }
 
