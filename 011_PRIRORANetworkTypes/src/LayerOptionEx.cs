@@ -1,27 +1,27 @@
 namespace PRIRORA.NetworkTypes
 {
 	/// <summary>
-	/// Which layers show a DAW's strips, and through which DAW protocol's layouts. The DAW layer
-	/// (LayerA) and the HUI send pages are HUI layouts; no layer option is an MCU one.
+	/// Which DAW protocol a surface layer shows: the Hui layers HUI's, the DAW layers (layer A and
+	/// the channel strip) MCU's.
 	/// </summary>
 	public static class LayerOptionEx
 	{
 		public static bool IsHuiBased(this LayerOption layerOption)
 		{
-			return layerOption == LayerOption.LayerA || layerOption == LayerOption.HuiSendChSel || layerOption == LayerOption.HuiSendGroup;
+			return layerOption == LayerOption.HuiChannelMode || layerOption == LayerOption.HuiSendChSel || layerOption == LayerOption.HuiSendGroup;
 		}
 
 		public static bool IsMcuBased(this LayerOption layerOption)
 		{
-			return false;
+			return layerOption == LayerOption.LayerA || layerOption == LayerOption.Chanstrip;
 		}
 
 		/// <summary>
-		/// A layer whose strips follow a DAW: a HUI or MCU layout, or the HUI channel mode.
+		/// A layer whose strips follow a DAW, through HUI or MCU.
 		/// </summary>
 		public static bool IsDawBased(this LayerOption layerOption)
 		{
-			return layerOption.IsHuiBased() || layerOption.IsMcuBased() || layerOption == LayerOption.HuiChannelMode;
+			return layerOption.IsHuiBased() || layerOption.IsMcuBased();
 		}
 	}
 }
