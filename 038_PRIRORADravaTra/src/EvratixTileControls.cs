@@ -28,7 +28,7 @@ namespace PRIRORA.DravaTra
         public abstract void AssignControls(bool testMode);
 
         /// <summary>
-        /// The tile's sub-tiles, initialised by CallTileSpecificInit.
+        /// Sub-tile initialisation once the tile is connected and calibrated.
         /// </summary>
         protected abstract IEnumerable<EvratixSubTile> SubTiles { get; }
 
@@ -60,6 +60,7 @@ namespace PRIRORA.DravaTra
             {
                 subTile.PeformSubTileSpecificInit();
             }
+            InitDisplays();
             AssignControls(DeviceManagement.TestMode.Instance.TestModeState != TileTestModeType.Off);
         }
 

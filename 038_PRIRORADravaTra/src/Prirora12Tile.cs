@@ -12,5 +12,10 @@ namespace PRIRORA.DravaTra
             : base(tileId, TileType.PRIRORA12, tileManager, tileRegular, 8)
         {
         }
+
+        /// <summary>
+        /// A NucleusX screen above each strip.
+        /// </summary>
+        protected override void CreateDisplays() => AddNucleusXStripDisplays(8, FirstStripRegular);
     }
 }

@@ -12,5 +12,14 @@ namespace PRIRORA.DravaTra
             : base(tileId, TileType.PRIRORA12V2Mx, tileManager, tileRegular, 8)
         {
         }
+
+        /// <summary>
+        /// The UF1 screens, as on the second PRIRORA 12.
+        /// </summary>
+        protected override void CreateDisplays()
+        {
+            AddUf1SmallDisplay(0, FirstStripRegular);
+            AddUf1LargeDisplay(0, FirstStripRegular);
+        }
     }
 }

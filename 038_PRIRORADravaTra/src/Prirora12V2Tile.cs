@@ -12,5 +12,14 @@ namespace PRIRORA.DravaTra
             : base(tileId, TileType.PRIRORA12V2, tileManager, tileRegular, 8)
         {
         }
+
+        /// <summary>
+        /// The UF1 screens: the small one for the first strip, the large one over the first four.
+        /// </summary>
+        protected override void CreateDisplays()
+        {
+            AddUf1SmallDisplay(0, FirstStripRegular);
+            AddUf1LargeDisplay(0, FirstStripRegular);
+        }
     }
 }

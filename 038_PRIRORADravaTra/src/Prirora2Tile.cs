@@ -14,5 +14,10 @@ namespace PRIRORA.DravaTra
         }
 
         protected override bool RequiresFaderTouchCalibration => true;
+
+        /// <summary>
+        /// The plugin tile screen.
+        /// </summary>
+        protected override void CreateDisplays() => AddPluginTileDisplay(FirstStripRegular);
     }
 }

@@ -67,14 +67,14 @@ namespace PRIRORA.DravaTra
         /// The DAW strip the tile's strip works: the tile's regular is its DAW port on the first
         /// layer.
         /// </summary>
-        private static int DawStripRegular(int nucleusXRegular, int stripIndex)
+        internal static int DawStripRegular(int nucleusXRegular, int stripIndex)
         {
             return DawPortChanMapping.GetRegular(AssignerRegularity.DawPort_Strips, nucleusXRegular, stripIndex);
         }
 
-        private static FunctionId Daw(string name, int dawRegular) => new FunctionId(name, AssignerRegularity.DawPort_Strips, dawRegular, 0);
+        internal static FunctionId Daw(string name, int dawRegular) => new FunctionId(name, AssignerRegularity.DawPort_Strips, dawRegular, 0);
 
-        private static FunctionId Test(string name, int stripRegular) => new FunctionId("TileTest." + name, AssignerRegularity.StripNucleus, stripRegular, 0);
+        internal static FunctionId Test(string name, int stripRegular) => new FunctionId("TileTest." + name, AssignerRegularity.StripNucleus, stripRegular, 0);
 
         private T Add<T>(T control, FunctionId normal, FunctionId test) where T : AssignableControl
         {

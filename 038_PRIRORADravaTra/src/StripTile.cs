@@ -59,7 +59,13 @@ namespace PRIRORA.DravaTra
             m_strips.AssignControls(testMode);
             m_numberDisplay.SetTestMode(testMode);
             Assigner.TheAssigner.AssignById(m_numberControl, testMode ? m_numberTestFunctionId : m_numberFunctionId);
+            AssignDisplayControls(testMode);
         }
+
+        /// <summary>
+        /// The regular of the tile's first strip (StripNucleus); the others follow it.
+        /// </summary>
+        protected int FirstStripRegular => m_strips.FirstStripRegular(TileRegular);
 
         /// <summary>
         /// A digit of eight segments, numbered top, right top, right bottom, bottom, left bottom,
