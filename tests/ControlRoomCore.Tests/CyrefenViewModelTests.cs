@@ -69,5 +69,26 @@ namespace PRIRORA.ControlRoomCore.Tests
             Assert.True(toggle.BoolValue.GetValue());
             Assert.Equal("Voca", label.LabelDisplayText.GetValue());
         }
+
+        [Fact]
+        public void KeyCommandEditsBecomeHidKeysAndHidKeysComeBackAsScanCodes()
+        {
+            _ = ProgramFixture.Instance;
+            var keys = new CyrefenKeyCommandAssignerControlViewModel();
+            keys.BuildAssignerControl(new ControlIdBuilder("Test.KeyCommands", AssignerRegularity.Special, 0, 3), "Keys");
+            var (function, inputs) = MakeFunction("Test.KeyCommands.Function");
+            Assigner.TheAssigner.AssignById(keys.ControlId, function);
+            var edit = new CyrefenKeyCommandArray();
+            // Ctrl+A by its PC scan code, and a scan code with no HID key, which is dropped.
+            edit.SetValue(new[] { new KeyCommand(2, -1, 0x1E, 5), new KeyCommand(0, -1, 0x7F, 0) });
+
+            keys.Properties["KeyCommandArray"].DeserializeThis(new MemoryStream(edit.SerializeThis()));
+            function.SendToDisplays(new KeyCommandValueEventArgs(new[] { new HidKeyCommand(HidKeyboardModifierKeys.LeftShift, HidKeyboardKeyCode.Enter) }));
+
+            var sent = Assert.Single(Assert.IsType<KeyCommandValueEventArgs>(Assert.Single(inputs)).HidKeyCommandArrayValue);
+            Assert.Equal((HidKeyboardModifierKeys.LeftControl, HidKeyboardKeyCode.A, 5), (sent.Modifiers, sent.HidKeyCode, sent.MsDelayBefore));
+            var shown = Assert.Single(((CyrefenKeyCommandArray)keys.Properties["KeyCommandArray"]).GetValue());
+            Assert.Equal((1, 0x24, 0x1C), (shown.Modifiers, shown.MacScanCode, shown.PcScanCode));
+        }
     }
 }
