@@ -58,8 +58,8 @@ namespace PRIRORA.ControlRoomCore
             TopLevelInitSection.AddLast(coreSection);
 
             var endSection = new InitSection("ControlRoomCore.End");
-            endSection.AddLast(CreateInitElement("StartCmdInterp", StartCmdInterp));
             endSection.AddLast(CreateInitElement("EndInitialisation", EndInitialisation));
+            endSection.AddLast(CreateInitElement("StartCmdInterp", StartCmdInterp));
             endSection.AddLast(CreateInitElement("SaveIniFiles", SaveIniFiles));
             TopLevelInitSection.AddLast(endSection);
         }
@@ -74,6 +74,8 @@ namespace PRIRORA.ControlRoomCore
             StatusBar.Instance.Initialise("Combined Status", AssignerRegularity.OnChange, 0);
             _ = new StatusBarListenerFunction();
             StatusBarMessageReporter.Instance.Init();
+            IUserMessageDisplay messageDisplay = new StatusBarMessageDisplay();
+            Assigner.TheAssigner.AssignerStatusEvent += (sender, message) => messageDisplay.DisplayUserMessage(message);
         }
 
         /// <summary>

@@ -20,6 +20,11 @@ namespace PRIRORA.ControlRoomCore
             parameters.SetParameter("Instances.InstanceLockFileName", Path.Combine(SystemFilePaths.ProductPerUserHiddenDataDir, "ControlRoomCore.lock"));
             parameters.SetParameter("DisplaySystemInformation.Required", true);
             parameters.SetParameter("Interpreter.AddExit", true);
+            var traceLevels = Environment.GetEnvironmentVariable("CONTROLROOMCORE_TRACE_LEVELS");
+            if (!string.IsNullOrEmpty(traceLevels))
+            {
+                parameters.SetParameter("Severity.TraceLevels", traceLevels);
+            }
 
             try
             {

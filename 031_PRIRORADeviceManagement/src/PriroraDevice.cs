@@ -635,12 +635,18 @@ namespace PRIRORA.DeviceManagement
 
         /// <summary>
         /// Sends each module's firmware file whose version differs from the tile's, with the
-        /// tile's threads stopped, then reconnects the tile's traffic. True when all went.
+        /// tile's threads stopped, then reconnects the tile's traffic. True when all went; false
+        /// when there is no firmware file.
         /// </summary>
         public bool UpdateFirmware()
         {
             if (!m_connected)
             {
+                return false;
+            }
+            if (!FirmwareModuleIndexes.Any())
+            {
+                Console.WriteLine($"No firmware file {FirmwareUpdateName}.<module>.bin found in {Path.Combine(SystemFilePaths.BaseDir, "TileFirmware")}");
                 return false;
             }
 

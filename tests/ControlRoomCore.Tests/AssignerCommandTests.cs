@@ -37,16 +37,11 @@ namespace PRIRORA.ControlRoomCore.Tests
         }
 
         [Fact]
-        public void AssignerMessagesReachTheStatusEvent()
+        public void AssignerMessagesReachTheStatusBar()
         {
-            MsgEventArgs received = null;
-            _ = ProgramFixture.Instance;
-            Assigner.TheAssigner.AssignerStatusEvent += (_, m) => received = m;
+            var output = ProgramFixture.Run("ASSigner MESSage hello there");
 
-            ProgramFixture.Run("ASSigner MESSage hello there");
-
-            Assert.IsType<InfoMsgEventArgs>(received);
-            Assert.Equal("hello there", received.Message);
+            Assert.Contains("[Info] hello there", output);
         }
 
         [Fact]

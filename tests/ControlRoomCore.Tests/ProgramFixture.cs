@@ -68,9 +68,9 @@ namespace PRIRORA.ControlRoomCore.Tests
         /// <summary>
         /// Runs the built program as its own process with the given input and home folder.
         /// </summary>
-        public static (int ExitCode, string Output) RunProcess(string home, string input, int timeoutMs = 60000)
+        public static (int ExitCode, string Output) RunProcess(string home, string input, int timeoutMs = 60000, string arguments = "")
         {
-            using var process = StartProcess(home);
+            using var process = StartProcess(home, arguments);
             process.StandardInput.Write(input);
             process.StandardInput.Close();
             var output = process.StandardOutput.ReadToEndAsync();
@@ -79,9 +79,9 @@ namespace PRIRORA.ControlRoomCore.Tests
             return (process.ExitCode, output.Result + error.Result);
         }
 
-        public static Process StartProcess(string home)
+        public static Process StartProcess(string home, string arguments = "")
         {
-            var startInfo = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "ControlRoomCore.dll"))
+            var startInfo = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "ControlRoomCore.dll") + " " + arguments)
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,

@@ -14,7 +14,7 @@ namespace PRIRORA.ControlRoomCore.Tests
             var output = ProgramFixture.Run("INITialisation Show");
 
             Assert.DoesNotContain("[not run]", output);
-            var order = new[] { "Evratix.Begin:", "Restrict To One Instance Per User", "InitLogFileArchiver", "ControlRoomCore:", "InitialiseAssigner", "StartCmdInterp", "EndInitialisation" }
+            var order = new[] { "Evratix.Begin:", "Restrict To One Instance Per User", "InitLogFileArchiver", "ControlRoomCore:", "InitialiseAssigner", "EndInitialisation", "StartCmdInterp" }
                 .Select(name => output.IndexOf(name, StringComparison.Ordinal)).ToArray();
             Assert.DoesNotContain(-1, order);
             Assert.Equal(order.OrderBy(index => index), order);
@@ -44,6 +44,21 @@ namespace PRIRORA.ControlRoomCore.Tests
             Assert.Equal(0, second.ExitCode);
             Assert.Single(Directory.GetFiles(Path.Combine(home, "Logs", "Archive"), "*.log", SearchOption.AllDirectories));
             Assert.Single(Directory.GetFiles(Path.Combine(home, "Logs", "Current"), "*.log"));
+        }
+
+        [Fact]
+        public void BatchCommandsRunOnceTheSettingsAreLoaded()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "ControlRoomCoreTests-batch-" + Guid.NewGuid());
+            Directory.CreateDirectory(home);
+            var batch = Path.Combine(home, "batch.txt");
+            File.WriteAllText(batch, "VERsion\nexit\n");
+
+            var (exitCode, output) = ProgramFixture.RunProcess(home, "", arguments: "-B " + batch);
+
+            Assert.Equal(0, exitCode);
+            var settingsLoaded = output.LastIndexOf("No settings file", StringComparison.Ordinal);
+            Assert.InRange(settingsLoaded, 0, output.IndexOf("Version: [", StringComparison.Ordinal));
         }
 
         [Fact]
