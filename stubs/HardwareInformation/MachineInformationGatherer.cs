@@ -1,10 +1,13 @@
 // Stand-in for the HardwareInformation package (not served here). Only the members the programs
 // call: GatherInformation and the CPU, GPU, RAM and board fields they read. Values are read from
-// /proc and /sys on Linux; anything that can't be read is left empty.
+// /proc and /sys on Linux; on Windows the CPU name and the board's product, version and
+// manufacturer come from the registry (HKLM\HARDWARE\DESCRIPTION\System). Anything that can't be
+// read is left empty.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Microsoft.Win32;
 
 namespace HardwareInformation
 {
@@ -70,8 +73,31 @@ namespace HardwareInformation
                 },
             };
 
+            if (OperatingSystem.IsWindows())
+            {
+                const string system = @"HARDWARE\DESCRIPTION\System\";
+                info.Cpu.Name = ReadRegistryValue(system + @"CentralProcessor\0", "ProcessorNameString");
+                info.SmBios.BoardName = ReadRegistryValue(system + "BIOS", "BaseBoardProduct");
+                info.SmBios.BoardVersion = ReadRegistryValue(system + "BIOS", "BaseBoardVersion");
+                info.SmBios.BoardVendor = ReadRegistryValue(system + "BIOS", "BaseBoardManufacturer");
+            }
+
             s_cached = info;
             return info;
+        }
+
+        [System.Runtime.Versioning.SupportedOSPlatform("windows")]
+        private static string ReadRegistryValue(string keyPath, string name)
+        {
+            try
+            {
+                using var key = Registry.LocalMachine.OpenSubKey(keyPath);
+                return (key?.GetValue(name) as string ?? string.Empty).Trim();
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
         }
 
         private static string ReadFirstLine(string path)
