@@ -26,6 +26,14 @@ namespace PRIRORA.PropertyNotification
                     "SwitchEventType m_switchValue = 1 [default = SwitchEventType_NotSet];");
             inputString = inputString.Replace("LedStatus m_ledStatus = 1 [default = NotSet];",
                 "LedStatus m_ledStatus = 1 [default = LedStatus_NotSet];");
+            // This program's LedColourType, SwitchEventType and LedStatus default to their zero
+            // members Off and Press, whose names carry the prefix too.
+            inputString = inputString.Replace("LedColourType BaseColour = 4 [default = Off];",
+                "LedColourType BaseColour = 4 [default = LedColourType_Off];");
+            inputString = inputString.Replace("SwitchEventType m_switchValue = 1 [default = Press];",
+                "SwitchEventType m_switchValue = 1 [default = SwitchEventType_Press];");
+            inputString = inputString.Replace("LedStatus m_ledStatus = 1 [default = Off];",
+                "LedStatus m_ledStatus = 1 [default = LedStatus_Off];");
             
             // Field numbers 31 to 53 in these strings must match the ProtoMember tags on the
             // properties of the same name further down.

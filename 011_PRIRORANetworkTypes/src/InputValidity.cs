@@ -1,3 +1,5 @@
+using ProtoBuf;
+
 namespace PRIRORA.NetworkTypes
 {
 	/// <summary>
@@ -8,22 +10,22 @@ namespace PRIRORA.NetworkTypes
 	/// </summary>
 	public enum InputValidity
 	{
-		NotSpecified = 0,
-		Valid = 1,
-		Invalid = 2,
-		InputNotRequired = 3,
-		Internal = 4,
-		Empty = 5,
-		NoFn = 6,
-		Validated = Valid,
-		IsValid = Valid,
-		ReadWrite = Valid,
-		InputAndOutput = Valid,
-		Control = Valid,
-		FromInputSocket = Valid,
-		NotValid = Invalid,
-		OutputOnly = Invalid,
-		Unavailable = Invalid,
-		Ignore = Invalid,
+		[ProtoEnum(Name = "InputValidity_NotSpecified")] NotSpecified = 0,
+		[ProtoEnum(Name = "InputValidity_Valid")] Valid = 1,
+		[ProtoEnum(Name = "InputValidity_Invalid")] Invalid = 2,
+		[ProtoEnum(Name = "InputValidity_InputNotRequired")] InputNotRequired = 3,
+		[ProtoEnum(Name = "InputValidity_Internal")] Internal = 4,
+		[ProtoEnum(Name = "InputValidity_Empty")] Empty = 5,
+		[ProtoEnum(Name = "InputValidity_NoFn")] NoFn = 6,
+		[ProtoEnum(Name = "InputValidity_Validated")] Validated = Valid,
+		[ProtoEnum(Name = "InputValidity_IsValid")] IsValid = Valid,
+		[ProtoEnum(Name = "InputValidity_ReadWrite")] ReadWrite = Valid,
+		[ProtoEnum(Name = "InputValidity_InputAndOutput")] InputAndOutput = Valid,
+		[ProtoEnum(Name = "InputValidity_Control")] Control = Valid,
+		[ProtoEnum(Name = "InputValidity_FromInputSocket")] FromInputSocket = Valid,
+		[ProtoEnum(Name = "InputValidity_NotValid")] NotValid = Invalid,
+		[ProtoEnum(Name = "InputValidity_OutputOnly")] OutputOnly = Invalid,
+		[ProtoEnum(Name = "InputValidity_Unavailable")] Unavailable = Invalid,
+		[ProtoEnum(Name = "InputValidity_Ignore")] Ignore = Invalid,
 	}
 }
