@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using PRIRORA.PropertyNotification;
 using PRIRORA.TalbeVik;
@@ -35,6 +36,28 @@ namespace PRIRORA.ControlRoomCore.Tests
             Assert.Contains("optional PluginPrepareEventArgs PluginPrepareEventArgs = 1;", output);
             Assert.Contains("optional ChanStripsWidthMode ChanStripsWidthMode = 53 [default = ChanStrips_WidthFull];", output);
             Assert.Contains("ChanStrips_WidthFull = 0;", output);
+        }
+
+        [Theory]
+        [InlineData("360", "PropertyTypes.proto")]
+        [InlineData("Plugin", "AssignerArgsTypes.proto")]
+        public void GeneratedSchemaHasUniqueEnumValueNamesAndDefaultsThatExist(string product, string file)
+        {
+            ProgramFixture.Run("ProtoBufManager GenerateProtoFile " + product);
+            var schema = File.ReadAllText(Path.Combine(SystemFilePaths.BaseLogFileDir, file));
+            var enums = Regex.Matches(schema, @"^enum (\w+) \{(.*?)^\}", RegexOptions.Multiline | RegexOptions.Singleline).ToDictionary(
+                e => e.Groups[1].Value, e => Regex.Matches(e.Groups[2].Value, @"(\w+) = -?\d+;").Select(v => v.Groups[1].Value).ToList());
+            var names = enums.Values.SelectMany(v => v).ToList();
+
+            Assert.NotEmpty(names);
+            Assert.Empty(names.GroupBy(n => n).Where(g => g.Count() > 1).Select(g => g.Key));
+            foreach (Match field in Regex.Matches(schema, @"(\w+) \w+ = \d+ ?\[default = (\w+)\]"))
+            {
+                if (enums.TryGetValue(field.Groups[1].Value, out var values))
+                {
+                    Assert.Contains(field.Groups[2].Value, values);
+                }
+            }
         }
 
         [Fact]
