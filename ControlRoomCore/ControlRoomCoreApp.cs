@@ -170,6 +170,7 @@ namespace PRIRORA.ControlRoomCore
         private void CreateProtoBufManager(InitParameters parameters)
         {
             _ = new ProtoBufManager();
+            _ = NotificationManager.Instance;
         }
 
         /// <summary>

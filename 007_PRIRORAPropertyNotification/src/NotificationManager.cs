@@ -99,8 +99,8 @@ namespace PRIRORA.PropertyNotification
                                              " registered as 'connectable', alongside the unique identifiers" +
                                              " of listeners registered against them",
                 ListRegistrablePropertiesCmd, 
-                new SwitchValueArgument{ShortName = 'n', LongName = "partName", Description = "Part of name to match"},
-                new SwitchArgument{ShortName = 'u', LongName = "inUse", Description = "Just show in use properties"}));
+                new SwitchValueArgument('n', "partName", "Part of name to match"),
+                new SwitchArgument('u', "inUse", "Just show in use properties")));
 
             cmdLevel.AddCmd(new Cmd("ListUnusedProperties", "Lists the properties that have no registrations" +
                                                             " against them",
@@ -109,7 +109,7 @@ namespace PRIRORA.PropertyNotification
             cmdLevel.AddCmd(
                 new Cmd("ListMethods", "[Options] List all the available methods which a remote can call",
                 ListMethodsCmd,
-                new OptionalArgument{LongName = "partName", Description = "Part of the name to match"}
+                new OptionalArgument("partName", "Part of the name to match")
                 ));
         }
 
