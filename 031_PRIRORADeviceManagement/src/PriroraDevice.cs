@@ -229,7 +229,15 @@ namespace PRIRORA.DeviceManagement
             {
                 control.HandleTileDisconnect();
             }
+            OnDisconnected();
             DeviceManager?.OnDeviceDisconnected(this);
+        }
+
+        /// <summary>
+        /// The connection has gone; the device's own parts let go of what it served.
+        /// </summary>
+        protected virtual void OnDisconnected()
+        {
         }
 
         private void ReceiveThread()

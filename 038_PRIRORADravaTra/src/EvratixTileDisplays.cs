@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using PRIRORA.AssignerLib;
+using PRIRORA.AssignerLib.Helpers;
 using PRIRORA.EvratixDisplay;
 using PRIRORA.EvratixDisplay.DisplayControls;
 using PRIRORA.NetworkTypes;
+using PRIRORA.NucleusXViewModel;
+using PRIRORA.PropertyNotification;
 
 namespace PRIRORA.DravaTra
 {
@@ -31,12 +34,21 @@ namespace PRIRORA.DravaTra
         private readonly List<(ControlId Control, FunctionId Normal, FunctionId Test)> m_displayAssignments = new List<(ControlId, FunctionId, FunctionId)>();
         private readonly List<Action> m_displayResends = new List<Action>();
         private bool m_imagesRegistered;
+        private NucleusXTile m_nucleusXTile;
+
+        /// <summary>
+        /// The path of the tile's view model (the NucleusXTile of a tile with NucleusX screens)
+        /// for remote clients.
+        /// </summary>
+        private VmPath ViewModelPath => new VmPath("NucleusXTile" + TileRegular);
 
         /// <summary>
         /// A screen of 128 x 160 above each strip, showing the strip's test controls.
         /// </summary>
         protected void AddNucleusXStripDisplays(int numStrips, int firstStripRegular)
         {
+            m_nucleusXTile = new NucleusXTile();
+            m_nucleusXTile.LoadInScope(new ControlIdBuilder("NucleusXTile", AssignerRegularity.PerNucleusXTile, TileRegular));
             var firstScreen = m_quanoVias.Count;
             AddQuanoVias((byte)numStrips, 128, 160);
             for (var strip = 0; strip < numStrips; strip++)
@@ -167,6 +179,11 @@ namespace PRIRORA.DravaTra
         /// </summary>
         private void InitDisplays()
         {
+            if (m_nucleusXTile != null)
+            {
+                RegisterViewModel(m_nucleusXTile, ViewModelPath, true);
+            }
+
             if (m_quanoVias.Count == 0)
             {
                 return;
@@ -183,6 +200,51 @@ namespace PRIRORA.DravaTra
             InitQuanoVias();
             m_imageManager.TransmitRegisteredImages();
             m_displayResends.ForEach(resend => resend());
+        }
+
+        /// <summary>
+        /// The tile's view model is no longer served once the tile has gone.
+        /// </summary>
+        protected override void OnDisconnected()
+        {
+            if (m_nucleusXTile != null)
+            {
+                RegisterViewModel(m_nucleusXTile, ViewModelPath, false);
+            }
+        }
+
+        /// <summary>
+        /// Registers (or unregisters) a view model's properties and actions with the
+        /// NotificationManager under its path, and its children's under the path and their names.
+        /// </summary>
+        private static void RegisterViewModel(CyrefenViewModel.CyrefenViewModel viewModel, VmPath path, bool register)
+        {
+            foreach (var (name, child) in viewModel.ChildViewModels)
+            {
+                RegisterViewModel(child, path.Extend(name), register);
+            }
+            foreach (var (name, property) in viewModel.Properties)
+            {
+                if (register)
+                {
+                    NotificationManager.Instance.RegisterProperty(property, path.Extend(name));
+                }
+                else
+                {
+                    NotificationManager.Instance.UnregisterProperty(path.Extend(name).GetHash());
+                }
+            }
+            foreach (var (name, action) in viewModel.Actions)
+            {
+                if (register)
+                {
+                    NotificationManager.Instance.RegisterMethod(action, path.Extend(name));
+                }
+                else
+                {
+                    NotificationManager.Instance.UnregisterMethod(path.Extend(name).GetHash());
+                }
+            }
         }
     }
 }
