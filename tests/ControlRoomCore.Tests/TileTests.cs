@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using PRIRORA.AssignerLib;
+using PRIRORA.CyrefenProperties;
 using PRIRORA.DeviceManagement;
 using PRIRORA.DravaTra;
+using PRIRORA.EvratixComms;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NorsaRo;
+using PRIRORA.PropertyNotification;
 using PRIRORA.TempestSerialProtocol;
 using Xunit;
 
@@ -46,12 +51,14 @@ namespace PRIRORA.ControlRoomCore.Tests
         /// <summary>
         /// A function the tile's control is assigned to, keeping what the control sends.
         /// </summary>
-        private static (EventAssignerFunction Function, List<ValueEventArgs> Inputs) Function(EvratixTile tile, string controlName)
+        private static (EventAssignerFunction Function, List<ValueEventArgs> Inputs) Function(EvratixTile tile, string controlName) => Function(Control(tile, controlName));
+
+        private static (EventAssignerFunction Function, List<ValueEventArgs> Inputs) Function(ControlId control)
         {
             var function = new EventAssignerFunction($"TileTest{Guid.NewGuid():N}", AssignerRegularity.Special, 0, 0, DisplayAs.Real);
             var inputs = new List<ValueEventArgs>();
             function.InputReceived += (sender, e) => { lock (inputs) { inputs.Add(e); } };
-            Assigner.TheAssigner.AssignById(Control(tile, controlName), function);
+            Assigner.TheAssigner.AssignById(control, function);
             return (function, inputs);
         }
 
@@ -222,6 +229,31 @@ namespace PRIRORA.ControlRoomCore.Tests
             Assert.True(SimulatedDevices.WaitFor(() => SentBySomeTile(TempestMessageCodes.CODE_SEND_MOUSE_CONTROL_PACKET, 0, 0, 0, 3)));
             Assert.True(SimulatedDevices.WaitFor(() => SentBySomeTile(TempestMessageCodes.CODE_SEND_MEDIA_KEY_CONTROL_PACKET, 1, 0, 0)
                 && SentBySomeTile(TempestMessageCodes.CODE_SEND_MEDIA_KEY_CONTROL_PACKET, 0, 0, 0)));
+        }
+
+        [Fact]
+        public void ARemoteHearsATileViewModelPropertyChangeAndPressesItsSwitch()
+        {
+            var tile = FakeTile("FAKEREMOTE", 32);
+            var identify = $"NucleusXTile{tile.TileRegular}.IdentifyTile";
+            var control = Regex.Match(ProgramFixture.Run("ASSigner LCons"), $"Name:\"(NucleusXTile\\.IdentifyTile#\\d+)\" Regularity:PerNucleusXTile Regular:{tile.TileRegular} ").Groups[1].Value;
+            var (function, inputs) = Function(new ControlId(control, AssignerRegularity.PerNucleusXTile, tile.TileRegular, 0));
+            var remote = new MemoryStream();
+            NotificationManager.Instance.RegisterDependency(new RemoteConnection(remote), 0, new VmPath(identify + ".LedStatus"));
+
+            function.SendToDisplays(LedValueEventArgs.Flash);
+            NotificationManager.Instance.InvokeMethod(identify + ".SendPress");
+
+            var reader = new BinaryReader(new MemoryStream(remote.ToArray()));
+            var messages = new List<(EMessageEventType, long, LedStatus)>();
+            while (reader.BaseStream.Position < reader.BaseStream.Length)
+            {
+                var (eventType, id) = ((EMessageEventType)reader.ReadInt32(), reader.ReadInt64());
+                var value = ProtoBuf.Serializer.Deserialize<CyrefenProperty<LedStatus>>(new MemoryStream(reader.ReadBytes(reader.ReadInt32())));
+                messages.Add((eventType, id, value.GetValue()));
+            }
+            Assert.Equal((EMessageEventType.ValueChanged, new VmPath(identify + ".LedStatus").GetHash(), LedStatus.Flash), messages.Last());
+            Assert.True(Received(inputs, e => e is SwitchValueEventArgs { SwitchValue: SwitchEventType.Press }));
         }
     }
 }
