@@ -172,6 +172,7 @@ namespace PRIRORA.ControlRoomCore
         private void CreateProtoBufManager(InitParameters parameters)
         {
             _ = new ProtoBufManager();
+            _ = NotificationManager.Instance;
         }
 
         /// <summary>
