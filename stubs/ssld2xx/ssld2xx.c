@@ -11,6 +11,10 @@
  *                    test can plug and unplug devices by rewriting it.
  *   SSLD2XX_LOG      a file to which every byte written to any device is appended.
  *   SSLD2XX_CODES    message codes, if not the defaults below: "name=hex" joined by ','.
+ *   SSLD2XX_INPUT    a file or FIFO read from the first open on, for what the devices send of
+ *                    their own: each line "serial code payload" (hex; spaces in the payload
+ *                    allowed), e.g. "TILE0001 0a 000001", becomes one frame from that device if
+ *                    it is open. At the end of the file it waits for more.
  *
  * The device reads frames FF code len payload crc (crc: the byte sum of code, len and payload)
  * and answers the requests below with a frame carrying the same code; it ignores the rest. The
@@ -30,6 +34,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include <unistd.h>
 
 typedef uint32_t DWORD;
 typedef DWORD FT_STATUS;
@@ -76,6 +81,7 @@ static Device s_devices[MAX_DEVICES];
 static int s_numDevices;
 static FT_DEVICE_LIST_INFO_NODE s_infoList[MAX_DEVICES];
 static DWORD s_infoCount;
+static pthread_t s_input;
 
 enum { C_ISTILE, C_TILEID, C_INIT, C_FW, C_HW, C_SERIAL, C_ACK, C_COUNT };
 static const char *s_codeNames[C_COUNT] = { "istile", "tileid", "init", "fw", "hw", "serial", "ack" };
@@ -205,6 +211,36 @@ static void answer(Device *d, uint8_t code, const uint8_t *payload, uint8_t len)
         reply(d, code, payload, len);
 }
 
+/* Reads SSLD2XX_INPUT for ever: each line's frame is put on the named device's receive queue. */
+static void *read_input(void *path)
+{
+    FILE *f = fopen(path, "r");
+    char line[1024], serial[16];
+    unsigned code, digit;
+    int used, n;
+    const char *p;
+    while (f != NULL)
+    {
+        if (fgets(line, sizeof line, f) == NULL)
+        {
+            clearerr(f);
+            usleep(100000);
+            continue;
+        }
+        if (sscanf(line, "%15s %x%n", serial, &code, &used) != 2)
+            continue;
+        uint8_t payload[255];
+        for (n = 0, p = line + used; n < 2 * 255 && sscanf(p, " %1x%n", &digit, &used) == 1; n++, p += used)
+            payload[n / 2] = (uint8_t)(n % 2 ? payload[n / 2] << 4 | digit : digit);
+        pthread_mutex_lock(&s_lock);
+        for (int i = 0; i < s_numDevices; i++)
+            if (strcmp(s_devices[i].serial, serial) == 0 && s_devices[i].open)
+                reply(&s_devices[i], (uint8_t)code, payload, (uint8_t)(n / 2));
+        pthread_mutex_unlock(&s_lock);
+    }
+    return NULL;
+}
+
 /* Takes whole frames off the bytes written so far; bytes that start no valid frame are dropped. */
 static void take_frames(Device *d)
 {
@@ -331,6 +367,8 @@ FT_STATUS FT_OpenEx(const char *arg, DWORD flags, void **handle)
         d->event = NULL;
         d->eventMask = 0;
         *handle = d;
+        if (!s_input && getenv("SSLD2XX_INPUT") != NULL)
+            pthread_create(&s_input, NULL, read_input, getenv("SSLD2XX_INPUT"));
         DONE(FT_OK);
     }
     DONE(FT_DEVICE_NOT_FOUND);
