@@ -51,11 +51,12 @@ namespace PRIRORA.ControlRoomCore.Tests
         /// <summary>
         /// A function the tile's control is assigned to, keeping what the control sends.
         /// </summary>
-        private static (EventAssignerFunction Function, List<ValueEventArgs> Inputs) Function(EvratixTile tile, string controlName) => Function(Control(tile, controlName));
+        private static (EventAssignerFunction Function, List<ValueEventArgs> Inputs) Function(EvratixTile tile, string controlName, DisplayAs displayAs = DisplayAs.Real) =>
+            Function(Control(tile, controlName), displayAs);
 
-        private static (EventAssignerFunction Function, List<ValueEventArgs> Inputs) Function(ControlId control)
+        private static (EventAssignerFunction Function, List<ValueEventArgs> Inputs) Function(ControlId control, DisplayAs displayAs = DisplayAs.Real)
         {
-            var function = new EventAssignerFunction($"TileTest{Guid.NewGuid():N}", AssignerRegularity.Special, 0, 0, DisplayAs.Real);
+            var function = new EventAssignerFunction($"TileTest{Guid.NewGuid():N}", AssignerRegularity.Special, 0, 0, displayAs);
             var inputs = new List<ValueEventArgs>();
             function.InputReceived += (sender, e) => { lock (inputs) { inputs.Add(e); } };
             Assigner.TheAssigner.AssignById(control, function);
@@ -142,6 +143,19 @@ namespace PRIRORA.ControlRoomCore.Tests
             Assert.True(Received(faderTouch.Inputs, e => (e as SwitchValueEventArgs)?.SwitchValue == SwitchEventType.Press));
             Assert.True(Received(fader.Inputs, e => (e as TouchValueEventArgs)?.TouchValue == TouchEventType.Touch));
             Assert.True(Received(fader.Inputs, e => e is RealValueEventArgs real && Math.Abs(real.RealValue - 0.5) < 0.01));
+        }
+
+        [Fact]
+        public void AFaderOnADawFaderFunctionMovesThroughTheDawFaderTableBothWays()
+        {
+            var tile = FakeTile("FAKEDAWFADER");
+            var fader = Function(tile, "Evratix.Strip.Fader", DisplayAs.SsmLogFaderArcoids);
+
+            Fake(tile).SendToHost(TempestMessageCodes.CODE_FADER_POSITION_EVENT, 0, 0x00, 0x02);
+            fader.Function.SendToDisplays(new RealValueEventArgs(0));
+
+            Assert.True(Received(fader.Inputs, e => e is RealValueEventArgs real && Math.Abs(real.RealValue + 13.15) < 0.01));
+            Assert.True(SimulatedDevices.WaitFor(() => Frames(tile, (byte)MessageId.FaderPosition).Any(frame => frame[3] == 0 && BitConverter.ToUInt16(frame, 4) is > 0x200 and < 0x3C0)));
         }
 
         [Fact]
