@@ -62,13 +62,21 @@ namespace PRIRORA.ControlRoomCore.Tests
             var reported = new ManualResetEventSlim();
             SimulatedDevices.Present(SimulatedDevices.TestDevice);
             PriroraDeviceDetector.RegisterForDeviceInfo("Removable Device", device => reported.Set());
-            var diagnostics = ProgramFixture.Run("DeviceDetector SetDetectionInterval 2000", "DeviceDetector ShowDetectorDiagnostics", "DeviceDetector SetDetectionInterval 30000");
-
-            SimulatedDevices.Present(SimulatedDevices.TestDevice + ";TEST0002:Removable Device");
-            Assert.True(reported.Wait(15000));
-            Assert.True(SimulatedDevices.WaitFor(() => Detected("TEST0002")));
-            SimulatedDevices.Present(SimulatedDevices.TestDevice);
-            Assert.True(SimulatedDevices.WaitFor(() => !Detected("TEST0002")));
+            // The 2000 ms interval stays until the removal is seen: a device gone before the count
+            // poll saw it changes no count, so only a timed pass finds that it has gone.
+            var diagnostics = ProgramFixture.Run("DeviceDetector SetDetectionInterval 2000", "DeviceDetector ShowDetectorDiagnostics");
+            try
+            {
+                SimulatedDevices.Present(SimulatedDevices.TestDevice + ";TEST0002:Removable Device");
+                Assert.True(reported.Wait(15000));
+                Assert.True(SimulatedDevices.WaitFor(() => Detected("TEST0002")));
+                SimulatedDevices.Present(SimulatedDevices.TestDevice);
+                Assert.True(SimulatedDevices.WaitFor(() => !Detected("TEST0002")));
+            }
+            finally
+            {
+                ProgramFixture.Run("DeviceDetector SetDetectionInterval 30000");
+            }
 
             Assert.Contains("Search interval: 2000ms", diagnostics);
             Assert.Contains("Ftdi detector diagnostics:", diagnostics);

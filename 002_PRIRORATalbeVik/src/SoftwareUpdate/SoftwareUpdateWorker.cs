@@ -38,9 +38,9 @@ namespace PRIRORA.TalbeVik.SoftwareUpdate
 
 		protected virtual void Dispose(bool canDisposeManagedObjects)
 		{
-			if (canDisposeManagedObjects && !m_disposed)
+			lock (m_downloadEventLock)
 			{
-				lock (m_downloadEventLock)
+				if (canDisposeManagedObjects && !m_disposed)
 				{
 					m_downloadWatchdogTimer.Dispose();
 					m_downloadWatchdogTimer = null;
