@@ -25,7 +25,7 @@ namespace AccSer.Components
             this.timerClose.Tick += TimerClose_Tick;
             this.Opened += MjPopup_Opened;
             this.Closed += MjPopup_Closed;
-            this.MouseLeftButtonDown += MjPopup_MouseLeftButtonDown;
+            this.AddHandler(UIElement.MouseLeftButtonDownEvent, new MouseButtonEventHandler(MjPopup_MouseLeftButtonDown), true);
         }
 
         private void MjPopup_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -110,8 +110,8 @@ namespace AccSer.Components
 
         /// <summary>
         /// Mouse events are marked handled here, so clicks inside the popup do not bubble on to
-        /// elements behind or around it. CloseOnClick still sees them because it subscribes through
-        /// the event handler.
+        /// elements behind or around it. CloseOnClick still sees them because its handler is added
+        /// for handled events too.
         /// </summary>
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
