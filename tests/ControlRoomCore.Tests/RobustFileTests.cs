@@ -32,6 +32,12 @@ namespace PRIRORA.ControlRoomCore.Tests
             Assert.Equal("two", read);
             Assert.Equal(new[] { "settings_2.cfg" }, Directory.GetFiles(dir).Select(Path.GetFileName));
             Assert.Contains(Directory.GetFiles(SystemFilePaths.CurrentLogFileDir), file => file.EndsWith("_Corrupted_settings_3.cfg.log"));
+
+            // A file whose name only starts like a numbered copy is neither read nor pruned.
+            File.WriteAllText(Path.Combine(dir, "settings_backup.cfg"), "mine");
+            RobustFile.WriteData(path, file => File.WriteAllText(file, "four"));
+            Assert.Equal("four", RobustFile.ReadData(path, File.ReadAllText));
+            Assert.Equal("mine", File.ReadAllText(Path.Combine(dir, "settings_backup.cfg")));
         }
     }
 }

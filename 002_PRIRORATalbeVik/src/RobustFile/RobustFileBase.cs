@@ -241,7 +241,8 @@ namespace PRIRORA.TalbeVik.RobustFile
 			var fileInfos = new List<FileInfo>();
 
 			fileInfos.AddRange(EnumerateFiles(Directory, FileName + "_*" + FileExtension)
-				.ToList().Select(fullFilePath => new FileInfo(fullFilePath, ParseVersionNumber(fullFilePath, FileName))));
+				.ToList().Where(fullFilePath => IsAdornedFileName(fullFilePath, FileName))
+				.Select(fullFilePath => new FileInfo(fullFilePath, ParseVersionNumber(fullFilePath, FileName))));
 
 			fileInfos.AddRange(EnumerateFiles(Directory, FileName + FileExtension)
 				.ToList().Select(fullFilePath => new FileInfo(fullFilePath)));
