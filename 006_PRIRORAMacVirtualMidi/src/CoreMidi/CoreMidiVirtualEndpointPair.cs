@@ -153,7 +153,7 @@ namespace PRIRORA.MacVirtualMidi.CoreMidi
         private IntPtr CreateMidiClient(string name, out CoreMidiError statusCode)
         {
             statusCode = (CoreMidiError) NativeMethods.MIDIClientCreate(
-                Utils.ToStringRef(name), OnNotify, IntPtr.Zero,
+                Utils.ToStringRef(name), null, IntPtr.Zero,
                 out IntPtr client);
             return client;
         }
