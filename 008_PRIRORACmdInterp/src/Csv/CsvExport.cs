@@ -65,9 +65,8 @@ namespace PRIRORA.CmdInterp.Csv
                 .Append("sep=").AppendLine(Separator)
                 .AppendLine(string.Join(Separator, m_fields.ToArray()));
 
-            // Rows leave missing fields out rather than writing blanks, so a row lacking an early
-            // field has its later cells shifted left under the headers.
-            foreach (var fields in m_rows.Select(row => m_fields.Where(row.ContainsKey).Select(field => row.TryGetValueOrDefault(field).MakeValueCsvFriendly()).ToArray()))
+            // Rows write a blank cell for each missing field, so every cell stays under its header.
+            foreach (var fields in m_rows.Select(row => m_fields.Select(field => row.ContainsKey(field) ? row.TryGetValueOrDefault(field).MakeValueCsvFriendly() : string.Empty).ToArray()))
             {
                 result.AppendLine(string.Join(Separator, fields));
             }
