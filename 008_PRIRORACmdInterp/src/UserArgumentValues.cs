@@ -338,9 +338,9 @@ namespace PRIRORA.CmdInterp
             var arguments = new List<string>();
             var switches = new List<string>();
 
-            // Switches start at a leading '-' or at the first " -"; a '-' inside a word such as
-            // "a-b" does not start them.
-            var switchesStart = userInput.Length > 0 && userInput[0] == '-' ? 0 : userInput.IndexOf(" -", StringComparison.Ordinal);            // if the line starts with a switch, 'arguments' is empty
+            // Switches start at a leading '-' or at the first " -" outside quotes; a '-' inside a
+            // word such as "a-b" does not start them.
+            var switchesStart = FindSwitchesStart(userInput);            // if the line starts with a switch, 'arguments' is empty
 
             if (switchesStart == -1) // this line contains only arguments (no switches)
             {
@@ -374,6 +374,34 @@ namespace PRIRORA.CmdInterp
             switches.ForEach(arg => Console.WriteLine(@"Ignoring switch(es) ""{0}""", arg));
 
             Valid = true;
+        }
+
+        private static int FindSwitchesStart(string userInput)
+        {
+            var inQuotes = false;
+            var quoteEncapsulator = '\0';
+            for (var i = 0; i < userInput.Length; ++i)
+            {
+                var c = userInput[i];
+                if (c == '"' || c == '\'')
+                {
+                    if (!inQuotes)
+                    {
+                        inQuotes = true;
+                        quoteEncapsulator = c;
+                    }
+                    else if (quoteEncapsulator == c)
+                    {
+                        inQuotes = false;
+                    }
+                }
+                else if (!inQuotes && c == '-' && (i == 0 || userInput[i - 1] == ' '))
+                {
+                    return i == 0 ? 0 : i - 1;
+                }
+            }
+
+            return -1;
         }
 
         private readonly Argument[] m_argDefs;

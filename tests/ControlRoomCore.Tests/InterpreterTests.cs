@@ -35,6 +35,12 @@ namespace PRIRORA.ControlRoomCore.Tests
         }
 
         [Fact]
+        public void AQuotedArgumentKeepsAHyphenAfterASpace()
+        {
+            Assert.Contains("[Error] disk full - retry", ProgramFixture.Run("StatusBar Error \"disk full - retry\" Short"));
+        }
+
+        [Fact]
         public void ProcessPropertiesAreShown()
         {
             var output = ProgramFixture.Run("ProcessUtil");
