@@ -19,7 +19,7 @@ namespace PRIRORA.UtilsLib
 				requiredPrefixIndex--;
 				value *= 1000;
 			}
-			while ((requiredPrefixIndex < s_unitPrefixes.Length) && (Math.Abs(value) >= 1000))
+			while ((requiredPrefixIndex < s_unitPrefixes.Length - 1) && (Math.Abs(value) >= 1000))
 			{
 				requiredPrefixIndex++;
 				value /= 1000;
