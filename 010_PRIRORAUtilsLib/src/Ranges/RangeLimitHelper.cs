@@ -7,11 +7,11 @@ namespace PRIRORA.UtilsLib.Ranges
 		public static T RangeLimit<T>(this T value, T minValue, T maxValue)
 			where T : IComparable<T>
 		{
-			// Checks for exactly -1 and 1, so a comparer that returns other negative or positive
-			// numbers would not be clamped.
-			var result = value.CompareTo(minValue) == -1
+			// Checks only the sign of the comparison, so a comparer that returns other negative or positive
+			// numbers is clamped as well.
+			var result = value.CompareTo(minValue) < 0
 				? minValue
-				: value.CompareTo(maxValue) == 1
+				: value.CompareTo(maxValue) > 0
 					? maxValue
 					: value;
 			return result;
