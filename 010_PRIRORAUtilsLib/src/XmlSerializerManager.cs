@@ -32,7 +32,7 @@ namespace PRIRORA.UtilsLib
 			var key = type.TypeHandle.Value.ToInt64() * 397;
 
 			if (extraTypes != null && extraTypes.Length > 0)
-				key ^= extraTypes.Select(et => et.TypeHandle.Value.ToInt64() * 397).OrderBy(t => t).Aggregate((et, et2) => et ^= et2);
+				key ^= extraTypes.Select(et => et.TypeHandle.Value.ToInt64()).OrderBy(t => t).Aggregate((et, et2) => et ^= et2);
 
 			return key;
 		}
