@@ -368,8 +368,8 @@ namespace PRIRORA.NetworkTypes
 		}
 		/// <summary>
 		/// Inverse of ToAssignerFunctionLocation, with the same pairs, so a round trip returns the
-		/// starting value. CentreMeterBridgeScreen has no case here and returns false, unlike the
-		/// control mapping, where it maps back to CentreMeterBridge.
+		/// starting value. CentreMeterBridgeScreen maps back to CentreMeterBridge, as in the
+		/// control mapping.
 		/// </summary>
 		public static bool ToServerLocation( this AssignerFunctionLocation assFuncLocation, out ServerLocation serverLocation )
 		{
@@ -479,6 +479,9 @@ namespace PRIRORA.NetworkTypes
 					return true;
 				case AssignerFunctionLocation.ConnectionManager:
 					serverLocation = ServerLocation.ConnectionManager;
+					return true;
+				case AssignerFunctionLocation.CentreMeterBridgeScreen:
+					serverLocation = ServerLocation.CentreMeterBridge;
 					return true;
 			}
 			// TestHarness is a real location, so a false return must be honoured and this value
