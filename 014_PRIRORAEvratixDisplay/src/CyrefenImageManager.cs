@@ -129,7 +129,7 @@ namespace PRIRORA.EvratixDisplay
 
                 // The key combines the block offset and the checksum, so each block is queued once
                 // per image content.
-                m_device.QueueForSend($"imageblock{offsetInMemory}{cyrefenStoredImage.Image.PixelChecksum}", message, true);
+                m_device.QueueForSend($"imageblock{offsetInMemory}_{cyrefenStoredImage.Image.PixelChecksum}", message, true);
             }
         }
 
@@ -159,7 +159,7 @@ namespace PRIRORA.EvratixDisplay
             message.End();
 
             // Keyed by position and screen rather than by image id, so the last image drawn at a position wins.
-            m_device.QueueForSend($"CyrefenBitmap{x}{y}{screenIndex}", message);
+            m_device.QueueForSend($"CyrefenBitmap{x}_{y}_{screenIndex}", message);
         }
 
 
