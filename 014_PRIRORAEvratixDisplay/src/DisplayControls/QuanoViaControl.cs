@@ -181,7 +181,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             s_trace.TraceEvent(TraceEventType.Information, 0, "Starting display objects thread");
 
             int delayTime = 0;
-            while (m_doUpdateResetEvent.WaitOne())
+            while (WaitForUpdateSignal())
             {
                 try
                 {
@@ -246,6 +246,22 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                         throw;
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Waits for an update signal. Returns false once the reset event has been disposed, which
+        /// ends the update loop.
+        /// </summary>
+        private bool WaitForUpdateSignal()
+        {
+            try
+            {
+                return m_doUpdateResetEvent.WaitOne();
+            }
+            catch (ObjectDisposedException)
+            {
+                return false;
             }
         }
 
@@ -1073,7 +1089,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             {
                 if (canDisposeManagedResources)
                 {
-                    // After this, the update thread's WaitOne on the disposed event will throw.
+                    // After this, the update thread's next wait on the disposed event ends its loop.
                     // Because the thread is a background thread, it does not keep the process
                     // alive.
                     m_doUpdateResetEvent?.Dispose();
