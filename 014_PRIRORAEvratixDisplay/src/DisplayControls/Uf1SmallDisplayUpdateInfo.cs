@@ -362,13 +362,13 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             m_midZoneOn = updateInfo.m_midZoneOn;
             m_trackNameDbLabelOn = updateInfo.m_trackNameDbLabelOn;
             m_faderGainDbLabelOn = updateInfo.m_faderGainDbLabelOn;
-            // The signal meter arrays go through DeepCopyArray. A null source makes the
+            // The meter arrays go through DeepCopyArray. A null source makes the
             // destination null, and otherwise an existing destination array is reused and
             // overwritten element by element.
             DeepCopyArray(updateInfo.m_signalMeterValues, ref m_signalMeterValues);
             DeepCopyArray(updateInfo.m_signalMeterPeakValues, ref m_signalMeterPeakValues);
-            m_compMeterValues = updateInfo.m_compMeterValues;
-            m_gateMeterValues = updateInfo.m_gateMeterValues;
+            DeepCopyArray(updateInfo.m_compMeterValues, ref m_compMeterValues);
+            DeepCopyArray(updateInfo.m_gateMeterValues, ref m_gateMeterValues);
             m_dawAutoModeValues = updateInfo.m_dawAutoModeValues;
             m_dawAutoStatusValues = updateInfo.m_dawAutoStatusValues;
             m_lowZoneModes = updateInfo.m_lowZoneModes;
