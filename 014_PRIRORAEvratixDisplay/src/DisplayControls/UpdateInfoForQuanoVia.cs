@@ -76,9 +76,9 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
 
             int hack = sourceArray.Length;
 
-            // A new array is only allocated when there is no destination. An existing one keeps
-            // its identity and length, and only the first source-length elements are overwritten.
-            if (destArray == null)
+            // A new array is only allocated when there is no destination or its length differs from
+            // the source. An existing one of equal length keeps its identity and is overwritten.
+            if (destArray == null || destArray.Length != hack)
             {
                 destArray = new T[hack];
             }
