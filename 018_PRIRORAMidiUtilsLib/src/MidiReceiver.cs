@@ -20,8 +20,9 @@ namespace PRIRORA.MidiUtilsLib
 
     public static int GetMidiMessageCodeFromStatus(int status)
     {
-      // Need to check these independently since both of them have lower 4 bits non-zero.
-      if((status == MidiMsgId.QuarterFrame.MidiMsgCode()) || (status == MidiMsgId.SystemReset.MidiMsgCode())) {
+      // System messages keep the whole status byte since their lower 4 bits are not a channel.
+      if((status == MidiMsgId.QuarterFrame.MidiMsgCode()) || (status == MidiMsgId.SystemReset.MidiMsgCode())
+         || ((status & 0xF0) == 0xF0)) {
         return status;
       }
 

@@ -47,7 +47,7 @@ namespace PRIRORA.ControlRoomCore.Tests
                      {
                          new byte[] { 0x92, 60, 100 }, new byte[] { 0x82, 60, 0 }, new byte[] { 0xB0, 7, 127 }, new byte[] { 0xEF, 0, 64 },
                          new byte[] { 0xF0, 0x7F, 0x7F, 0x01, 0xF7 }, new byte[] { 0xF0, 43, 0x01, 0xF7 }, new byte[] { 0xF0, 0x00, 0x66, 0xF7 },
-                         new byte[] { 0x90, 60 },
+                         new byte[] { 0xF2, 0x10, 0x20 }, new byte[] { 0x90, 60 },
                      })
             {
                 port.MidiHandler.RxSingleMessage(message);
