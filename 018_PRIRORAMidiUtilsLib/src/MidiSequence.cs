@@ -116,8 +116,8 @@ namespace PRIRORA.MidiUtilsLib
 
     public override int GetHashCode()
     {
-      // Hashes the list reference, not its contents, so equal sequences usually hash differently.
-      return m_midiMsgList?.GetHashCode() ?? 0;
+      // Combines the hashes of the messages in order, so equal sequences hash alike.
+      return m_midiMsgList.Aggregate(17, (h, msg) => unchecked(h * 31 + (msg?.GetHashCode() ?? 0)));
     }
 
     // PRIVATE
