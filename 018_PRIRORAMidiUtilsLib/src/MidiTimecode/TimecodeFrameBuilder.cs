@@ -129,9 +129,14 @@ namespace PRIRORA.MidiUtilsLib.MidiTimecode
                         0,
                         "Quarter frame message has an incorrect number of bytes.");
                 }
+
+                if (message.Length == 0)
+                {
+                    return;
+                }
             }
             
-            // message[0] is read even when the length check above has traced an error.
+            // message[0] is read even when the length check above has traced an error, unless the array is empty.
             byte codeAndData = message[0];
             byte code = GetCodeFromByte(codeAndData);
             byte data = GetDataFromByte(codeAndData);
