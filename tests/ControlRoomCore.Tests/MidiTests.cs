@@ -126,7 +126,7 @@ namespace PRIRORA.ControlRoomCore.Tests
 
             Assert.Equal(Word(0x30167F7F), BitConverter.ToInt32(start, 0));
             Assert.Equal(Word(0x30326102), BitConverter.ToInt32(end, 0));
-            Assert.Equal(new[] { "92-3C-64", "F8-00-00", "none", "F0-7F-7F-06-44-06-01-61-02-F7" }, packets);
+            Assert.Equal(new[] { "92-3C-64", "F8", "none", "F0-7F-7F-06-44-06-01-61-02-F7" }, packets);
         }
 
         /// <summary>

@@ -57,8 +57,8 @@ namespace PRIRORA.MidiUtilsLib.MidiV2
             if (messageType == UmpMessageType.SystemRealTimeAndSystemCommonMessage)
             {
                 // Bytes 1 to 3 are passed through as the MIDI status and data bytes. Messages
-                // shorter than three bytes keep whatever the unused bytes hold.
-                var midiStatusAndDataBytes = new [] {wordBytes[1], wordBytes[2], wordBytes[3]};
+                // shorter than three bytes pass only the bytes they use.
+                var midiStatusAndDataBytes = wordBytes.Skip(1).Take(GetSystemMessageLength(wordBytes[1])).ToArray();
                 midiPacket = new MidiPacket(midiTimeStamp, midiStatusAndDataBytes);
 
                 if (s_trace.Switch.ShouldTrace(TraceEventType.Verbose))
@@ -69,7 +69,8 @@ namespace PRIRORA.MidiUtilsLib.MidiV2
             }
             else if (messageType == UmpMessageType.MidiV1ChannelVoiceMessage)
             {
-                var channelAndDataBytes = new [] { wordBytes[1], wordBytes[2], wordBytes[3] };
+                var channelVoiceLength = (wordBytes[1] & 0xF0) == 0xC0 || (wordBytes[1] & 0xF0) == 0xD0 ? 2 : 3;
+                var channelAndDataBytes = wordBytes.Skip(1).Take(channelVoiceLength).ToArray();
                 midiPacket = new MidiPacket(midiTimeStamp, channelAndDataBytes);
 
                 if (s_trace.Switch.ShouldTrace(TraceEventType.Verbose))
@@ -117,6 +118,7 @@ namespace PRIRORA.MidiUtilsLib.MidiV2
                                                       + $"sysExMessageWordIndex {sysExMessageWordIndex} > data.Length {data.Length} - "
                                                       + $"messageTypeWordCount {messageTypeWordCount}");
                     midiPacket = null;
+                    totalSysExMessageByteLength = Math.Max(totalSysExMessageByteLength, messageTypeWordCount);
                 }
                 else
                 {
@@ -156,6 +158,20 @@ namespace PRIRORA.MidiUtilsLib.MidiV2
                 midiPacket = null;
             }
             return messageTypeWordCount;
+        }
+
+        private static int GetSystemMessageLength(byte statusByte)
+        {
+            switch (statusByte)
+            {
+                case 0xF1:
+                case 0xF3:
+                    return 2;
+                case 0xF2:
+                    return 3;
+                default:
+                    return 1;
+            }
         }
     }
 }
