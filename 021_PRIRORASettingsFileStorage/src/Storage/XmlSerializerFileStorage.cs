@@ -20,22 +20,26 @@ namespace PRIRORA.SettingsFileStorage.Storage
             try
             {
                 s_trace.TraceEvent(TraceEventType.Information, 0, "About to write save data to " + filePath + " for " + clientRegistry.Name);
-                // The need-to-save flag is cleared before writing, so if the write then throws,
-                // the registry no longer reports unsaved changes.
-                clientRegistry.ResetNeedToSave();
-                // FileMode.Create truncates any existing file, and FileShare.None keeps other
-                // openers out while it is written.
-                using (FileStream destinationStream = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.None, 0x00010000, FileOptions.None))
+                // The need-to-save flag is cleared only after the write completes, so if the
+                // write throws, the registry still reports unsaved changes.
+                using (MemoryStream bufferStream = new MemoryStream())
                 {
                     // Memento types of the registered clients are passed as extra types, because
                     // the serializer must know every concrete type in the list; the same set is
                     // built on load so both sides agree.
                     XmlSerializer serializer = new XmlSerializer(typeof(ClientMementoList), clientRegistry.CurrentClientMementoTypes.ToArray());
-                    serializer.Serialize(destinationStream, clientRegistry.GenerateMementoList());
-                    // Flushing with true asks the OS to push buffered data to disk before the
-                    // stream closes.
-                    destinationStream.Flush(true);
+                    serializer.Serialize(bufferStream, clientRegistry.GenerateMementoList());
+                    // FileMode.Create truncates any existing file, and FileShare.None keeps other
+                    // openers out while it is written.
+                    using (FileStream destinationStream = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.None, 0x00010000, FileOptions.None))
+                    {
+                        bufferStream.WriteTo(destinationStream);
+                        // Flushing with true asks the OS to push buffered data to disk before the
+                        // stream closes.
+                        destinationStream.Flush(true);
+                    }
                 }
+                clientRegistry.ResetNeedToSave();
 
             }
             catch (Exception e)
