@@ -551,10 +551,9 @@ namespace PRIRORA.ValdaRio
                             s_trace.TraceEvent(TraceEventType.Error, 0, "ReadData: Device was closed");
                             return false;
                         }
-                        // Each pass asks for the full count again rather than the remainder, so a
-                        // later pass could return more than fits after totalNumBytesRead and
-                        // Array.Copy would throw, which the catch reports as a failed read.
-                        if (!DeviceCommunication.ReadByteArray(out byteArrayOut, numBytesToRead, out actualNumBytesRead))
+                        // Each pass asks only for the remainder, so what it returns fits after
+                        // totalNumBytesRead.
+                        if (!DeviceCommunication.ReadByteArray(out byteArrayOut, numBytesToRead - totalNumBytesRead, out actualNumBytesRead))
                         {
                             s_trace.TraceEvent(TraceEventType.Error, 0, $"ReadData: Device {DeviceCommunication.Identifier} failed to read bytes.");
                             return false;
