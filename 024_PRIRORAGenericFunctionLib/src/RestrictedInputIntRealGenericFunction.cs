@@ -19,7 +19,7 @@ namespace PRIRORA.GenericFunctionLib
         protected override ValueEventArgs RestrictValue(ValueEventArgs requestedVal)
         {
             // Override requestedVal restriction to only the set input values.  Doesn't restict to min/max currently.
-            if (!ValidInputValues.Contains(((RealValueEventArgs)requestedVal).RealValue))
+            if (ValidInputValues != null && !ValidInputValues.Contains(((RealValueEventArgs)requestedVal).RealValue))
             {
                 // A disallowed value keeps the current value; the base class's quantising and NaN
                 // handling are not applied.
@@ -39,8 +39,8 @@ namespace PRIRORA.GenericFunctionLib
         public RestrictedInputIntRealGenericFunction(RealValueEventArgs initValue, double groupedMin, double groupedMax, HashSet<double> validValues = null, double minScaledValue = Double.NaN, double maxScaledValue = Double.NaN) : 
             base(initValue, groupedMin, groupedMax, minScaledValue, maxScaledValue, false)
         {
-            // Without validValues, ValidInputValues stays null and RestrictValue throws on first
-            // use.
+            // Without validValues, ValidInputValues stays null and RestrictValue allows any
+            // value.
             if (validValues != null)
             {
                 ValidInputValues = validValues;
