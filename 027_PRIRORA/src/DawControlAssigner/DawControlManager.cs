@@ -100,97 +100,102 @@ namespace PRIRORA.DawControlAssigner
       var isMasterPort = GetIsMasterPort(portNum);
 
 
-      // The type is compared and stored under one lock, so when two callers race with the same
-      // type only one of them rebuilds the interface.
-      lock (m_dawTypeLock)
+      // Type changes are applied one at a time, so the interface always ends up matching the
+      // stored type.
+      lock (m_portDawTypeChangeLock)
       {
-        if (m_dawType[portNum] != dawType)
+        // The type is compared and stored under one lock, so when two callers race with the same
+        // type only one of them rebuilds the interface.
+        lock (m_dawTypeLock)
         {
-          doProcessing = true;
-          m_dawType[portNum] = dawType;
+          if (m_dawType[portNum] != dawType)
+          {
+            doProcessing = true;
+            m_dawType[portNum] = dawType;
+          }
         }
-      }
 
-      if (!doProcessing)
-      {
-        s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose,
-          0,
-          "SetPortDawType DAW control port {0} already set to {1} {2}.",
-          portNum,
-          dawType.ToDescription(),
-          isMasterPort ? "Master" : "Extender");
-        return;
-      }
-
-      IDawControlInterface? newDawConrolInterface;
-      if (dawType.IsHuiProtocolBased())
-      {
-        newDawConrolInterface = new HuiInterface(isMasterPort, useHandshaking);
-      }
-      else if (dawType.IsMcuProtocolBased())
-      {
-        newDawConrolInterface = new McuInterface(isMasterPort, dawType, useHandshaking);
-      }
-      else if (dawType == DawType.MidiCcApp)
-      {
-        newDawConrolInterface = new MidiCcInterface();
-      }
-      else if (dawType == DawType.Unknown)
-      {
-        newDawConrolInterface = null;
-      }
-      else
-      {
-        newDawConrolInterface = null;
-        s_trace.TraceEvent(
-          System.Diagnostics.TraceEventType.Error,
-          0,
-          $@"Cannot create an {nameof(IDawControlInterface)} for the protocol ""{dawType}""");
-        PriroraAssert.Assert(false, $@"An {nameof(IDawControlInterface)} cannot be created for {dawType}");
-      }
-
-      // Unknown or unsupported types leave the port with no interface and reset its MIDI mode.
-      if (newDawConrolInterface == null)
-      {
-        if (!TryResetPort(portNum, DawPortMode))
+        if (!doProcessing)
         {
+          s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose,
+            0,
+            "SetPortDawType DAW control port {0} already set to {1} {2}.",
+            portNum,
+            dawType.ToDescription(),
+            isMasterPort ? "Master" : "Extender");
+          return;
+        }
+
+        IDawControlInterface? newDawConrolInterface;
+        if (dawType.IsHuiProtocolBased())
+        {
+          newDawConrolInterface = new HuiInterface(isMasterPort, useHandshaking);
+        }
+        else if (dawType.IsMcuProtocolBased())
+        {
+          newDawConrolInterface = new McuInterface(isMasterPort, dawType, useHandshaking);
+        }
+        else if (dawType == DawType.MidiCcApp)
+        {
+          newDawConrolInterface = new MidiCcInterface();
+        }
+        else if (dawType == DawType.Unknown)
+        {
+          newDawConrolInterface = null;
+        }
+        else
+        {
+          newDawConrolInterface = null;
           s_trace.TraceEvent(
-            System.Diagnostics.TraceEventType.Error, 0, $"Could not reset the {nameof(MidiPortMode)} of port number {portNum}");
+            System.Diagnostics.TraceEventType.Error,
+            0,
+            $@"Cannot create an {nameof(IDawControlInterface)} for the protocol ""{dawType}""");
+          PriroraAssert.Assert(false, $@"An {nameof(IDawControlInterface)} cannot be created for {dawType}");
         }
-      }
-      else
-      {
-        // Feedback handlers are installed before the port is configured, so input arriving once
-        // the port is live already has somewhere to go.
-        newDawConrolInterface.DawProtocolHandler?.InstallCallbackDawActionHandler(GetCallbackDawActionHandler(portNum));
-        newDawConrolInterface.MidiCcProtocolHandler?.InstallCallbackMidiCcActionHandler(GetCallbackMidiCcActionHandler(portNum));
 
-        if (newDawConrolInterface.DawProtocolHandler != null)
+        // Unknown or unsupported types leave the port with no interface and reset its MIDI mode.
+        if (newDawConrolInterface == null)
         {
-          // A DAW protocol handler takes precedence over a MIDI CC handler when configuring the
-          // port.
-          if (!TryConfigurePort(portNum, DawPortMode, newDawConrolInterface.DawProtocolHandler))
+          if (!TryResetPort(portNum, DawPortMode))
           {
-            PriroraAssert.Assert(false, $"Failed to set IP MIDI port to {DawPortMode}");
+            s_trace.TraceEvent(
+              System.Diagnostics.TraceEventType.Error, 0, $"Could not reset the {nameof(MidiPortMode)} of port number {portNum}");
           }
         }
-        else if (newDawConrolInterface.MidiCcProtocolHandler != null)
+        else
         {
-          if (!TryConfigurePort(portNum, DawPortMode, newDawConrolInterface.MidiCcProtocolHandler))
+          // Feedback handlers are installed before the port is configured, so input arriving once
+          // the port is live already has somewhere to go.
+          newDawConrolInterface.DawProtocolHandler?.InstallCallbackDawActionHandler(GetCallbackDawActionHandler(portNum));
+          newDawConrolInterface.MidiCcProtocolHandler?.InstallCallbackMidiCcActionHandler(GetCallbackMidiCcActionHandler(portNum));
+
+          if (newDawConrolInterface.DawProtocolHandler != null)
           {
-            PriroraAssert.Assert(false, $"Failed to set IP MIDI port to {DawPortMode}");
+            // A DAW protocol handler takes precedence over a MIDI CC handler when configuring the
+            // port.
+            if (!TryConfigurePort(portNum, DawPortMode, newDawConrolInterface.DawProtocolHandler))
+            {
+              PriroraAssert.Assert(false, $"Failed to set IP MIDI port to {DawPortMode}");
+            }
           }
+          else if (newDawConrolInterface.MidiCcProtocolHandler != null)
+          {
+            if (!TryConfigurePort(portNum, DawPortMode, newDawConrolInterface.MidiCcProtocolHandler))
+            {
+              PriroraAssert.Assert(false, $"Failed to set IP MIDI port to {DawPortMode}");
+            }
+          }
+
+          newDawConrolInterface.DawControlProtocolConnectionManager?.StartConnectionHandshaking();
         }
 
-        newDawConrolInterface.DawControlProtocolConnectionManager?.StartConnectionHandshaking();
-      }
-
-      // The old interface is disposed only after the new one is fully set up, and the swap happens
-      // under the lock that readers use.
-      lock (m_dawControlInterfaceLock)
-      {
-        (m_dawControlInterfaces[portNum] as IDisposable)?.Dispose();
-        m_dawControlInterfaces[portNum] = newDawConrolInterface;
+        // The old interface is disposed only after the new one is fully set up, and the swap happens
+        // under the lock that readers use.
+        lock (m_dawControlInterfaceLock)
+        {
+          (m_dawControlInterfaces[portNum] as IDisposable)?.Dispose();
+          m_dawControlInterfaces[portNum] = newDawConrolInterface;
+        }
       }
 
       s_trace.TraceEvent(
@@ -370,6 +375,7 @@ namespace PRIRORA.DawControlAssigner
     private readonly Dictionary<int, CallbackMidiCcActionHandler> m_midiCcActionHandlers = new Dictionary<int, CallbackMidiCcActionHandler>();
     private readonly Dictionary<int, IDawControlInterface?> m_dawControlInterfaces = new Dictionary<int, IDawControlInterface?>();
     private readonly object m_dawControlInterfaceLock = new object();
+    private readonly object m_portDawTypeChangeLock = new object();
     private readonly Dictionary<int, DawType> m_dawType = new Dictionary<int, DawType>();
     private readonly object m_dawTypeLock = new object();
     private static readonly SeverityTraceSource s_trace = new SeverityTraceSource("DawControlManager", System.Diagnostics.SourceLevels.Information);
