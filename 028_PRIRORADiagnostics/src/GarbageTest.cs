@@ -358,7 +358,7 @@ namespace PRIRORA.Diagnostics
                         {
                             // If above limits, over a sustained period, raise an event
                             // High limit should be short term
-                            if (Environment.TickCount > m_raisedHighMemoryUseTicks + HighMemoryGracePeriodTicks)
+                            if (unchecked(Environment.TickCount - (int)m_raisedHighMemoryUseTicks) > HighMemoryGracePeriodTicks)
                             {
                                 s_trace.TraceEvent(TraceEventType.Error, 0, "Maximum memory use exceeded for longer than the grace period. GC memory used {0}, physical memory used {1}. Maximum is {2}.", MetricUnitsHelper.ToPrefixedBytes(size), MetricUnitsHelper.ToPrefixedBytes(physicalMemoryUse), MetricUnitsHelper.ToPrefixedBytes(m_maximumMemoryUse));
                                 m_raisedMaximumMemoryUseExceeded = true;
