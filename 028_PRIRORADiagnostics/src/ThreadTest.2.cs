@@ -121,6 +121,13 @@ namespace PRIRORA.Diagnostics
         {
             // One thread is made per ThreadPriority value. StartCmd waits until the count of
             // Running entries equals this enum length.
+            foreach (ThreadPriority priority in Enum.GetValues(typeof(ThreadPriority)))
+            {
+                if (!m_eventThreadData.ContainsKey(priority))
+                {
+                    m_eventThreadData.Add(priority, new MyThreadData());
+                }
+            }
             foreach (ThreadPriority threadPriority in Enum.GetValues(typeof(ThreadPriority)))
             {
                 if (!m_eventThreadData.ContainsKey(threadPriority))
