@@ -242,7 +242,7 @@ namespace PRIRORA.DeviceManagement.AssignerControls
             }
 
             // If we are not padding our ints with Leading Zeros, call a plain "D" (not "D3" etc
-            string formatString = m_padIntsWithLeadingZeros ? "D" + m_numSegmentedDigits.ToString() : "D";
+            string formatString = m_padIntsWithLeadingZeros ? "D" + (value < 0 ? m_numSegmentedDigits - 1 : m_numSegmentedDigits).ToString() : "D";
 
             // With 3 digits and padding on, 7 is shown as "007". Without padding it is "7",
             // right-aligned by blank fill.
@@ -265,7 +265,7 @@ namespace PRIRORA.DeviceManagement.AssignerControls
 
         /// <summary>
         /// Spends every digit not used by the integral part on decimals. For example, 3.14159 on 3
-        /// digits gives "3" (F0), then N2, "3.14".
+        /// digits gives "3" (F0), then F2, "3.14".
         /// </summary>
         private string GetDisplayStringFromDouble(double value)
         {
@@ -281,11 +281,11 @@ namespace PRIRORA.DeviceManagement.AssignerControls
             string integral = value.ToString("F0", System.Globalization.CultureInfo.InvariantCulture);
             // The '.' does not take a digit because it merges into the previous one. So "-2.0"
             // fits three digits: '-', "2.", '0'.
-            int decimalSpecifier = m_numSegmentedDigits - integral.Length;          // We don't need the 1 here - it's already curried into ToString("N")
+            int decimalSpecifier = m_numSegmentedDigits - integral.Length;          // We don't need the 1 here - it's already curried into ToString("F")
 
             // Invariant culture keeps '.' as the separator. The '.' is the only character the
             // parser below treats as a decimal point.
-            return value.ToString($"N{decimalSpecifier}", CultureInfo.InvariantCulture);
+            return value.ToString($"F{decimalSpecifier}", CultureInfo.InvariantCulture);
         }
 
         private SegmentedDigitData[] ConvertStringToSegmentedDigitData(string displayString)
