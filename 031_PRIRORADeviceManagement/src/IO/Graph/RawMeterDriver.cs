@@ -41,8 +41,11 @@ namespace PRIRORA.DeviceManagement.IO.Graph
 		public override void SendLevel(double level)
 		{
 			// The single-level call uses the combined-overload path with peak 0 and no overload,
-			// so it does nothing when the driver was built with a double-overload callback.
-			SendLevel(level, 0.0, false);
+			// and falls back to the double-overload path when the driver was built with that callback.
+			if (!SendLevel(level, 0.0, false))
+			{
+				SendLevel(level, 0.0, false, false);
+			}
 		}
 
 		protected override bool SendLevel(double level, double peakLevel, bool overload)
