@@ -54,6 +54,13 @@ namespace PRIRORA.ControlRoomCore.Tests
             GroupManager.Instance.Assign(controls, null);
             WaitFor(() => a.Function == Assigner.TheAssigner.NoFunction && c.Function == Assigner.TheAssigner.NoFunction);
             Assert.Contains("Currently applying \"No Function\" to all Controls", ProgramFixture.Run("Groups Show AgTest.Controls"));
+
+            // A contained group id that no group answers to is shown as missing and skipped.
+            var withMissing = new ControlGroup("AgTest.WithMissing", AssignerRegularity.Special, 0, 0).AddControl(a.Id).AddControlGroup("AgTest.NoSuchGroup");
+            GroupManager.Instance.Assign(withMissing, null);
+            var shownMissing = ProgramFixture.Run("Groups Show AgTest.WithMissing");
+            Assert.Contains("Currently applying \"No Function\" to all Controls", shownMissing);
+            Assert.Contains("    MISSING", shownMissing);
         }
     }
 }

@@ -75,7 +75,7 @@ namespace PRIRORA.AssignerGroups
             }
             if (m_containedControlGroups != null)
             {
-                return m_containedControlGroups.Select(fg => fg.Id);
+                return m_containedControlGroups.Where(fg => fg != null).Select(fg => fg.Id);
             }
             return m_containedControlGroupIds.Select(fgiag => (fgiag.ControlGroup == null)
                                                                     ? fgiag.ControlGroupId
@@ -302,10 +302,10 @@ namespace PRIRORA.AssignerGroups
                 // Resolution here fixes the contained-group set for good; ids that cannot be found
                 // become null entries.
                 EnsureContainedGroupsResolved();
-                // A null entry from a group id that failed to resolve would throw here.
+                // A null entry from a group id that failed to resolve is skipped.
                 foreach (var controlGroup in m_containedControlGroups)
                 {
-                    controlGroup.AssignNoFunctionToControls();
+                    controlGroup?.AssignNoFunctionToControls();
                 }
 
                 m_applyNoFunction = true;
@@ -349,7 +349,7 @@ namespace PRIRORA.AssignerGroups
                 {
                     // Propagates to every nested group, so disconnecting a parent also disconnects
                     // shared child groups.
-                    controlGroup.SetDisconnectFromControls(disconnect, assignNoFunctionOnDisconnect);
+                    controlGroup?.SetDisconnectFromControls(disconnect, assignNoFunctionOnDisconnect);
                 }
             }
         }
@@ -499,7 +499,10 @@ namespace PRIRORA.AssignerGroups
                 {
                     foreach (ControlGroup controlGroup in m_containedControlGroups)
                     {
-                        controlGroup.ShowAsTree(spaces + indent);
+                        if (controlGroup == null)
+                            Console.WriteLine(@"{0}{1}MISSING", spaces, indent);
+                        else
+                            controlGroup.ShowAsTree(spaces + indent);
                     }
                 }
             }
