@@ -71,7 +71,7 @@ namespace PRIRORA.AssignerGroups
         {
             if (NumFunctionGroups == 0) return Enumerable.Empty<FunctionGroupId>();
 
-            if (m_containedFunctionGroups != null) return m_containedFunctionGroups.Select(fg => fg.Id);
+            if (m_containedFunctionGroups != null) return m_containedFunctionGroups.Select(fg => fg?.Id);
 
             // An entry holds either an ID or a group reference, never both, so the ID is taken
             // from whichever is set.
@@ -648,7 +648,10 @@ namespace PRIRORA.AssignerGroups
                     {
                         // Only already-resolved sub-groups are shown, since the tree does not
                         // force resolution.
-                        curFunctionGroup.ShowAsTree(spaces + indent);
+                        if (curFunctionGroup == null)
+                            Console.WriteLine(@"{0}{1}MISSING", spaces, indent);
+                        else
+                            curFunctionGroup.ShowAsTree(spaces + indent);
                     }
                 }
             }
