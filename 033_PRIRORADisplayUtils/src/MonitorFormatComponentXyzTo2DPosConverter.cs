@@ -29,12 +29,12 @@ namespace PRIRORA.DisplayUtils
             double zPos = (z - ZMin) / ZRange;
 
             // When Z is exactly at its minimum, the point is returned uncollapsed. Any other Z
-            // scales both the factor and the offset by zPos.
+            // moves both the factor and the offset from their uncollapsed values in proportion to zPos.
             if (zPos.Equals(0)) return new[]{xPos, yPos};
 
-            double zXFactorAdjust = zPos * m_zCollapseXFactor;
+            double zXFactorAdjust = 1 - zPos * (1 - m_zCollapseXFactor);
             double zXOffset = zPos * m_zCollapseXOffset;
-            double zYFactorAdjust = zPos * m_zCollapseYFactor;
+            double zYFactorAdjust = 1 - zPos * (1 - m_zCollapseYFactor);
             double zYOffset = zPos * m_zCollapseYOffset;
 
             // For example, x=1, z=1 and an X factor of 0.6 with the default offset give 0.2 +
