@@ -15,7 +15,7 @@ namespace PRIRORA.DisplayUtils
 
         public NamingSchemeCollection(System.Collections.Generic.IEnumerable<NamingScheme> collection)
             : base(collection)
-        { }
+        { m_any = Count != 0; }
 
         /// <summary>
         /// True while the collection holds at least one item. A notification is raised only when
