@@ -209,6 +209,7 @@ namespace PRIRORA.DravaTra
 					// Remembering the identifier as non-PRIRORA makes later detections of the same
 					// device return early, without reopening or querying it.
 					AddToNonPriroraDevices(devIdentifier);
+					pendingTileData.Connection.Close();
 					return;
 				}
 
