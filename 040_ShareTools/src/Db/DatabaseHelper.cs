@@ -118,7 +118,7 @@ namespace ShareTools.Db
 		{
 			var cmds = new List<string> {
 				"advfirewall firewall add rule name='A-IRANIAN SOLDALIN IN 1433' dir=in action=allow protocol=TCP localport=1433",
-				"advfirewall firewall add rule name='A-IRANIAN SOLDALIN IN 1434' dir=in action=allow protocol=TCP localport=1434",
+				"advfirewall firewall add rule name='A-IRANIAN SOLDALIN IN 1434' dir=in action=allow protocol=UDP localport=1434",
 
 				"advfirewall firewall add rule name='A-IRANIAN SOLDALIN Port 1433' dir=out action=allow protocol=TCP localport=1433",
 				"advfirewall firewall add rule name='A-IRANIAN SOLDALIN Port 1434' dir=out action=allow protocol=TCP localport=1434"
@@ -203,8 +203,8 @@ namespace ShareTools.Db
 		{
 			try
 			{
-				// Every process start here and below is fire-and-forget and not awaited, so the
-				// service may still be starting when the attach connects.
+				// The sc process starts here are fire-and-forget and not awaited; the service
+				// start below is waited for before the attach connects.
 				var cmd = @"sdset MSSQL$SQLSHH 'D:(A;;CCLCSWRPWPDTLOCRRC;;;SY)(A;;CCDCLCSWRPWPDTLOCRSDRCWDWO;;;BA)(A;;CCLCSWLOCRRC;;;IU)(A;;CCLCSWLOCRRC;;;SU)(A;;RPWPCR;;;«SID«)S:(AU;FA;CCDCLCSWRPWPDTLOCRSDRCWDWO;;;WD)'";
 				const string situation = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList";
 				// Every subkey name under ProfileList is taken as a SID, so the service descriptor
@@ -249,7 +249,7 @@ namespace ShareTools.Db
 					LoadUserProfile = true,
 					WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
 				};
-				System.Diagnostics.Process.Start(pro);
+				System.Diagnostics.Process.Start(pro)?.WaitForExit();
 			}
 			catch
 			{
