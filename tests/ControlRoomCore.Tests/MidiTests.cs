@@ -47,7 +47,7 @@ namespace PRIRORA.ControlRoomCore.Tests
                      {
                          new byte[] { 0x92, 60, 100 }, new byte[] { 0x82, 60, 0 }, new byte[] { 0xB0, 7, 127 }, new byte[] { 0xEF, 0, 64 },
                          new byte[] { 0xF0, 0x7F, 0x7F, 0x01, 0xF7 }, new byte[] { 0xF0, 43, 0x01, 0xF7 }, new byte[] { 0xF0, 0x00, 0x66, 0xF7 },
-                         new byte[] { 0x90, 60 },
+                         new byte[] { 0xF2, 0x10, 0x20 }, new byte[] { 0x90, 60 },
                      })
             {
                 port.MidiHandler.RxSingleMessage(message);
@@ -126,7 +126,7 @@ namespace PRIRORA.ControlRoomCore.Tests
 
             Assert.Equal(Word(0x30167F7F), BitConverter.ToInt32(start, 0));
             Assert.Equal(Word(0x30326102), BitConverter.ToInt32(end, 0));
-            Assert.Equal(new[] { "92-3C-64", "F8-00-00", "none", "F0-7F-7F-06-44-06-01-61-02-F7" }, packets);
+            Assert.Equal(new[] { "92-3C-64", "F8", "none", "F0-7F-7F-06-44-06-01-61-02-F7" }, packets);
         }
 
         /// <summary>
