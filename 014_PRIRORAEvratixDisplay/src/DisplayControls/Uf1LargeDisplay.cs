@@ -166,7 +166,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
         private QuanoViaRawMeterManager m_rtaDisplayRtaTileMeterDriver;
 
         #region Laws
-        //Meter laws (the static constructor in Uf1LargeDisplay.7.cs sets these and the meter infos above)
+        //Meter laws (the static constructor in Uf1LargeDisplay.TablesGraphDataAndValueHandlers.cs sets these and the meter infos above)
 
         private static readonly ValueTuple<double, byte>[] s_ppmMeterLerp;
 
