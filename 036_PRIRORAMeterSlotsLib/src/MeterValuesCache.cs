@@ -287,7 +287,7 @@ namespace PRIRORA.MeterSlotsLib
                 // a "peak" value created by the UpdateSlotVal, and not miss it. We get the best of both worlds, because
                 // we will always have both the displayed peak hold calculating and we will have the values
                 // show up in ToArrays the same as .NETPeakKey does.
-                // See bitbucket issue #2912: Most important peak value is not updated for BMS type Meters (such as 1-2 bus meter)
+                // Without this, the most important peak value is not updated for BMS type Meters (such as 1-2 bus meter)
                 //
                 // Calls to ToArrays always return the manual value if present, and recalculate to maintain the meter slot state.
                 if (peak != null)
