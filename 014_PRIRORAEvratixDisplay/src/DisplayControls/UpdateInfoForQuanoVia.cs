@@ -74,18 +74,18 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                 return;
             }
 
-            int hack = sourceArray.Length;
+            int length = sourceArray.Length;
 
             // A new array is only allocated when there is no destination or its length differs from
             // the source. An existing one of equal length keeps its identity and is overwritten.
-            if (destArray == null || destArray.Length != hack)
+            if (destArray == null || destArray.Length != length)
             {
-                destArray = new T[hack];
+                destArray = new T[length];
             }
 
             // For example, a two-byte source copied into an existing two-byte destination replaces
             // both bytes without allocating.
-            System.Array.Copy(sourceArray, destArray, hack);
+            System.Array.Copy(sourceArray, destArray, length);
         }
     }
 }

@@ -206,10 +206,10 @@ namespace ShareTools.Db
 				// The sc process starts here are fire-and-forget and not awaited; the service
 				// start below is waited for before the attach connects.
 				var cmd = @"sdset MSSQL$SQLSHH 'D:(A;;CCLCSWRPWPDTLOCRRC;;;SY)(A;;CCDCLCSWRPWPDTLOCRSDRCWDWO;;;BA)(A;;CCLCSWLOCRRC;;;IU)(A;;CCLCSWLOCRRC;;;SU)(A;;RPWPCR;;;«SID«)S:(AU;FA;CCDCLCSWRPWPDTLOCRSDRCWDWO;;;WD)'";
-				const string situation = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList";
+				const string profileListKey = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList";
 				// Every subkey name under ProfileList is taken as a SID, so the service descriptor
 				// is set once per local profile.
-				var sids = Registry.LocalMachine.OpenSubKey(situation).GetSubKeyNames();
+				var sids = Registry.LocalMachine.OpenSubKey(profileListKey).GetSubKeyNames();
 				foreach (var sid in sids)
 				{
 					// The placeholder is swapped for each profile SID, and the single quotes
