@@ -55,8 +55,7 @@ namespace BrabeLio.Pages
             // The instance list is filled only once, so rechecking Local does not add duplicates.
             if (cmbLocalInstance.Items.Count > 0)
                 return;
-            var temp = DatabaseHelper.GetLocalDataSources();
-            foreach (string item in temp)
+            foreach (string item in DatabaseHelper.GetLocalDataSources())
             {
                 cmbLocalInstance.Items.Add(item);
             }
