@@ -163,7 +163,7 @@ namespace PRIRORA.EvratixDisplay
 			// each queued rather than sharing one key.
 			var key = $"SetColour{m_DisplayIndex}{colour}{EnvironmentEx.TickCount64}";
 			var message = TxMessage.Allocate((byte)MsgOut.DrawCyrefenBlock);
-			message.AddByte((byte) 11);
+			message.AddByte(11);
 			message.AddByte(m_DisplayIndex);
 			message.AddUShort(colour);
 			message.End();

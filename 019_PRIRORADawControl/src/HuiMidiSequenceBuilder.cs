@@ -552,7 +552,7 @@ namespace PRIRORA.DawControl
                     break;
             }
 
-            tallyExpected = (midiSeq == null ? null : (bool?)false);
+            tallyExpected = (midiSeq == null ? null : false);
 
             return midiSeq;
         }
@@ -652,7 +652,7 @@ namespace PRIRORA.DawControl
 		        value = 31;
 		    }
 
-            return new MidiSequence(new ControlChangeMessage(MidiOnly.UnknownMidiChannel0, (int) value1, left ? value : (value | 0x40)));
+            return new MidiSequence(new ControlChangeMessage(MidiOnly.UnknownMidiChannel0, value1, left ? value : (value | 0x40)));
         }
 
         static MidiSequence MakeKnobMsg(int pToolsCode, DawControlValue value, int chan = 0)

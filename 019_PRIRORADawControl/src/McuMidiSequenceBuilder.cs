@@ -422,11 +422,11 @@ namespace PRIRORA.DawControl
             s_trace.TraceEvent (TraceEventType.Information, default (int), "GetNoteOnMidiMessage called with message {0:x} val {1:x}", noteOnMidiCode, value);
             var switchValue = value as SwitchDawControlValue;
             if (switchValue != null)
-                return new NoteOnMessage ((byte) 0, noteOnMidiCode, (int) switchValue.Value == 0 ? 127 : 0);
+                return new NoteOnMessage (0, noteOnMidiCode, switchValue.Value == 0 ? 127 : 0);
 
             var boolValue = value as BoolDawControlValue;
             if (boolValue != null)
-                return new NoteOnMessage ((byte) 0, noteOnMidiCode, (boolValue.Value ? 127 : 0));
+                return new NoteOnMessage (0, noteOnMidiCode, (boolValue.Value ? 127 : 0));
 
             s_trace.TraceEvent (TraceEventType.Error, default (int),
                                 $"GetNoteOnMidiMessage bad DawControlValue type {value.GetType ()}");
@@ -489,7 +489,7 @@ namespace PRIRORA.DawControl
             s_trace.TraceEvent (TraceEventType.Information, default (int), "MakeVPotMidiMessage called: chan {0:x} val {1}", channel, value);
             var intValue = value as IntDawControlValue;
             if (intValue != null)
-                return new ControlChangeMessage ((byte) 0, (byte) (channel | 0x10),
+                return new ControlChangeMessage (0, (byte) (channel | 0x10),
                     ControllerMessageValueFromIntDawControlValue (intValue));
 
             s_trace.TraceEvent (TraceEventType.Error, default (int),
@@ -502,7 +502,7 @@ namespace PRIRORA.DawControl
             s_trace.TraceEvent (TraceEventType.Information, default (int), "MakeJogWheelMidiMessage called: val {0}", value);
             var intValue = value as IntDawControlValue;
             if (intValue != null)
-                return new ControlChangeMessage ((byte) 0, 0x3C, ControllerMessageValueFromIntDawControlValue (intValue));
+                return new ControlChangeMessage (0, 0x3C, ControllerMessageValueFromIntDawControlValue (intValue));
 
             s_trace.TraceEvent (TraceEventType.Error, default (int),
                                 $"MakeJogWheelMidiMessage bad DawControlValue type {value.GetType ()}");
@@ -515,7 +515,7 @@ namespace PRIRORA.DawControl
                                 "MakeExtControllerMidiMessage: this is not yet fully implemented.");
             var intValue = value as IntDawControlValue;
             if (intValue != null)
-                return new ControlChangeMessage ((byte) 0, 0x2e, (byte) (intValue.Value > 0 ? 127 : 0));
+                return new ControlChangeMessage (0, 0x2e, (byte) (intValue.Value > 0 ? 127 : 0));
 
             s_trace.TraceEvent (TraceEventType.Error, default (int),
                                 $"MakeExtControllerMidiMessage bad DawControlValue type {value.GetType ()}");

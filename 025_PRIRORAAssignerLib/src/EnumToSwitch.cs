@@ -313,7 +313,7 @@ namespace PRIRORA.AssignerLib {
 
                 // Narrowed to short because the value sent back to the enum control carries the
                 // surface id as a short.
-                var originantingSurfaceId = (short) switchValue.SurfaceId;
+                var originantingSurfaceId = switchValue.SurfaceId;
 
                 switch (switchValue.SwitchValue) {
                     case SwitchEventType.ValuePushed:

@@ -54,7 +54,7 @@ namespace PRIRORA.TempestSerialProtocol
             // The checksum is an additive byte sum of code, length and payload that wraps modulo
             // 256. For example, code 3, length 2 and payload 10, 20 give a checksum byte of 35.
             var crcVal = Code;
-            crcVal += (byte)PayloadLength;
+            crcVal += PayloadLength;
 
             for (var i = 0; i < PayloadLength; i++)
                 crcVal += PayloadBuffer[i];

@@ -194,7 +194,7 @@ public static class MeterTableScale
         else
         {
             // An exact label hit gives index / gaps. For example, -6 on SignalSmall gives 5/7.
-            retval = ((double)index) / ((double)lastIndex);
+            retval = index / ((double)lastIndex);
         }
 
         // Gain reduction meters fill from the top, so the fraction is flipped after it has been

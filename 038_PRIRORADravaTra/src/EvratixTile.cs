@@ -897,7 +897,7 @@ namespace PRIRORA.DravaTra
 			PriroraAssert.Assert(priroraDeviceConnection.DeviceCommunication.Identifier != null, "TransmitFirmwareDataToDevice was provided null DeviceCommunication Identifier");
 			var deviceCommunicationID = priroraDeviceConnection.DeviceCommunication.Identifier;
 
-			var firmwareDataSent = (int)0;
+			var firmwareDataSent = 0;
 			var firmwareDataSize = firmwareData.Length;
 			var errorCount = 0;
 

@@ -430,7 +430,7 @@ namespace PRIRORA.MacVirtualMidi.CoreMidi
                 $"Expected MIDI Protocol version 1 UMP messages, got {midiEventListNative.Protocol}.");
             
             IntPtr currentEventPacketPtr = pktlist + 4 + 4; // pktlist's MIDIProtocolID enum and numPackets totals 8 bytes.
-            for (int i = 0; i < (long) midiEventListNative.NumPackets; i++)
+            for (int i = 0; i < midiEventListNative.NumPackets; i++)
             {
                 // Only TimeStamp and WordCount are taken from this read. The words follow inline
                 // in native memory, so Words is replaced by their address.
@@ -505,7 +505,7 @@ namespace PRIRORA.MacVirtualMidi.CoreMidi
             
             // Skips the 4-byte NumPackets; the first packet follows directly.
             IntPtr currentPacketPtr = pktlist + 4;
-            for (int i = 0; i < (long) packetList.NumPackets; i++)
+            for (int i = 0; i < packetList.NumPackets; i++)
             {
                 // Only TimeStamp and Length are meaningful. The data starts inline after the
                 // 8-byte timestamp and 2-byte length, so Data is replaced by that address.

@@ -174,7 +174,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             PriroraAssert.Assert(dataArray.GetLength(0) > 0 && returnArray.GetLength(0) > 0, "Incorrect array sizes provided to DownscaleTwoDimensionalArray.");
 
             //once converted, a single index in the original array corresponds to this many in the new arrray
-            double convertedJumpSize = (double)returnArray.GetLength(0) / (double)dataArray.GetLength(0);
+            double convertedJumpSize = returnArray.GetLength(0) / (double)dataArray.GetLength(0);
             var downsizedArray = new double[returnArray.GetLength(0), returnArray.GetLength(1)];
 
             for (int y = 0; y < dataArray.GetLength(0); ++y)
@@ -251,8 +251,8 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             PriroraAssert.Assert(dataArray.GetLength(0) > 0 && returnArray.GetLength(0) > 0, "Incorrect array sizes provided to UpscaleTwoDimensionalArray.");
 
             //In this case, the end values won't be able to be computed by dividing by the convertedJumpSize so they are calculated seperately
-            double convertedOldJumpSize = (double)dataArray.GetLength(0) / (double)returnArray.GetLength(0);
-            double convertedNewJumpSize = (double)returnArray.GetLength(0) / (double)dataArray.GetLength(0);
+            double convertedOldJumpSize = dataArray.GetLength(0) / (double)returnArray.GetLength(0);
+            double convertedNewJumpSize = returnArray.GetLength(0) / (double)dataArray.GetLength(0);
             var upscaledArray = new double[returnArray.GetLength(0), returnArray.GetLength(1)];
 
 

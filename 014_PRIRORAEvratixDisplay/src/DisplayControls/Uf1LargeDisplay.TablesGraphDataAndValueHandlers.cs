@@ -431,7 +431,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
 
             int bandStringLength = 250;
 
-            var numSectionsProgramStrip = Math.Ceiling((float)expectedNumberOfNonHeaderEntries / (float)bandStringLength) - numSectionsProgramStripPerUpdate;
+            var numSectionsProgramStrip = Math.Ceiling(expectedNumberOfNonHeaderEntries / (float)bandStringLength) - numSectionsProgramStripPerUpdate;
 
             for (
                 int packetNum = (int)numSectionsProgramStrip;

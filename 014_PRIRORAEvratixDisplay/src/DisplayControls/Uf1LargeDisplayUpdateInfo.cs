@@ -185,9 +185,9 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             m_rtaMeterPeakHold = ControlRoomCore.Plugin.Protobuf.MeterPluginRtaPeakHold.Off;
             m_analogueMetersPeakHold = ControlRoomCore.Plugin.Protobuf.MeterPluginAnalogueMetersPeakHold.Off;
             m_analogueMetersDualFormat = ControlRoomCore.Plugin.Protobuf.MeterPluginAnalogueMetersDualFormat.Off;
-            m_prePost = (byte)0;
-            m_muteSel = (byte)0;
-            m_topStrSel = (byte)0;
+            m_prePost = 0;
+            m_muteSel = 0;
+            m_topStrSel = 0;
             m_midZoneHighlighted = 0;
             m_topZoneOn = 0;
             m_dbLabelOn = 0;

@@ -349,7 +349,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                     const int yPos = 1;
                     const int width = 63;
 
-                    m_quanoVia.DrawBox((ushort)xPos, (ushort)yPos, width, 19, updateInfo.m_testFootSwitchA.Value, "testFootSwitchA");
+                    m_quanoVia.DrawBox(xPos, yPos, width, 19, updateInfo.m_testFootSwitchA.Value, "testFootSwitchA");
                 }
                 if (updateInfo.m_testFootSwitchB != null)
                 {
@@ -357,7 +357,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                     const int yPos = 1;
                     const int width = 63;
 
-                    m_quanoVia.DrawBox((ushort)xPos, (ushort)yPos, width, 19, updateInfo.m_testFootSwitchB.Value, "testFootSwitchB");
+                    m_quanoVia.DrawBox(xPos, yPos, width, 19, updateInfo.m_testFootSwitchB.Value, "testFootSwitchB");
                 }
                 if (updateInfo.m_testStripEncoderValue != null || updateInfo.m_testStripEncoderColour != null)
                 {
@@ -685,7 +685,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             msg.AddByte(SmallScreenGroupId);
             msg.AddByte((byte)SerialGroup1Fields.LayoutMode);
             msg.AddByte((byte)mode);
-            msg.AddByte((byte)subMode);
+            msg.AddByte(subMode);
             msg.End();
 
             m_priroraDevice.QueueForSend($"UF1SmallDisplay GOBJ_LAYOUT_MODE{mode}", msg);

@@ -172,7 +172,7 @@ namespace PRIRORA.DawControl.MCU
             }
             catch (Exception e)
             {
-                ((TraceSource)s_trace).TraceEvent(
+                s_trace.TraceEvent(
                     TraceEventType.Error,
                     0,
                     "Unhandled exception in DelayedSendCallback: {0}",

@@ -20,7 +20,7 @@ namespace PRIRORA.AssignerLib.Adaptors
                 numEnabledCtrl = new AutoEventAssignerControl("Automatic", AssignerRegularity.Special, 0, 0);
             }
             numEnabledCtrl.DisplayChanged += OnNumEnabledCtrlDisplayed;
-            if ((object)numEnabledFnId != null)
+            if (numEnabledFnId != null)
             {
                 Assigner.TheAssigner.AssignById(numEnabledCtrl, numEnabledFnId);
             }

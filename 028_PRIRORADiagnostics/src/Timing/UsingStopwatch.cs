@@ -95,14 +95,14 @@ namespace PRIRORA.Diagnostics.Timing {
 					lock (m_sampleData) {
 						// Keys are sorted ascending, so the first key is the minimum and the last
 						// key is the maximum, both after rounding.
-						return m_sampleData.Count <= 0 ? (double?)null : m_sampleData.Keys.First();
+						return m_sampleData.Count <= 0 ? null : m_sampleData.Keys.First();
 					}
 				}
 			}
 			public double? Max {
 				get {
 					lock (m_sampleData) {
-						return m_sampleData.Count <= 0 ? (double?)null : m_sampleData.Keys.Last();
+						return m_sampleData.Count <= 0 ? null : m_sampleData.Keys.Last();
 					}
 				}
 			}
@@ -119,7 +119,7 @@ namespace PRIRORA.Diagnostics.Timing {
 							count += kvp.Value;
 						}
 
-						return count <= 0 ? (double?)null : total / count;
+						return count <= 0 ? null : total / count;
 					}
 				}
 			}

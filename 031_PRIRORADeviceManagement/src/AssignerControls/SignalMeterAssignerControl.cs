@@ -144,7 +144,7 @@ namespace PRIRORA.DeviceManagement.AssignerControls
                 // Seconds since the previous call, used to scale ballistic speed so the meter
                 // moves at the same rate however often this runs; the first call measures from
                 // zero, so dt is large then.
-                var dt = ((double) (currentTime - m_lastUpdate))/((double) Stopwatch.Frequency);
+                var dt = (currentTime - m_lastUpdate) /((double) Stopwatch.Frequency);
                 m_lastUpdate = currentTime;
 
                 // Each leg is handled on its own; a leg with no bar info, or any invalid output,

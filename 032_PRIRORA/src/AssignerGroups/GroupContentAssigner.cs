@@ -112,7 +112,7 @@ namespace AssignerGroups
                         // One failing assignment is logged and the rest of the batch still runs,
                         // unless the process is set to terminate on unhandled exceptions, in which
                         // case this thread ends.
-                        s_trace.TraceEvent(TraceEventType.Error, 0, "Assignment failed with {0}", (object) e);
+                        s_trace.TraceEvent(TraceEventType.Error, 0, "Assignment failed with {0}", e);
                         if (ProcessUtil.UnhandledExceptionsTerminateProcess)
                             throw;
                     }

@@ -449,7 +449,7 @@ namespace PRIRORA.AssignerGroups
                 {
                     foreach (var controlGroup in m_containedControlGroups)
                     {
-                        Console.WriteLine(" {0}", ((object)controlGroup?.Id != null) ? controlGroup.Id.ToString() : "MISSING");
+                        Console.WriteLine(" {0}", ((controlGroup?.Id) != null) ? controlGroup.Id.ToString() : "MISSING");
                     }
                 }
                 else
