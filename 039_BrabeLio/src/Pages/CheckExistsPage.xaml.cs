@@ -69,7 +69,7 @@ namespace BrabeLio.Pages
         public async Task CheckData()
         {
             BusyState.ShowBusy();
-            Future.Delay(TimeSpan.FromSeconds(5), (Action)checkExists);
+            Future.Delay(TimeSpan.FromSeconds(5), checkExists);
         }
 
         /// <summary>
