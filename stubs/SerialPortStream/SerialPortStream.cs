@@ -1,5 +1,5 @@
 // Stand-in for RJCP.IO.Ports.SerialPortStream (the RJCP SerialPortStream package is not served).
-// Only the members 015_PRIRORACommunicationComPort calls, handing on to System.IO.Ports.SerialPort.
+// Only the members PRIRORA.Communication.ComPort calls, handing on to System.IO.Ports.SerialPort.
 // Like the original, a closed stream reports CanRead but not CanWrite, and empty queues.
 // System.IO.Ports has no DTR/DSR handshake: Handshake.Dtr raises DTR with no handshake.
 using System;

@@ -1,6 +1,6 @@
 /*
  * Stand-in for FTDI's D2XX driver library (libssld2xx.so), which can't be had here. It holds
- * only the FT_* functions that 022's FtdiDriver.cs imports, and presents simulated devices in
+ * only the FT_* functions that PRIRORA.Communication.Ftdi's FtdiDriver.cs imports, and presents simulated devices in
  * place of USB ones. The device behind each is a plain stand-in, not a tile.
  *
  * Settings (environment variables, read when called):
@@ -18,7 +18,7 @@
  *
  * The device reads frames FF code len payload crc (crc: the byte sum of code, len and payload)
  * and answers the requests below with a frame carrying the same code; it ignores the rest. The
- * default codes are TempestMessageCodes' (026_PRIRORATempestSerialProtocol).
+ * default codes are TempestMessageCodes' (PRIRORA.TempestSerialProtocol).
  *   istile=01   one byte: 1 when the device has a tile type id, else 0
  *   tileid=02   ushort (little-endian): the tile type id
  *   init=03     int: the init flags
