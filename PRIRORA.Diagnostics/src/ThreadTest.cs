@@ -130,10 +130,6 @@ namespace PRIRORA.Diagnostics
             }
             foreach (ThreadPriority threadPriority in Enum.GetValues(typeof(ThreadPriority)))
             {
-                if (!m_eventThreadData.ContainsKey(threadPriority))
-                {
-                    m_eventThreadData.Add(threadPriority, new MyThreadData());
-                }
                 // Only Stopped entries get a new thread. An entry still Stopping is skipped until
                 // its loop sees the flag and sets Stopped, so a priority never has two loops.
                 if (m_eventThreadData[threadPriority].ThreadState == ThreadState.Stopped)
