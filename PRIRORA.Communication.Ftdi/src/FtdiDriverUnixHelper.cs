@@ -30,11 +30,11 @@ namespace PRIRORA.Communication.Ftdi
         private static class NativeMethods
         {
             /// <summary>
-            /// Relative path, so the helper library is resolved against the process working
-            /// directory; a missing or mismatched file surfaces as an exception caught in the
-            /// wrappers below.
+            /// A bare name, so the helper library is resolved beside the program and never against
+            /// the process working directory; a missing or mismatched file surfaces as an exception
+            /// caught in the wrappers below.
             /// </summary>
-            private const string LibraryFileName = "./libFtdiUnixHelper.1.dylib";
+            private const string LibraryFileName = "libFtdiUnixHelper.1.dylib";
 
             [DllImport(LibraryFileName, CallingConvention = CallingConvention.Cdecl)]
             internal static extern nint NativeCreateFtdiEventHandle();

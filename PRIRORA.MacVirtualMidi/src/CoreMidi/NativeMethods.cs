@@ -9,11 +9,11 @@ internal static class
     NativeMethods
 {
     /// <summary>
-    /// The relative path resolves against the process working directory, not the assembly location,
-    /// so the wrapper must sit there at run time.
+    /// A bare name resolves beside the program, not against the process working directory, so
+    /// the wrapper must sit next to the assembly at run time.
     /// </summary>
     private const string WrapperLibraryName =
-        "./libCoreMIDIWrapper.1.dylib";
+        "libCoreMIDIWrapper.1.dylib";
     private const string LibraryName =
         "/System/Library/Frameworks/CoreMIDI.framework/Resources/BridgeSupport/CoreMIDI.dylib";
     /// <summary>
