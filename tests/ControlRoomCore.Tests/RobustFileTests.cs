@@ -38,6 +38,13 @@ namespace PRIRORA.ControlRoomCore.Tests
             RobustFile.WriteData(path, file => File.WriteAllText(file, "four"));
             Assert.Equal("four", RobustFile.ReadData(path, File.ReadAllText));
             Assert.Equal("mine", File.ReadAllText(Path.Combine(dir, "settings_backup.cfg")));
+
+            // An unnumbered original is older than any numbered copy: it is read last and pruned first.
+            File.WriteAllText(path, "original");
+            Assert.Equal("four", RobustFile.ReadData(path, File.ReadAllText));
+            RobustFile.WriteData(path, file => File.WriteAllText(file, "five"));
+            Assert.False(File.Exists(path));
+            Assert.Equal("five", RobustFile.ReadData(path, File.ReadAllText));
         }
     }
 }

@@ -364,12 +364,12 @@ namespace PRIRORA.TalbeVik.RobustFile
 			{
 				if (!x.VersionNumber.HasValue)
 				{
-					return y.VersionNumber.HasValue ? -1 : 0;
+					return y.VersionNumber.HasValue ? 1 : 0;
 				}
 
 				if (!y.VersionNumber.HasValue)
 				{
-					return x.VersionNumber.HasValue ? 1 : 0;
+					return x.VersionNumber.HasValue ? -1 : 0;
 				}
 
 				if (x.VersionNumber.Value > y.VersionNumber.Value)
