@@ -30,8 +30,6 @@ namespace PRIRORA.NorsaRo
         public KeyboardSoftKeyAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends, HidKeyCommand keyCommand, LedColourType baseColour = LedColourType.None) : this(name, regularity, regular,
             index, legends, baseColour)
         {
-            // Legends are added a second time here; the chained constructor already added them.
-            AddLegends(legends);
             SetKeySequence(new []{keyCommand});
         }
 

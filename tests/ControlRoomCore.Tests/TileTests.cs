@@ -223,6 +223,7 @@ namespace PRIRORA.ControlRoomCore.Tests
             FakeTile("FAKEHID");
             var softKey = new KeyboardSoftKeyAssignerFunction("TestSoftKey", AssignerRegularity.Special, 0, 0, new[] { "Key" },
                 new HidKeyCommand(HidKeyboardModifierKeys.LeftShift, HidKeyboardKeyCode.A));
+            Assert.Equal(new[] { "Key" }, new Probe(softKey.Id).Prepared.Legends);
             var keyControl = new AutoEventAssignerControl("TestSoftKeyControl");
             Assigner.TheAssigner.Assign(keyControl, softKey);
             keyControl.Send(SwitchValueEventArgs.On);
