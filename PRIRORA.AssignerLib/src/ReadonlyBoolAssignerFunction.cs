@@ -19,7 +19,7 @@ namespace PRIRORA.AssignerLib
 		/// <param name="legends">An optional array of legend strings for multi-function displays.
 		/// This allows this function to act as parameter for another function that modifies this function's input and output</param>
 		public ReadonlyBoolAssignerFunction (string name, AssignerRegularity regularity, int regular, int index, BoolValueEventArgs initialValue, string[] legends = null) :
-			base(name, regularity, regular, index, DisplayAs.TrueLedWhenFalse, initialValue, InputValidity.InputNotRequired, OutputValidity.Validated, DisplayUnits.NoUnits)
+			base(name, regularity, regular, index, DisplayAs.LedDisplay, initialValue, InputValidity.InputNotRequired, OutputValidity.Validated, DisplayUnits.NoUnits)
 		{
 			// Legends are optional; a null array adds nothing.
 			if (null != legends)
