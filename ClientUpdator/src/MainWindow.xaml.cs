@@ -848,7 +848,7 @@ namespace ClientUpdator
             {
                 try
                 {
-                    if (process.ProcessName.ToLower().Contains(filename.ToLower().Replace(".exe", "")))
+                    if (process.ProcessName.ToLower() == filename.ToLower().Replace(".exe", ""))
                     {
                         process.Kill();
                     }
@@ -888,7 +888,6 @@ namespace ClientUpdator
                     cnn.Open();
                     cmd.ExecuteNonQuery();
                     cnn.Close();
-                    return "";
                 }
                 catch (Exception ex)
                 {
